@@ -1,0 +1,13 @@
+namespace ZalreTia.CommonNoninjectables.Classes
+{
+    /// <summary>
+    /// Empty base class with no members.
+    /// </summary>
+    public class NotifyBase
+    {
+        public NotifyBase()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using ZalreTia.CommonNoninjectables.Communication.ModelDtos.Base;
+
+namespace ZalreTia.CommonNoninjectables.Communication.ModelDtos
+{
+    /// <summary>
+    /// Mobilization-distance factor per job site, chosen by distance boundaries.
+    /// </summary>
+    public class ModMobilizationDistanceModelDto : BaseModelDto
+    {
+        public string Label { get; set; }
+        public double ModValue { get; set; }
+        public long JobsiteId { get; set; }
+        public bool IsActive { get; set; }
+        public decimal? LowerBoundary { get; set; }
+        public decimal? UpperBoundary { get; set; }
+    }
+}

@@ -1,0 +1,29 @@
+using CommonServiceLocator;
+using ZalreTia.CommonNoninjectables.Enums;
+using ZalreTia.Forms.Controls.RequestFormControls.AbstractControls;
+using ZalreTia.Interfaces.Request.Logic;
+using System.Collections.Generic;
+
+namespace ZalreTia.Forms.Controls.RequestFormControls.BusinessControls
+{
+    /// <summary>
+    /// Switch bound to the request's nullable Hoarding flag; it has no dependent fields.
+    /// </summary>
+    public class HoardingControl : AbstractSwitch
+    {
+        public HoardingControl() => Dependents = new List<RequestFormDatabaseField>();
+
+        public override void LoadData()
+        {
+            // A null flag leaves the switch untouched rather than setting it to false.
+            if (_requestFormControllerService.RequestModel?.Hoarding != null)
+                SetValue(_requestFormControllerService.RequestModel.Hoarding.Value);
+        }
+
+        public override void SetValue(bool value) => IsToggled = value;
+
+        public override void Update() => Update(ServiceLocator.Current.GetInstance<IHoardingControlLogic>());
+
+        public override void UpdateWithoutPropagation() => UpdateWithoutPropagation(ServiceLocator.Current.GetInstance<IHoardingControlLogic>());
+    }
+}

@@ -1,0 +1,38 @@
+using CommonServiceLocator;
+using ZalreTia.CommonNoninjectables.Enums;
+using ZalreTia.Forms.Controls.RequestFormControls.AbstractControls;
+using ZalreTia.Interfaces.Request.Logic;
+using System.Collections.Generic;
+
+namespace ZalreTia.Forms.Controls.RequestFormControls.BusinessControls
+{
+    /// <summary>
+    /// Numeric field for mobilization distance, stored in base length units and shown in the user's
+    /// units.
+    /// </summary>
+    public class MobilizationDistanceControl : AbstractNumeric
+    {
+        public MobilizationDistanceControl() => Dependents = new List<RequestFormDatabaseField>();
+
+        public override void LoadData()
+        {
+            // Precision is set before the value so the loaded distance shows two decimals.
+            Precision = 2;
+
+            if (_requestFormControllerService.RequestModel?.MobilizationDistance != null)
+                SetValue(_requestFormControllerService.RequestModel.MobilizationDistance.Value);
+        }
+
+        /// <summary>
+        /// Converted for display; GetValue reverses it, so a round trip returns the stored length
+        /// up to rounding.
+        /// </summary>
+        public override void SetValue(double value) => Value = _unitConversionHelper.ToDisplay(value, TypeOfMeasurement.Length);
+
+        public override double GetValue() => _unitConversionHelper.FromDisplay(Value, TypeOfMeasurement.Length);
+
+        public override void Update() => Update(ServiceLocator.Current.GetInstance<IMobilizationDistanceControlLogic>());
+
+        public override void UpdateWithoutPropagation() => UpdateWithoutPropagation(ServiceLocator.Current.GetInstance<IMobilizationDistanceControlLogic>());
+    }
+}

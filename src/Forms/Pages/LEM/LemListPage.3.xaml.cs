@@ -1,0 +1,17 @@
+namespace ZalreTia.Forms.Pages.LEM;
+
+public partial class LemListPage
+{
+    public LemListPage()
+    {
+        InitializeComponent();
+    }
+
+    private void OnToggleSelectMode(object? sender, EventArgs e)
+    {
+        ((LemListViewModel)BindingContext).ToggleSelectMode();
+        // Flips the sync button's visibility alongside select mode, so both toggles must stay
+        // paired.
+        syncLemBtn.IsVisible = !syncLemBtn.IsVisible;
+    }
+}

@@ -1,0 +1,15 @@
+using ZalreTia.Forms.Pages.Custom;
+using ZalreTia.ViewModel.Common;
+
+namespace ZalreTia.Forms.Pages.LEM;
+
+public partial class SignatureReadOnlyPage : PeriPathContentPage
+{
+	/// <summary>
+	/// Shows a saved signature image only; the XAML sizes it from the page dimensions.
+	/// </summary>
+	public SignatureReadOnlyPage(PageViewModel pageViewModel): base(pageViewModel)
+    {
+        InitializeComponent();
+	}
+}

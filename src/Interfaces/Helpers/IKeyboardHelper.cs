@@ -1,0 +1,6 @@
+namespace ZalreTia.Interfaces.Helpers;
+
+public interface IKeyboardHelper
+{
+    void HideKeyboard();
+}

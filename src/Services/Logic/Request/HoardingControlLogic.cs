@@ -1,0 +1,114 @@
+using ZalreTia.CommonNoninjectables.DTOs;
+using ZalreTia.CommonNoninjectables.Enums;
+using ZalreTia.Interfaces.Consts;
+using ZalreTia.Interfaces.Data;
+using ZalreTia.Interfaces.Request.Logic;
+using ZalreTia.Interfaces.Services;
+using ZalreTia.Interfaces.Services.Request;
+
+namespace ZalreTia.Services.Logic.Request
+{
+    /// <summary>
+    /// Drives the hoarding switch; the scaffold's value overrides the app default only where the
+    /// two differ.
+    /// </summary>
+    public class HoardingControlLogic : IHoardingControlLogic
+    {
+        private readonly IRequestStateService _requestStateService;
+        private readonly IRequestLogicHelper _requestLogicHelper;
+        private readonly IAppDataContainer _data;
+        private readonly IConstService _consts;
+        private readonly IRequestService _requestService;
+        private readonly IRequestFormControllerService _requestFormControllerService;
+        private readonly IScaffoldService _scaffoldService;
+
+        public HoardingControlLogic(
+            IRequestStateService requestPageStateService,
+            IRequestLogicHelper requestLogicHelper,
+            IRequestService requestService,
+            IRequestFormControllerService requestFormControllerService,
+            IAppDataContainer data,
+            IConstService consts,
+            IScaffoldService scaffoldService)
+        {
+            _requestStateService = requestPageStateService;
+            _requestLogicHelper = requestLogicHelper;
+            _requestService = requestService;
+            _requestFormControllerService = requestFormControllerService;
+            _data = data;
+            _consts = consts;
+            _scaffoldService = scaffoldService;
+        }
+
+        public SwitchDto Update()
+        {
+            var targetDto = _requestLogicHelper.Update(_requestStateService.HoardingDto, targetDto =>
+            {
+                var requisitionItemDto = _requestStateService.RequisitionTypeDto?.SelectedItem;
+                var scaffoldItemDto = _requestStateService.ScaffoldDto?.SelectedItem;
+                // Defaults come from app data and are read on every update, so a change to them
+                // shows on the next recalculation.
+                var defaultsModel = _data.DefaultsModel;
+
+                if (requisitionItemDto != null)
+                {
+                    if (requisitionItemDto.Id == _consts.RequisitionType.Erect)
+                    {
+                        if (scaffoldItemDto != null)
+                        {
+                            // Loads the full scaffold state because the hoarding flag lives on its
+                            // state model, not on the cached list item.
+                            var fullScaffoldDataDto = _scaffoldService.GetFullScaffoldData(scaffoldItemDto.Id);
+                            var existOnScaffold = fullScaffoldDataDto.ScaffoldStateModel.Hoarding;
+
+                            // When the scaffold's value matches the default, or the scaffold has
+                            // none, the switch takes the default and stays editable; only a
+                            // differing value locks it.
+                            if (existOnScaffold != null && defaultsModel.Hoarding != existOnScaffold.Value)
+                            {
+                                targetDto.IsToggled = existOnScaffold.Value;
+                                targetDto.IsEnabled = false;
+                            }
+                            else
+                            {
+                                targetDto.IsToggled = defaultsModel.Hoarding;
+                                targetDto.IsEnabled = true;
+                            }
+
+                            targetDto.IsVisible = true;
+                        }
+                        else
+                        {
+                            targetDto.IsToggled = defaultsModel.Hoarding;
+                            targetDto.IsEnabled = true;
+                            targetDto.IsVisible = true;
+                        }
+                    }
+                    else
+                    {
+                        // Leaving early skips the business-rule step; the field is hidden and off
+                        // for any non-erect or missing type.
+                        targetDto.IsToggled = false;
+                        targetDto.IsEnabled = false;
+                        targetDto.IsVisible = false;
+                        return targetDto;
+                    }
+                }
+                else
+                {
+                    targetDto.IsToggled = false;
+                    targetDto.IsEnabled = false;
+                    targetDto.IsVisible = false;
+                    return targetDto;
+                }
+
+                // Runs only on the erect path and may disable the switch again after the rules
+                // above.
+                _requestService.DisableDueToBusinessLogic(targetDto, RequestFormDatabaseField.HoardingControl, _requestFormControllerService.RequestModel);
+                return targetDto;
+            });
+
+            return targetDto;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using ZalreTia.ViewModel.Common;
+
+namespace ZalreTia.ViewModel.Interfaces.Lem;
+
+public interface ILemTabComponent : ITabComponent
+{
+    void RefreshTabsAccessibility();
+}

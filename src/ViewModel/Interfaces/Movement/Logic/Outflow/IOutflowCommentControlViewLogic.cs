@@ -1,0 +1,11 @@
+using OutflowMovementPageState = ZalreTia.ViewModel.Movement.OutflowMovementPage.OutflowMovementPageState;
+
+namespace ZalreTia.ViewModel.Interfaces.Movement.Logic.Outflow {
+    /// <summary>
+    /// Decides whether the outflow comment field can be edited and what it shows.
+    /// </summary>
+    public interface IOutflowCommentControlViewLogic {
+        bool GetControlIsEnabled( OutflowMovementPageState pageState );
+        string GetControlValue( OutflowMovementPageState pageState );
+    }
+}
