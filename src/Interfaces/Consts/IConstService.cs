@@ -1,5 +1,3 @@
-using CommunityToolkit.Maui.Core;
-
 namespace ZalreTia.Interfaces.Consts
 {
 	/// <summary>
@@ -27,7 +25,7 @@ namespace ZalreTia.Interfaces.Consts
 		/// Return the ids of the iOS and/or Android simulators
 		/// for the given hardware id.
 		/// </summary>
-		(string, string) GetSimulatorIds(string hardwareId);
+		(string DeviceId, string JobsiteUrl) GetSimulatorIds(string hardwareId);
 
 		string TESTCLOUD_DEVICE_ID { get; }
 		/// <summary>

@@ -1,4 +1,5 @@
 using ZalreTia.CommonNoninjectables.Enums;
+using Platform = ZalreTia.CommonNoninjectables.Enums.Platform;
 
 namespace ZalreTia.Interfaces.Helpers;
 
