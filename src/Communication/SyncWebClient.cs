@@ -55,7 +55,7 @@ public partial class SyncWebClient : ISyncWebClient
     /// </summary>
     public async Task<T> Get<T>(string methodWithParamsUrlPart) where T : class, new()
     {
-        _loggerManager.LogInformation(_sessionService.GetToken(), "Sending GET request to API with method "+ methodWithParamsUrlPart);
+        _loggerManager.Info("Sending GET request to API with method "+ methodWithParamsUrlPart);
         var httpRequest = await GetHttpRequest(_sessionService.GetToken(), methodWithParamsUrlPart);
         // Unlike Post, a send failure here is not caught and reaches the caller as an exception.
         var httpResponseMessage = await _httpClient.SendAsync(httpRequest, CancellationTokenSource.Token);
@@ -65,7 +65,7 @@ public partial class SyncWebClient : ISyncWebClient
 
     public async Task<T> GetWithoutCancellation<T>(string methodWithParamsUrlPart) where T : class, new()
     {
-        _loggerManager.LogInformation(_sessionService.GetToken(), "Sending GET request to API with method "+ methodWithParamsUrlPart);
+        _loggerManager.Info("Sending GET request to API with method "+ methodWithParamsUrlPart);
         var httpRequest = await GetHttpRequest(_sessionService.GetToken(), methodWithParamsUrlPart);
         var httpResponseMessage = await _httpClient.SendWithoutCancellationAsync(httpRequest);
 
@@ -79,8 +79,7 @@ public partial class SyncWebClient : ISyncWebClient
     public async Task<bool> CheckServerExists(string methodWithParamsUrlPart, string serverUrl)
     {
         var httpRequest = await GetHttpRequest(_sessionService.GetToken(), methodWithParamsUrlPart, serverUrl);
-        // The false argument goes to the HTTP service; its meaning is defined there.
-        var httpResponseMessage = await _httpClient.SendWithoutCancellationAsync(httpRequest, false);
+        var httpResponseMessage = await _httpClient.SendWithoutCancellationAsync(httpRequest);
         return httpResponseMessage.IsSuccessStatusCode;
     }
 
@@ -92,7 +91,7 @@ public partial class SyncWebClient : ISyncWebClient
     {
         try
         {
-            _loggerManager.LogInformation(_sessionService.GetToken(), "Sending POST request to API with method "+methodWithParamsUrlPart);
+            _loggerManager.Info("Sending POST request to API with method "+methodWithParamsUrlPart);
             var httpRequest = await PostHttpRequest(_sessionService.GetToken(), methodWithParamsUrlPart, GetPostContent(postData));
             var httpResponseMessage = await _httpClient.SendAsync(httpRequest, CancellationTokenSource.Token);
 
@@ -100,7 +99,7 @@ public partial class SyncWebClient : ISyncWebClient
         }
         catch (Exception e)
         {
-            _loggerManager.LogError(_sessionService.GetToken(), e.Message, e);
+            _loggerManager.Error(_sessionService.GetToken(), e.Message, e);
             var responseException = new CommunicationDto<T>(e);
             // The "as" cast gives the DTO only when T is exactly CommunicationDto<T>; for any
             // other T the caller receives null.
@@ -117,7 +116,7 @@ public partial class SyncWebClient : ISyncWebClient
         try
         {
             var streamContent = new StreamContent(stream);
-            _loggerManager.LogInformation(_sessionService.GetToken(), "Sending POST request with stream content to API with method "+methodWithParamsUrlPart);
+            _loggerManager.Info("Sending POST request with stream content to API with method "+methodWithParamsUrlPart);
             var httpRequest = await PostStreamHttpRequest(_sessionService.GetToken(), methodWithParamsUrlPart, streamContent);
             var httpResponseMessage = await _httpClient.SendAsync(httpRequest, CancellationTokenSource.Token);
 
@@ -125,7 +124,7 @@ public partial class SyncWebClient : ISyncWebClient
         }
         catch (Exception e)
         {
-            _loggerManager.LogError(_sessionService.GetToken(), e.Message, e);
+            _loggerManager.Error(_sessionService.GetToken(), e.Message, e);
             var responseException = new CommunicationDto<T>(e);
             return responseException as T;
         }
@@ -135,7 +134,7 @@ public partial class SyncWebClient : ISyncWebClient
     {
         try
         {
-            _loggerManager.LogInformation(_sessionService.GetToken(), "Sending POST request to API with method "+methodWithParamsUrlPart);
+            _loggerManager.Info("Sending POST request to API with method "+methodWithParamsUrlPart);
             var httpRequest = await PostHttpRequest(_sessionService.GetToken(), methodWithParamsUrlPart, GetPostContent(postData));
             var httpResponseMessage = await _httpClient.SendWithoutCancellationAsync(httpRequest);
 
@@ -143,7 +142,7 @@ public partial class SyncWebClient : ISyncWebClient
         }
         catch (Exception e)
         {
-            _loggerManager.LogError(_sessionService.GetToken(), e.Message, e);
+            _loggerManager.Error(_sessionService.GetToken(), e.Message, e);
             var responseException = new CommunicationDto<T>(e);
             return responseException as T;
         }
@@ -190,6 +189,14 @@ public partial class SyncWebClient : ISyncWebClient
     public void SetTimeout(double? timeout)
     {
         _httpClient.SetTimeout(timeout);
+    }
+
+    /// <summary>
+    /// The body goes out as JSON, serialised with Newtonsoft as the responses are read.
+    /// </summary>
+    private static StringContent GetPostContent(object postData)
+    {
+        return new StringContent(JsonConvert.SerializeObject(postData), System.Text.Encoding.UTF8, "application/json");
     }
 
     private async Task<HttpRequestMessage> PostHttpRequest(Guid token, string methodWithParamsUrlPart, StringContent content)
@@ -265,7 +272,7 @@ public partial class SyncWebClient : ISyncWebClient
     {
         _loggerManager.Start(nameof(FormatHttpResponseMessage));
 
-        _loggerManager.LogDebug(_sessionService.GetToken(), $"Response HTTP status code has {httpResponseMessage.StatusCode} status.");
+        _loggerManager.Debug($"Response HTTP status code has {httpResponseMessage.StatusCode} status.");
         var responseContent = await httpResponseMessage.Content.ReadAsStringAsync();
         // An empty body is treated as a failure for every status, including 204.
         if (string.IsNullOrEmpty(responseContent))
@@ -275,13 +282,13 @@ public partial class SyncWebClient : ISyncWebClient
         var response = JsonConvert.DeserializeObject<T>(responseContent);
         if (!ValidateResponseType(response))
         {
-            _loggerManager.LogError(_sessionService.GetToken(), $"Invalid response type {typeof(T).Name}.");
+            _loggerManager.Error(_sessionService.GetToken(), $"Invalid response type {typeof(T).Name}.");
             throw new NetworkException(ErrorCode.UnsuccessfulNetworkOperation);
         }
 
         if (!httpResponseMessage.IsSuccessStatusCode)
         {
-            _loggerManager.LogWarning(_sessionService.GetToken(), "Request returned not successful status code " + httpResponseMessage.ReasonPhrase + "," + responseContent);
+            _loggerManager.Warning("Request returned not successful status code " + httpResponseMessage.ReasonPhrase + "," + responseContent);
             if (httpResponseMessage.StatusCode == HttpStatusCode.Forbidden)
             {
                 // A 403 body must be JSON that maps to ForbiddenReason, or deserialization throws

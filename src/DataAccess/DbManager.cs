@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using ZalreTia.Interfaces.Helpers;
 using ZalreTia.Interfaces.Managers;
-using ZalreTia.Exceptions;
 using System.IO;
 using ZalreTia.Interfaces;
 using Microsoft.Maui.Storage;

@@ -593,7 +593,7 @@ namespace ZalreTia.DataAccess
         /// Throws KeyNotFoundException for any type that is not in QueryDictionary. The caller must
         /// supply the parameters in placeholder order.
         /// </summary>
-        public async Task<List<T>> Query<T>(object[] parameters) where T : new()
+        public async Task<List<T>> Query<T>(params object[] parameters) where T : new()
         {
             _loggerManager.Start(nameof(Query));
 

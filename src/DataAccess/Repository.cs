@@ -31,6 +31,8 @@ namespace ZalreTia.DataAccess
         /// </summary>
         protected readonly ILoggerManager _loggerManager;
 
+        protected ILoggerManager LoggerManager => _loggerManager;
+
         public Repository(IFileHelper fileHelper, IDbManager dbManager, ILoggerManager loggerManager)
         {
             _fileHelper = fileHelper;

@@ -64,7 +64,7 @@ namespace ZalreTia.Communication.SyncServices
         public async Task<DateTime> DownloadAsync()
         {
             _loggerManager.Start(
-                funcionalityDescription: $"{nameof(DownloadAsync)}"
+                methodName: $"{nameof(DownloadAsync)}"
             );
 
             // Each call creates a fresh token source and hands it to the web client, so a cancel
@@ -93,7 +93,7 @@ namespace ZalreTia.Communication.SyncServices
 
             // A reset requested by the server runs before the new settings and data are saved, so
             // the downloaded data is written after the reset rather than being wiped by it.
-            if (serverResponse.MobileAppFactoryResetReason != AppResetReason.DoNotReset)
+            if (serverResponse.MobileAppFactoryResetReason != MobileAppFactoryResetReason.NotSet)
             {
                 await _appService.Reset(serverResponse.MobileAppFactoryResetReason);
             }
@@ -112,7 +112,7 @@ namespace ZalreTia.Communication.SyncServices
 
             _loggerManager.End(
                 "5964625",
-                funcionalityDescription: $"{nameof(DownloadAsync)}"
+                methodName: $"{nameof(DownloadAsync)}"
             );
 
             return result;
@@ -122,7 +122,7 @@ namespace ZalreTia.Communication.SyncServices
         public async Task UpdateDBWithDownloadedData(SyncDto syncData)
         {
             _loggerManager.Start(
-                funcionalityDescription: $"{nameof(UpdateDBWithDownloadedData)}"
+                methodName: $"{nameof(UpdateDBWithDownloadedData)}"
             );
 
             // The scaffold and requisition snapshots must be read before UpdateAfterDownload
@@ -156,7 +156,7 @@ namespace ZalreTia.Communication.SyncServices
 
             _loggerManager.End(
                 "1732095",
-                funcionalityDescription: $"{nameof(UpdateDBWithDownloadedData)}"
+                methodName: $"{nameof(UpdateDBWithDownloadedData)}"
             );
         }
     }

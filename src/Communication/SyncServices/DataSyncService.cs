@@ -1,38 +1,21 @@
 using Newtonsoft.Json;
-using ZalreTia.Communication.Request.SyncServices;
 using ZalreTia.CommonNoninjectables.Classes;
 using ZalreTia.CommonNoninjectables.CustomExceptions;
 using ZalreTia.CommonNoninjectables.DTOs;
 using ZalreTia.CommonNoninjectables.Enums;
 using ZalreTia.CommonNoninjectables.Interfaces;
 using ZalreTia.CommonNoninjectables.Models;
-using ZalreTia.CommonNoninjectables.Repositories.MovementRepositories;
 using ZalreTia.CommonNoninjectables.SyncResult;
-using ZalreTia.Data.ConnectionState;
-using ZalreTia.Data.Movement.Repositories;
-using ZalreTia.Data.Repositories.InspectionReasonRepositories;
-using ZalreTia.Data.Scaffold.Services;
-using ZalreTia.Data.Synchronization.RelatedRepositories;
-using ZalreTia.Data.Util;
-using ZalreTia.Helpers;
 using ZalreTia.Interfaces.Communication;
 using ZalreTia.Interfaces.Communication.SyncServices;
 using ZalreTia.Interfaces.Consts;
 using ZalreTia.Interfaces.Data;
 using ZalreTia.Interfaces.DataServices;
 using ZalreTia.Interfaces.Helpers;
-using ZalreTia.Interfaces.HttpWebTools;
 using ZalreTia.Interfaces.Managers;
-using ZalreTia.Interfaces.Repositories;
 using ZalreTia.Interfaces.Services;
-using ZalreTia.Interfaces.Services.FileSystem;
-using ZalreTia.Interfaces.Services.FileSystemZip;
 using ZalreTia.Interfaces.Services.Request;
-using ZalreTia.Interfaces.Services.Scaffold;
-using ZalreTia.Services.LogServiceExceptions;
 using ZalreTia.ViewModel.Enums;
-using ZalreTia.ViewModel.Factory;
-using ZalreTia.ViewModel.SettingsPage;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -430,7 +413,7 @@ namespace ZalreTia.Communication.SyncServices
                 // the summary.
                 string lemLabel = await GetLemLabelForSummaryItem(lemModel.Id);
 
-                BreakedEntityResult result = await _dataInconsistencyCheckerService.IsLemHarmed(lemModel.Id);
+                HarmedResult result = await _dataInconsistencyCheckerService.IsLemHarmed(lemModel.Id);
                 if (result.IsHarmed)
                 {
                     _syncOperationInfoService.AddItem(new OperationStepInfo
@@ -883,7 +866,7 @@ namespace ZalreTia.Communication.SyncServices
                     ItemNumber = ++counter
                 });
 
-                BreakedEntityResult result = await _dataInconsistencyCheckerService.IsMovementHarmed(movement.Id);
+                HarmedResult result = await _dataInconsistencyCheckerService.IsMovementHarmed(movement.Id);
                 if (result.IsHarmed)
                 {
                     _syncOperationInfoService.AddItem(new OperationStepInfo
@@ -1058,7 +1041,7 @@ namespace ZalreTia.Communication.SyncServices
                     ItemNumber = ++counter
                 });
 
-                BreakedEntityResult result = await _dataInconsistencyCheckerService.IsInspectionHarmed(inspection.Id);
+                HarmedResult result = await _dataInconsistencyCheckerService.IsInspectionHarmed(inspection.Id);
                 if (result.IsHarmed)
                 {
                     _syncOperationInfoService.AddItem(new OperationStepInfo
@@ -1153,7 +1136,7 @@ namespace ZalreTia.Communication.SyncServices
 
                 // A request that fails local validation is marked invalid in storage, so it is not
                 // offered again until it is edited.
-                List<ValidationResult> validationResults = _requestService.Validate(requestToUpload);
+                List<RequestError> validationResults = _requestService.Validate(requestToUpload);
                 if (validationResults.Count > 0)
                 {
                     _syncOperationInfoService.AddItem(new OperationStepInfo
@@ -1166,7 +1149,7 @@ namespace ZalreTia.Communication.SyncServices
                     continue;
                 }
 
-                BreakedEntityResult result = await _dataInconsistencyCheckerService.IsRequestHarmed(requestToUpload.Id);
+                HarmedResult result = await _dataInconsistencyCheckerService.IsRequestHarmed(requestToUpload.Id);
                 if (result.IsHarmed)
                 {
                     _syncOperationInfoService.AddItem(new OperationStepInfo

@@ -71,7 +71,7 @@ public class UserSyncService : CancelableProcessBaseSyncService, IUserSyncServic
         var result = await _syncWebClient.Get<CommunicationDto<UserModel>>(_consts.ApiEndpoints.UsersEndpoint);
         // When the backend demands a factory reset, the reset replaces every local update and user
         // data is not applied.
-        if (result.MobileAppFactoryResetReason != MobileAppFactoryResetReason.None)
+        if (result.MobileAppFactoryResetReason != MobileAppFactoryResetReason.NotSet)
         {
             await _appService.Reset(result.MobileAppFactoryResetReason);
         }
@@ -149,7 +149,7 @@ public class UserSyncService : CancelableProcessBaseSyncService, IUserSyncServic
         _syncWebClient.CancellationTokenSource = _cancellationTokenSource;
 
         var result = await _syncWebClient.Get<CommunicationDto<List<JobsiteModel>>>(_consts.ApiEndpoints.AssignedJobsites);
-        if (result.MobileAppFactoryResetReason != MobileAppFactoryResetReason.None)
+        if (result.MobileAppFactoryResetReason != MobileAppFactoryResetReason.NotSet)
         {
             await _appService.Reset(result.MobileAppFactoryResetReason);
         }

@@ -12,7 +12,7 @@ namespace ZalreTia.Interfaces.Data
 		/// T needs a parameterless constructor because the rows are mapped by creating a new
 		/// instance for each row.
 		/// </summary>
-		Task<List<T>> Query<T>(object[] parameters) where T : new();
+		Task<List<T>> Query<T>(params object[] parameters) where T : new();
 
 		Task<List<WorkerListItemDto>> GetWorkerOutsideTeamQuery(string teamId, string pattern);
 

@@ -12,7 +12,7 @@ public interface ILoggerManager
     /// Caller member and file names are filled in automatically to mark where each entry came from.
     /// </summary>
     void Start([CallerMemberName] string methodName = "", [CallerFilePath] string className = "");
-    void End(string id, [CallerMemberName] string methodName = "", [CallerFilePath] string className = "");
+    void End(string id = "", [CallerMemberName] string methodName = "", [CallerFilePath] string className = "");
     void Info(string message = "", [CallerMemberName] string methodName = "", [CallerFilePath] string className = "");
     void InvestigationTempInfo(string message = "", [CallerMemberName] string methodName = "", [CallerFilePath] string className = "");
     void Warning(string message, [CallerMemberName] string methodName = "", [CallerFilePath] string className = "");

@@ -5,7 +5,6 @@ using ZalreTia.CommonNoninjectables.Models;
 using ZalreTia.Interfaces.Data;
 using ZalreTia.Interfaces.DataServices;
 using ZalreTia.Interfaces.Managers;
-using ZalreTia.Resources.strings;
 using SQLite;
 
 namespace ZalreTia.Services.DataServices

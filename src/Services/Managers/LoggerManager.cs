@@ -49,7 +49,7 @@ public class LoggerManager : ILoggerManager
     /// The id is an opaque tag appended after the caller name, so separate exits can be told apart
     /// in the log.
     /// </summary>
-    public void End(string id, [CallerMemberName] string methodName = "", [CallerFilePath] string className = "")
+    public void End(string id = "", [CallerMemberName] string methodName = "", [CallerFilePath] string className = "")
     {
         try
         {

@@ -3,7 +3,6 @@ namespace ZalreTia.Services.Managers;
 using System.Threading.Tasks;
 using ZalreTia.CommonNoninjectables.Extensions;
 using ZalreTia.CommonNoninjectables.Models;
-using ZalreTia.Data.Attributes;
 using ZalreTia.Interfaces.Consts;
 using ZalreTia.Interfaces.Data;
 using ZalreTia.Interfaces.Helpers;

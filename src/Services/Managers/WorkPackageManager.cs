@@ -1,7 +1,6 @@
 using System.Transactions;
 using ZalreTia.CommonNoninjectables.DTOs;
 using ZalreTia.CommonNoninjectables.Enums;
-using ZalreTia.CommonNoninjectables.ExceptionService;
 using ZalreTia.CommonNoninjectables.Extensions;
 using ZalreTia.CommonNoninjectables.Models;
 using ZalreTia.Interfaces;

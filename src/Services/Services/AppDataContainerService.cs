@@ -224,40 +224,40 @@ public class AppDataContainerService : IAppDataContainerService
         // The jobsite is read before the lists, so everything below belongs to the jobsite current
         // at this point.
         JobsiteModel jobsite = await this._jobsiteManager.GetCurrentJobsite();
-        // forceRemoteCall: true asks for fresh server data; calls without it, such as the status
-        // logic list, take whatever the data service supplies by default.
-        List<ScaffoldModel> scaffoldModels = await this._scaffoldDataService.GetScaffoldList(forceRemoteCall: true);
+        // notDeleted: true leaves soft-deleted rows out of the lists; calls without it, such as the
+        // status logic list, take whatever the data service supplies by default.
+        List<ScaffoldModel> scaffoldModels = await this._scaffoldDataService.GetScaffoldList(notDeleted: true);
         List<ScaffoldStatusModel> scaffoldStatusModels =
-            await this._scaffoldDataService.GetScaffoldStatusList(forceRemoteCall: true);
+            await this._scaffoldDataService.GetScaffoldStatusList(notDeleted: true);
         List<ScaffoldStatusLogicModel> scaffoldStatusLogicModels =
             await this._scaffoldDataService.GetScaffoldStatusLogicList();
         List<RequisitionModel> requisitionModels =
-            await this._jobsiteManager.GetRequisitionList(forceRemoteCall: true);
-        List<EstimationModel> estimationModels = await this._jobsiteManager.GetEstimationList(forceRemoteCall: true);
+            await this._jobsiteManager.GetRequisitionList(notDeleted: true);
+        List<EstimationModel> estimationModels = await this._jobsiteManager.GetEstimationList(notDeleted: true);
         List<RequisitionByJobsiteModel> requisitionByJobsiteModels =
-            await this._jobsiteManager.GetRequisitionByJobsiteList(forceRemoteCall: true);
-        List<WorkTypeModel> workTypeModels = await this._workPackageManager.GetWorkTypeList(forceRemoteCall: true);
-        List<AreaModel> areaModels = await this._jobsiteManager.GetAreaList(forceRemoteCall: true);
-        List<ProjectModel> projectModels = await this._jobsiteManager.GetProjectList(forceRemoteCall: true);
-        List<CostCode1Model> costCode1Models = await this._jobsiteManager.GetCostCodes1(forceRemoteCall: true);
+            await this._jobsiteManager.GetRequisitionByJobsiteList(notDeleted: true);
+        List<WorkTypeModel> workTypeModels = await this._workPackageManager.GetWorkTypeList(notDeleted: true);
+        List<AreaModel> areaModels = await this._jobsiteManager.GetAreaList(notDeleted: true);
+        List<ProjectModel> projectModels = await this._jobsiteManager.GetProjectList(notDeleted: true);
+        List<CostCode1Model> costCode1Models = await this._jobsiteManager.GetCostCodes1(notDeleted: true);
         // Inactive cost codes are kept apart from the active ones, so GetCostCode1 and its
         // siblings never find an inactive code.
         List<CostCode1Model> inactiveCostCode1Models = await this._jobsiteManager.GetInactiveCostCodes1();
-        List<CostCode2Model> costCode2Models = await this._jobsiteManager.GetCostCodes2(forceRemoteCall: true);
+        List<CostCode2Model> costCode2Models = await this._jobsiteManager.GetCostCodes2(notDeleted: true);
         List<CostCode2Model> inactiveCostCode2Models = await this._jobsiteManager.GetInactiveCostCodes2();
-        List<CostCode3Model> costCode3Models = await this._jobsiteManager.GetCostCodes3(forceRemoteCall: true);
+        List<CostCode3Model> costCode3Models = await this._jobsiteManager.GetCostCodes3(notDeleted: true);
         List<CostCode3Model> inactiveCostCode3Models = await this._jobsiteManager.GetInactiveCostCodes3();
-        List<YardModel> yardModels = await this._jobsiteManager.GetYardList(forceRemoteCall: true);
-        List<SupplierModel> supplierModels = await this._jobsiteManager.GetSupplierList(forceRemoteCall: true);
+        List<YardModel> yardModels = await this._jobsiteManager.GetYardList(notDeleted: true);
+        List<SupplierModel> supplierModels = await this._jobsiteManager.GetSupplierList(notDeleted: true);
         List<DefaultMovementTypeModel> defaultMovementTypeModels =
             await this._jobsiteManager.GetDefaultMovementTypeList();
-        List<TeamModel> teamModels = await this._personManager.GetTeamList(forceRemoteCall: true);
-        List<ArticleModel> articleModels = await this._jobsiteManager.ArticleList(forceRemoteCall: true);
+        List<TeamModel> teamModels = await this._personManager.GetTeamList(notDeleted: true);
+        List<ArticleModel> articleModels = await this._jobsiteManager.ArticleList(notDeleted: true);
         List<JobsiteUtilizedArticleModel> jobsiteUtilizedArticleModels =
-            await this._jobsiteManager.GetJobsiteUtilizedArticleList(forceRemoteCall: true);
-        List<PersonModel> personModels = await this._personManager.GetPersonList(forceRemoteCall: true);
+            await this._jobsiteManager.GetJobsiteUtilizedArticleList(notDeleted: true);
+        List<PersonModel> personModels = await this._personManager.GetPersonList(notDeleted: true);
 
-        List<DisciplineModel> disciplineModels = await this._jobsiteManager.GetDisciplineList(forceRemoteCall: true);
+        List<DisciplineModel> disciplineModels = await this._jobsiteManager.GetDisciplineList(notDeleted: true);
         List<DisciplineModel> inactiveDisciplineModels = await this._jobsiteManager.GetInactiveDisciplineList();
 
         List<PieceworkAccessoryModel> pieceworkAccessoryModels =
@@ -292,34 +292,34 @@ public class AppDataContainerService : IAppDataContainerService
 
         //Scaffold management
         List<ModBuildDismantleRatioModel> buildDismantleRatioModels =
-            await this._jobsiteManager.GetBuildDismantleRatioList(forceRemoteCall: true);
+            await this._jobsiteManager.GetBuildDismantleRatioList(notDeleted: true);
         List<ModTypeOfScaffoldModel> typeOfScaffoldModels =
-            await this._jobsiteManager.GetTypeOfScaffoldList(forceRemoteCall: true);
+            await this._jobsiteManager.GetTypeOfScaffoldList(notDeleted: true);
         List<ModTypeOfScaffoldAvailableLoadClassModel> typeOfScaffoldAvailableLoadClassModels =
-            await this._jobsiteManager.GetTypeOfScaffoldAvailableLoadClassList(forceRemoteCall: true);
+            await this._jobsiteManager.GetTypeOfScaffoldAvailableLoadClassList(notDeleted: true);
         DefaultsModel defaultsModel = await this._defaultsDataService.GetDefaultsModel();
 
-        List<EquipmentModel> equipmentModelList = await this._jobsiteManager.GetEquipmentList(forceRemoteCall: true);
+        List<EquipmentModel> equipmentModelList = await this._jobsiteManager.GetEquipmentList(notDeleted: true);
         List<ScaffoldEquipmentModel> scaffoldEquipmentModelList =
-            await this._jobsiteManager.GetScaffoldEquipmentList(forceRemoteCall: true);
+            await this._jobsiteManager.GetScaffoldEquipmentList(notDeleted: true);
         List<RequestEquipmentModel> requestEquipmentModelList =
             await this._requestDataService.GetAllRequestEquipmentModelList();
 
         //Additional conditions
         List<JobsiteAdditionalConditionModel> jobsiteAdditionalConditionModelList =
-            await this._jobsiteManager.GetJobsiteAdditionalConditionList(forceRemoteCall: true);
+            await this._jobsiteManager.GetJobsiteAdditionalConditionList(notDeleted: true);
         List<ScaffoldAdditionalConditionModel> scaffoldAdditionalConditionModelList =
-            await this._jobsiteManager.GetScaffoldAdditionalConditionModelList(forceRemoteCall: true);
+            await this._jobsiteManager.GetScaffoldAdditionalConditionModelList(notDeleted: true);
         List<RequestJobsiteAdditionalConditionModel> requestJobsiteAdditionalConditionModelList =
-            await this._requestDataService.GetRequestJobsiteAdditionalConditionModelList(forceRemoteCall: true);
+            await this._requestDataService.GetRequestJobsiteAdditionalConditionModelList(notDeleted: true);
 
         //Scaffold state
         List<ScaffoldStateModel> scaffoldStateModelList =
-            await this._scaffoldDataService.GetScaffoldStateModelList(forceRemoteCall: true);
+            await this._scaffoldDataService.GetScaffoldStateModelList(notDeleted: true);
 
         //Scaffold Timeline
         List<ScaffoldTimelineModel> scaffoldTimelineModels =
-            await this._scaffoldDataService.GetScaffoldTimelineModelList(forceRemoteCall: true);
+            await this._scaffoldDataService.GetScaffoldTimelineModelList(notDeleted: true);
         
         // The container's FillAsync is not awaited here, so this method can finish and log its end
         // before that fill is done; IsDataFilled may still be false right after it returns.
@@ -371,7 +371,7 @@ public class AppDataContainerService : IAppDataContainerService
             jobsiteAdditionalConditionModels: jobsiteAdditionalConditionModelList,
             requestJobsiteAdditionalConditionModels: requestJobsiteAdditionalConditionModelList,
             scaffoldAdditionalConditionModels: scaffoldAdditionalConditionModelList,
-            scaffoldStateModelList: scaffoldStateModelList,
+            scaffoldStateModels: scaffoldStateModelList,
             scaffoldTimelineModels: scaffoldTimelineModels);
             
         this._loggerManager.End("1896147");

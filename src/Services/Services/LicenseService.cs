@@ -7,6 +7,7 @@ using System.Reflection;
 using Newtonsoft.Json;
 using ZalreTia.CommonNoninjectables.Classes;
 using ZalreTia.CommonNoninjectables.Enums;
+using Platform = ZalreTia.CommonNoninjectables.Enums.Platform;
 using ZalreTia.Interfaces.Consts;
 using ZalreTia.Interfaces.Helpers;
 using ZalreTia.Interfaces.Services;
@@ -57,7 +58,7 @@ public class LicenseService : ILicenseService
     {
         _packageLicenses = new List<PackageLicense>();
         // Any platform other than Android gets the iOS resource names.
-        string[] resources = _deviceHelper.Platform == DevicePlatforms.Android
+        string[] resources = _deviceHelper.Platform == Platform.Android
             ? _constService.LicenseResource.AndroidSpecificNames
             : _constService.LicenseResource.iOSSpecificNames;
         foreach (string path in resources)

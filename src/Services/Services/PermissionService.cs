@@ -1,13 +1,17 @@
 using System;
 using System.Threading.Tasks;
+#if ANDROID
 using Android.App;
+#endif
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Devices;
 using ZalreTia.Interfaces.Helpers;
 using ZalreTia.Interfaces.Managers;
 using ZalreTia.Interfaces.Services;
+#if ANDROID
 using AndroidX.Core.App;
 using AndroidX.Core.Content;
+#endif
 
 namespace ZalreTia.Services.Services;
 
@@ -171,6 +175,7 @@ public class PermissionService : IPermissionService
         return await RequestPermissionAsync();
     }
 
+#if ANDROID
     private async Task<PermissionStatus> RequestPermissionAsync()
     {
         // The Android permission calls need an activity; without one this throws instead of
@@ -224,6 +229,10 @@ public class PermissionService : IPermissionService
         ActivityCompat.RequestPermissions(activity, [Android.Manifest.Permission.ReadExternalStorage, Android.Manifest.Permission.WriteExternalStorage], 1);
         return _permissionHelper.PermissionRequestTcs.Task;
     }
+#else
+    // No Android permission model here: storage is reachable without asking, as on Android above 11.
+    private Task<PermissionStatus> RequestPermissionAsync() => Task.FromResult(PermissionStatus.Granted);
+#endif
 
     #endregion
 }

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using ZalreTia.CommonNoninjectables.Classes.SyncAdapter;
 using ZalreTia.CommonNoninjectables.Enums;
 using ZalreTia.CommonNoninjectables.Models;
 using ZalreTia.Interfaces.Consts;
