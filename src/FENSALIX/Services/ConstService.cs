@@ -362,9 +362,10 @@ public class ConstService : IConstService
     {
         /// <summary>
         /// The "{}" is a placeholder for the jobsite subdomain, for example a value returned by
-        /// GetSimulatorIds, and has to be replaced before use.
+        /// GetSimulatorIds, and has to be replaced before use. The setting
+        /// ZALRETIA_SERVER_URL_TEMPLATE, where given, points registration at another server.
         /// </summary>
-        public string AZURE_URL => "https://jobsite-{}.example/api/";
+        public string AZURE_URL => Environment.GetEnvironmentVariable("ZALRETIA_SERVER_URL_TEMPLATE") ?? "https://jobsite-{}.example/api/";
 
         /// <summary>
         /// Fixed addresses on a private network, reachable only from inside that network.
