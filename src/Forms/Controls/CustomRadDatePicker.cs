@@ -102,7 +102,7 @@ namespace ZalreTia.Forms.Controls
             }
 
             // Valid gives gray on Android and a lighter gray elsewhere; invalid gives red.
-            BorderColor = value ? _deviceHelper.Platform == DevicePlatform.Android ? MauiConsts.Colors.Gray.Color : MauiConsts.Colors.SuperLightGray.Color : MauiConsts.Colors.Red.Color;
+            BorderColor = value ? _deviceHelper.Platform == ZalreTia.CommonNoninjectables.Enums.Platform.Android ? MauiConsts.Colors.Gray.Color : MauiConsts.Colors.SuperLightGray.Color : MauiConsts.Colors.Red.Color;
         }
 
         protected override void OnPropertyChanged(string propertyName = null)

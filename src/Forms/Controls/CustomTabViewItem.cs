@@ -12,7 +12,7 @@ namespace ZalreTia.Forms.Controls
         {
             // Takes the gray color from app resources; if the key is missing, DarkGray is used
             // instead.
-            Application.Current.Resources.TryGetValue(MauiConsts.Colors.Gray.Key, out var font);
+            Application.Current.Resources.TryGetValue("gray", out var font);
             ImageSource = new FontImageSource
                 {
                     FontFamily = FontAwesomeLabel._fontAwesomePro6Light,

@@ -4,7 +4,6 @@ using Microsoft.Maui.Controls;
 using System.Collections;
 using System.Windows.Input;
 using System.Linq;
-using ZalreTia.Forms.Helpers;
 using ZalreTia.CommonNoninjectables.Classes;
 using System.IO;
 using ZalreTia.Interfaces.Helpers;

@@ -94,9 +94,9 @@ namespace ZalreTia.Forms.Controls
             Children.Add(toolBox);
 
 
-            SetRow(undoRedoMenu, 0);
-            SetRow(content, 1);
-            SetRow(toolBox, 2);
+            SetRow((BindableObject)undoRedoMenu, 0);
+            SetRow((BindableObject)content, 1);
+            SetRow((BindableObject)toolBox, 2);
         }
 
         public SKImage Image
