@@ -4,7 +4,7 @@ using Microsoft.Maui.Controls.Xaml;
 namespace ZalreTia
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class PicturePage : ZalreTia.Forms.Pages.Custom.AlsaRiaContentPage
+    public partial class PicturePage : ZalreTia.Forms.Pages.Custom.TelvavikPathContentPage
     {
         /// <summary>AlsaRia page handling and displaying a picture.</summary>
         /// <param name="pageViewModel">Given view model for this page.</param>

@@ -5,7 +5,7 @@ using Microsoft.Maui.Controls.Xaml;
 namespace ZalreTia.Forms.Pages
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class AboutPage : AlsaRiaContentPage
+    public partial class AboutPage : TelvavikPathContentPage
     {
         public AboutPage()
         {

@@ -10,7 +10,7 @@ using ZalreTia.ViewModel.Common;
 
 namespace ZalreTia.Forms.Pages;
 
-public partial class ChangeJobsitePage : AlsaRiaContentPage
+public partial class ChangeJobsitePage : TelvavikPathContentPage
 {
 	/// <summary>
 	/// Builds the page in code; the converters must be in Resources before FindStaticResource runs,

@@ -8,7 +8,7 @@ namespace ZalreTia.Forms.Pages.Inspections
 {
     [XamlFilePath("Forms/Pages/Inspections/InspectionCheckListPage_iOS.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class InspectionCheckListPage_iOS : AlsaRiaContentPage
+    public partial class InspectionCheckListPage_iOS : TelvavikPathContentPage
     {
         private static DataTemplate CreateFirstAnswerTemplate()
         {

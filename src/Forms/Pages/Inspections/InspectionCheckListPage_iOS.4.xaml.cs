@@ -7,7 +7,7 @@ using Microsoft.Maui.Graphics;
 using ZalreTia.Forms.Controls;
 using ZalreTia.Forms.Pages.Custom;
 
-public partial class InspectionCheckListPage_iOS : AlsaRiaContentPage
+public partial class InspectionCheckListPage_iOS : TelvavikPathContentPage
 {
 	/// <summary>
 	/// Builds one criterion's view for the carousel item template; called once per item, so every

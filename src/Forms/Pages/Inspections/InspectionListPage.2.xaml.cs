@@ -5,7 +5,7 @@ using ZalreTia.ViewModel.Common;
 
 namespace ZalreTia.Forms.Pages.Inspections;
 
-public partial class InspectionListPage : AlsaRiaContentPage
+public partial class InspectionListPage : TelvavikPathContentPage
 {
     public InspectionListPage()
     {

@@ -8,7 +8,7 @@ using ZalreTia.Forms.Pages.Custom;
 namespace ZalreTia.Forms.Pages.LEM
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class LemListPage : AlsaRiaContentPage
+    public partial class LemListPage : TelvavikPathContentPage
     {
         private DataTemplate CreateDateCellTemplate()
         {

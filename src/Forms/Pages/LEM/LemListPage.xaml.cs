@@ -11,7 +11,7 @@ using ZalreTia.ViewModel.Common;
 
 namespace ZalreTia.Forms.Pages.LEM
 {
-    public partial class LemListPage : AlsaRiaContentPage
+    public partial class LemListPage : TelvavikPathContentPage
     {
         /// <summary>
         /// Builds the page in code; MemberNotNull holds only because lemsList is always assigned

@@ -3,7 +3,7 @@ using ZalreTia.ViewModel.Common;
 
 namespace ZalreTia.Forms.Pages.LEM;
 
-public partial class SignatureReadOnlyPage : PeriPathContentPage
+public partial class SignatureReadOnlyPage : TelvavikPathContentPage
 {
 	/// <summary>
 	/// Shows a saved signature image only; the XAML sizes it from the page dimensions.

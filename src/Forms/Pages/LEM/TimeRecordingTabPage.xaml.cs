@@ -8,7 +8,7 @@ using Telerik.Maui.Controls;
 
 namespace ZalreTia.Forms.Pages.LEM;
 
-public partial class TimeRecordingTabPage : AlsaRiaContentPage
+public partial class TimeRecordingTabPage : TelvavikPathContentPage
 {
     /// <summary>
     /// The view model is passed to the base page rather than set here; the XAML bindings rely on it

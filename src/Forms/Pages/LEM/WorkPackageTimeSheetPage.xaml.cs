@@ -10,7 +10,7 @@ using global::Microsoft.Maui.Controls.Internals;
 using global::Microsoft.Maui.Graphics;
 using global::Microsoft.Maui.Layouts;
 
-public partial class WorkPackageTimeSheetPage : AlsaRiaContentPage
+public partial class WorkPackageTimeSheetPage : TelvavikPathContentPage
 {
     /// <summary>
     /// Builds the page in code; List is assigned first so it exists for MemberNotNull and can be

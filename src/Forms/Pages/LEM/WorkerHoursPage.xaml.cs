@@ -5,7 +5,7 @@ using ViewModel.LEM;
 using ZalreTia.Forms.Pages.Custom;
 
 [XamlCompilation(XamlCompilationOptions.Compile)]
-public partial class WorkerHoursPage : AlsaRiaContentPage
+public partial class WorkerHoursPage : TelvavikPathContentPage
 {
     /// <summary>
     /// The view model is handed to the base page, which owns it; this page binds against it.

@@ -9,7 +9,7 @@ using Telerik.Maui.Controls;
 
 namespace ZalreTia.Forms.Pages.Movement;
 [XamlCompilation(XamlCompilationOptions.Compile)]
-public partial class ArticleListPage : AlsaRiaContentPage
+public partial class ArticleListPage : TelvavikPathContentPage
 {
     /// <summary>
     /// Builds the row template in code: column 0 holds number, weight and label, column 1 the

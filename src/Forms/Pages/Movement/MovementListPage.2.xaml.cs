@@ -7,6 +7,6 @@ namespace ZalreTia.Forms.Pages.Movement
     /// This class represents a form to show a list of Movements.
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class MovementListPage : AlsaRiaContentPage
+    public partial class MovementListPage : TelvavikPathContentPage
     { }
 }

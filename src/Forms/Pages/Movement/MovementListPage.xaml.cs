@@ -5,7 +5,7 @@ using ZalreTia.ViewModel.Movement.MovementListPage;
 
 namespace ZalreTia.Forms.Pages.Movement;
 
-public partial class MovementListPage : ZalreTia.Forms.Pages.Custom.AlsaRiaContentPage
+public partial class MovementListPage : ZalreTia.Forms.Pages.Custom.TelvavikPathContentPage
 {
     public MovementListPage()
     {

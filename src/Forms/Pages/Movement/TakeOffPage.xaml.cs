@@ -3,7 +3,7 @@ using ZalreTia.ViewModel.Movement.TakeOffPage;
 
 namespace ZalreTia.Forms.Pages.Movement
 {
-    public partial class TakeOffPage : AlsaRiaContentPage
+    public partial class TakeOffPage : TelvavikPathContentPage
     {
         #region Constructors
 

@@ -5,7 +5,7 @@ using ZalreTia.ViewModel.Pages.Requests;
 
 namespace ZalreTia.Forms.Pages.Requests
 {
-    public partial class RequestListPage : Custom.AlsaRiaContentPage
+    public partial class RequestListPage : Custom.TelvavikPathContentPage
     {
     }
 }

@@ -6,7 +6,7 @@ using ZalreTia.ViewModel.Common;
 
 namespace ZalreTia.Forms.Pages.Synchronization;
 
-public partial class SynchronizationPage : ZalreTia.Forms.Pages.Custom.AlsaRiaContentPage, ZalreTia.Interfaces.IPageReset
+public partial class SynchronizationPage : ZalreTia.Forms.Pages.Custom.TelvavikPathContentPage, ZalreTia.Interfaces.IPageReset
 {
 	#region methods
 	/// <summary>
