@@ -2,6 +2,7 @@ using CommonServiceLocator;
 using ZalreTia.Interfaces.Helpers;
 using ZalreTia.Interfaces.Services;
 using System.Linq;
+using Platform = ZalreTia.CommonNoninjectables.Enums.Platform;
 
 namespace ZalreTia.Forms.Controls
 {
@@ -102,7 +103,7 @@ namespace ZalreTia.Forms.Controls
             }
 
             // Valid gives gray on Android and a lighter gray elsewhere; invalid gives red.
-            BorderColor = value ? _deviceHelper.Platform == DevicePlatform.Android ? MauiConsts.Colors.Gray.Color : MauiConsts.Colors.SuperLightGray.Color : MauiConsts.Colors.Red.Color;
+            BorderColor = value ? _deviceHelper.Platform == Platform.Android ? MauiConsts.Colors.Gray.Color : MauiConsts.Colors.SuperLightGray.Color : MauiConsts.Colors.Red.Color;
         }
 
         protected override void OnPropertyChanged(string propertyName = null)

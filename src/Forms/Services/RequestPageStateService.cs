@@ -9,6 +9,7 @@ namespace ZalreTia.Forms.Services
 	using ZalreTia.Forms.Controls.RequestFormControls.BusinessControls;
 	using ZalreTia.Interfaces.Helpers;
 	using ZalreTia.Interfaces.Services.Request;
+	using ZalreTia.ViewModel.Requests.RequestPage;
 
 	/// <summary>
 	/// Mirrors the live request form controls as DTOs and fills the request being saved when the

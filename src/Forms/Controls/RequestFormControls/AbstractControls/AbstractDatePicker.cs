@@ -15,7 +15,6 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using CommonServiceLocator;
 using Microsoft.Maui.Controls;
-using ZalreTia.Forms.Resources.Styles;
 
 namespace ZalreTia.Forms.Controls.RequestFormControls.AbstractControls
 {
@@ -185,7 +184,7 @@ namespace ZalreTia.Forms.Controls.RequestFormControls.AbstractControls
             Label.SetValue(dto.Label);
         }
 
-        string IRequestControl.AutomationId { set { AutomationId = value; } }
+        string IRequestControl.AutomationId { get { return AutomationId; } set { AutomationId = value; } }
 
         public void SetValue(DateTime? value)
         {

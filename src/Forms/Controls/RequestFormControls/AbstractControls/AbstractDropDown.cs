@@ -19,7 +19,6 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using System.Windows.Input;
 using Telerik.Maui.Controls;
-using ZalreTia.Forms.Resources.Styles;
 
 namespace ZalreTia.Forms.Controls.RequestFormControls.AbstractControls
 {
@@ -160,7 +159,7 @@ namespace ZalreTia.Forms.Controls.RequestFormControls.AbstractControls
             IsEnabled = dto.IsEnabled;
         }
 
-        string IRequestControl.AutomationId { set { AutomationId = value; } }
+        string IRequestControl.AutomationId { get { return AutomationId; } set { AutomationId = value; } }
 
         public ValidationResult Validate()
         {

@@ -1,7 +1,6 @@
 using ZalreTia.CommonNoninjectables.Classes;
 using ZalreTia.CommonNoninjectables.DTOs;
 using ZalreTia.CommonNoninjectables.Enums;
-using ZalreTia.ExtensionMethods;
 using ZalreTia.Forms.Interfaces;
 using ZalreTia.Interfaces.Data;
 using ZalreTia.Interfaces.Request.Controls;
@@ -12,7 +11,6 @@ using System.Collections.Generic;
 using CommonServiceLocator;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
-using ZalreTia.Forms.Resources.Styles;
 
 namespace ZalreTia.Forms.Controls.RequestFormControls.AbstractControls
 {
@@ -103,7 +101,7 @@ namespace ZalreTia.Forms.Controls.RequestFormControls.AbstractControls
             IsEnabled = dto.IsEnabled;
         }
 
-        string IRequestControl.AutomationId { set { AutomationId = value; } }
+        string IRequestControl.AutomationId { get { return AutomationId; } set { AutomationId = value; } }
 
         protected void SetControlState(RequestField requestField)
         {

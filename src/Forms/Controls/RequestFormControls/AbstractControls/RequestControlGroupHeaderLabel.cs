@@ -6,7 +6,6 @@ using ZalreTia.Forms.Interfaces;
 using ZalreTia.Interfaces.Request.Controls;
 using ZalreTia.Interfaces.Services.Request;
 using System.Linq;
-using MauiConsts;
 
 namespace ZalreTia.Forms.Controls.RequestFormControls.AbstractControls
 {

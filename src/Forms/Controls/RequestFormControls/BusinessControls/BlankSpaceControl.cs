@@ -18,8 +18,8 @@ public class BlankSpaceControl : StackLayout, IRequestControl
     public bool IsMandatory { get; set; }
     public bool IsVisible { get; set; }
 
-    string IRequestControl.AutomationId { set => AutomationId = value; }
-    bool IRequestControl.IsEnabled { set => IsEnabled = value; }
+    string IRequestControl.AutomationId { get => AutomationId; set => AutomationId = value; }
+    bool IRequestControl.IsEnabled { get => IsEnabled; set => IsEnabled = value; }
 
     #endregion
 

@@ -5,7 +5,6 @@ using Microsoft.Maui.Controls;
 using ZalreTia.CommonNoninjectables.Classes;
 using ZalreTia.CommonNoninjectables.DTOs;
 using ZalreTia.CommonNoninjectables.Enums;
-using ZalreTia.Forms.Helpers.Resources;
 using ZalreTia.Forms.Interfaces;
 using ZalreTia.Interfaces;
 using ZalreTia.Interfaces.Data;
@@ -14,7 +13,6 @@ using ZalreTia.Interfaces.Request.Logic;
 using ZalreTia.Interfaces.Request.Validation;
 using ZalreTia.Interfaces.Services;
 using ZalreTia.Interfaces.Services.Request;
-using ZalreTia.Resources.Helpers.Resources;
 using ZalreTia.ViewModel.Interfaces;
 
 namespace ZalreTia.Forms.Controls.RequestFormControls.BusinessControls;

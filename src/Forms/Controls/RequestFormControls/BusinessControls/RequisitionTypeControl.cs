@@ -9,7 +9,6 @@ using ZalreTia.Interfaces.Helpers;
 using ZalreTia.Interfaces.Request.Controls;
 using ZalreTia.Interfaces.Request.Logic;
 using ZalreTia.Services;
-using ZalreTia.Utils.Converter;
 using ZalreTia.ViewModel;
 using ZalreTia.ViewModel.Interfaces;
 using System.Collections.Generic;

@@ -6,9 +6,7 @@ using ZalreTia.CommonNoninjectables.Models;
 using ZalreTia.Forms.Controls.RequestFormControls.AbstractControls;
 using ZalreTia.Interfaces.Request.Controls;
 using ZalreTia.Interfaces.Request.Logic;
-using ZalreTia.Interfaces.Request.Services;
 
-using ZalreTia.Utils.Converter;
 using ZalreTia.ViewModel.Interfaces;
 
 using System.Collections.Generic;

@@ -6,17 +6,14 @@ using ZalreTia.CommonNoninjectables.DTOs;
 using ZalreTia.CommonNoninjectables.Enums;
 using ZalreTia.CommonNoninjectables.Interfaces;
 using ZalreTia.Forms.Controls.RequestFormControls.AbstractControls;
-using ZalreTia.Helpers;
 using ZalreTia.Interfaces;
 using ZalreTia.Interfaces.Helpers;
 using ZalreTia.Interfaces.Request.Controls;
 using ZalreTia.Interfaces.Request.Logic;
 using ZalreTia.Interfaces.Services;
-using ZalreTia.Localization;
 using ZalreTia.ViewModel.BarcodeScan;
 using ZalreTia.ViewModel.Common;
 using ZalreTia.ViewModel.Interfaces;
-using ZalreTia.Views;
 using ZXing.Net.Maui;
 using System;
 using System.Collections.Generic;
@@ -43,7 +40,7 @@ namespace ZalreTia.Forms.Controls.RequestFormControls.BusinessControls
         /// Resolved when the field is initialised, which happens before the constructor body runs.
         /// </summary>
         private readonly ICommandFactory _commandFactory = ServiceLocator.Current.GetInstance<ICommandFactory>();
-        string IRequestControl.AutomationId { set => base.AutomationId = value; }
+        string IRequestControl.AutomationId { get => base.AutomationId; set => base.AutomationId = value; }
 
         /// <summary>
         /// Numeric keyboard, since scaffolds are picked by typing their label.

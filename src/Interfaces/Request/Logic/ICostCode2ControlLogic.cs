@@ -1,0 +1,8 @@
+namespace ZalreTia.Interfaces.Request.Logic;
+
+/// <summary>
+/// Logic behind the cost code2 picker of the request form.
+/// </summary>
+public interface ICostCode2ControlLogic : IAbstractDataPickerLogic
+{
+}

@@ -1,0 +1,8 @@
+namespace ZalreTia.Interfaces.Request.Logic;
+
+/// <summary>
+/// Logic behind the hoarding switch of the request form.
+/// </summary>
+public interface IHoardingControlLogic : IAbstractSwitchLogic
+{
+}

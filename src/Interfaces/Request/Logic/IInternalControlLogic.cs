@@ -1,0 +1,8 @@
+namespace ZalreTia.Interfaces.Request.Logic;
+
+/// <summary>
+/// Logic behind the internal switch of the request form.
+/// </summary>
+public interface IInternalControlLogic : IAbstractSwitchLogic
+{
+}

@@ -1,0 +1,101 @@
+using ZalreTia.CommonNoninjectables.DTOs;
+using ZalreTia.CommonNoninjectables.Models;
+using ZalreTia.Interfaces.Data;
+using ZalreTia.Interfaces.Request.Logic;
+using ZalreTia.Interfaces.Services.Request;
+using ZalreTia.Interfaces.Consts;
+using System.Linq;
+using ZalreTia.CommonNoninjectables.Enums;
+
+namespace ZalreTia.Services.Logic.Request
+{
+    /// <summary>
+    /// Sets the contact comment editor from the chosen scaffold's contact comment; it is never
+    /// hidden, only locked.
+    /// </summary>
+    public class ContactCommentControlLogic
+        : IContactCommentControlLogic
+    {
+        private readonly IRequestStateService _requestStateService;
+        private readonly IRequestLogicHelper _requestLogicHelper;
+        private readonly IAppDataContainer _data;
+        private readonly IConstService _consts;
+        private readonly IRequestService _requestService;
+        private readonly IRequestFormControllerService _requestFormControllerService;
+
+        public ContactCommentControlLogic(
+            IRequestStateService requestPageStateService,
+            IRequestLogicHelper requestLogicHelper,
+            IRequestService requestService,
+            IRequestFormControllerService requestFormControllerService,
+            IAppDataContainer data,
+            IConstService consts)
+        {
+            _requestStateService = requestPageStateService;
+            _requestLogicHelper = requestLogicHelper;
+            _requestService = requestService;
+            _requestFormControllerService = requestFormControllerService;
+            _data = data;
+            _consts = consts;
+        }
+
+        public MultilineEditorDto Update()
+        {
+            var updateResult = _requestLogicHelper.Update(_requestStateService.ContactCommentDto,
+                targetDto =>
+                {
+                    DataPickerItemDto requisitionType = _requestStateService.RequisitionTypeDto?.SelectedItem;
+                    DropDownItemDto scaffoldItemDto = _requestStateService.ScaffoldDto?.SelectedItem;
+
+                    if (requisitionType != null && requisitionType.Id == _consts.RequisitionType.Erect)
+                    {
+                        if (scaffoldItemDto != null)
+                        {
+                            // Single throws if the selected id matches no cached scaffold or more
+                            // than one.
+                            var scaffoldModel = _data.ScaffoldModels.Single(x => x.Id == scaffoldItemDto.Id);
+                            // For erect requests an existing contact comment is shown read-only;
+                            // without one the editor is blank and editable.
+                            if (!string.IsNullOrEmpty(scaffoldModel.ScaffoldContactComment))
+                            {
+                                targetDto.Text = scaffoldModel.ScaffoldContactComment;
+                                targetDto.IsEnabled = false;
+                            }
+                            else
+                            {
+                                targetDto.Text = string.Empty;
+                                targetDto.IsEnabled = true;
+                            }
+                        }
+                        else
+                        {
+                            targetDto.Text = string.Empty;
+                            targetDto.IsEnabled = true;
+                        }
+                    }
+                    else
+                    {
+                        // Any non-erect type copies the scaffold contact comment as is, null
+                        // included, and always locks the editor.
+                        if (scaffoldItemDto != null)
+                        {
+                            var scaffoldModel = _data.ScaffoldModels.Single(x => x.Id == scaffoldItemDto.Id);
+                            targetDto.Text = scaffoldModel.ScaffoldContactComment;
+                            targetDto.IsEnabled = false;
+                        }
+                        else
+                        {
+                            targetDto.Text = string.Empty;
+                            targetDto.IsEnabled = false;
+                        }
+                    }
+                    // Runs on every path, after the rules above, so it can only further disable
+                    // the editor.
+                    _requestService.DisableDueToBusinessLogic(targetDto, RequestFormDatabaseField.ContactCommentControl, _requestFormControllerService.RequestModel);
+                    return targetDto;
+                });
+
+            return updateResult;
+        }
+    }
+}
