@@ -364,6 +364,11 @@ namespace ZalreTia.Forms.Services
             _loggerManager.End();
         }
 
+        public async Task PushViewAsync<T>(bool animated = true)
+        {
+            await PushViewAsync(typeof(T), animated);
+        }
+
         /// <summary>
         /// Pushes modal async with simple mvvm binding to given viewModel
         /// </summary>

@@ -72,7 +72,7 @@ namespace ZalreTia.ViewModel.About
                 return new Microsoft.Maui.Controls.Command<string>((url) =>
                 {
                     _loggerManager.Start("LinkClickCommand", "/Users/builduser/JenkinsServerJobs/Builds/Maple_9.58.6/BuildProcess/Sources/ZalreTia/ViewModel/About/AboutPageViewModel.cs");
-                    npf.UserAction(() =>
+                    Operation.UserAction(() =>
                     {
                         _deviceHelper.OpenBrowser(new Uri(url));
                     }, "LinkClickCommand", "/Users/builduser/JenkinsServerJobs/Builds/Maple_9.58.6/BuildProcess/Sources/ZalreTia/ViewModel/About/AboutPageViewModel.cs");
@@ -88,11 +88,11 @@ namespace ZalreTia.ViewModel.About
             get
             {
                 // Created once and cached, unlike LinkClickCommand.
-                return _librariesClickCommand ?? (_librariesClickCommand = npa.CreateCommand(() =>
+                return _librariesClickCommand ?? (_librariesClickCommand = CommandFactory.CreateCommand(() =>
                 {
-                    npf.UserActionAsync(async () =>
+                    Operation.UserActionAsync(async () =>
                     {
-                        await npc.PushViewAsync(typeof(PackageLicensePageViewModel), true);
+                        await NavigationService.PushViewAsync(typeof(PackageLicensePageViewModel), true);
                     }, "LibrariesClickCommand", "/Users/builduser/JenkinsServerJobs/Builds/Maple_9.58.6/BuildProcess/Sources/ZalreTia/ViewModel/About/AboutPageViewModel.cs");
                 }));
             }
@@ -106,7 +106,7 @@ namespace ZalreTia.ViewModel.About
             TopMargin = new Microsoft.Maui.Thickness(0, ScreenSize / -1.4, 0, 0);
             // The translated text must contain a {0} placeholder for the version, otherwise
             // string.Format leaves the version out.
-            AppVersion = string.Format(npe.GetText("group:Mobile_Main;key:AboutPage_Version{0}"), _applicationVersion.GetVersion());
+            AppVersion = string.Format(TranslationService.GetText("group:Mobile_Main;key:AboutPage_Version{0}"), _applicationVersion.GetVersion());
             AppCodeName = _applicationVersion.GetCodeName();
             await base.OnLoading();
             _loggerManager.End("2929734", "OnLoading", "/Users/builduser/JenkinsServerJobs/Builds/Maple_9.58.6/BuildProcess/Sources/ZalreTia/ViewModel/About/AboutPageViewModel.cs");

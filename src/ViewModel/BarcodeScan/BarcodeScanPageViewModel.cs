@@ -62,9 +62,9 @@ namespace ZalreTia.ViewModel.BarcodeScan
             {
                 if (_barcodeDetectedCommand == null)
                 {
-                    _barcodeDetectedCommand = npa.CreateCommand<string>(value =>
+                    _barcodeDetectedCommand = CommandFactory.CreateCommand<string>(value =>
                     {
-                        npf.UserActionAsync(async () =>
+                        Operation.UserActionAsync(async () =>
                         {
                             // The detector can fire several times. Clearing IsScanning on the
                             // first hit makes later detections do nothing.
@@ -74,14 +74,14 @@ namespace ZalreTia.ViewModel.BarcodeScan
                                 IsScanning = false;
                                 // Both messages are sent before navigating back, so listeners
                                 // receive the value while this page is still on the stack.
-                                npb.SendMessage(this, MessagesTypes.BarcodeResult, value);
-                                npb.SendMessage(this, MessagesTypes.ListItemSelected, value);
+                                MessagingHelper.SendMessage(this, MessagesTypes.BarcodeResult, value);
+                                MessagingHelper.SendMessage(this, MessagesTypes.ListItemSelected, value);
 
                                 // Navigation must run on the UI thread; the detection callback may
                                 // arrive on another thread.
                                 await _threadManager.BeginInvokeOnMainThreadAsync(async () =>
                                 {
-                                    await npc.NavigateBackAsync();
+                                    await NavigationService.NavigateBackAsync();
                                 }, nameof(BarcodeDetectedCommand), "/Users/builduser/JenkinsServerJobs/Builds/Maple_9.58.6/BuildProcess/Sources/ZalreTia/ViewModel/BarcodeScan/BarcodeScanPageViewModel.cs");
                             }
                         }, nameof(BarcodeDetectedCommand), "/Users/builduser/JenkinsServerJobs/Builds/Maple_9.58.6/BuildProcess/Sources/ZalreTia/ViewModel/BarcodeScan/BarcodeScanPageViewModel.cs");
@@ -97,7 +97,7 @@ namespace ZalreTia.ViewModel.BarcodeScan
             _loggerManager.Start("OnBackButton", "/Users/builduser/JenkinsServerJobs/Builds/Maple_9.58.6/BuildProcess/Sources/ZalreTia/ViewModel/BarcodeScan/BarcodeScanPageViewModel.cs");
             // An empty ListItemSelected tells listeners that no code was scanned when the user
             // leaves by the back button.
-            npb.SendMessage(this, MessagesTypes.ListItemSelected, string.Empty);
+            MessagingHelper.SendMessage(this, MessagesTypes.ListItemSelected, string.Empty);
             await base.OnBackButton();
             _loggerManager.End("5399927", "OnBackButton", "/Users/builduser/JenkinsServerJobs/Builds/Maple_9.58.6/BuildProcess/Sources/ZalreTia/ViewModel/BarcodeScan/BarcodeScanPageViewModel.cs");
         }

@@ -42,7 +42,7 @@ namespace ZalreTia.ViewModel.Common
             // CancelChanges records the choice either way.
             if (IsDirty)
             {
-                if (await _popupHelper.ShowConfirmAsync(_translationService.GetText("group:Mobile_TimeRecording;key:FormPage_Message_Back_Confirmation"), _translationService.GetText("group:Mobile_TimeRecording;key:FormPage_Message_Back_GoBackAndLooseChanges"), _translationService.GetText("group:Mobile_TimeRecording;key:FormPage_Message_Back_OK"), _translationService.GetText("group:Mobile_TimeRecording;key:FormPage_Message_Back_Cancel")))
+                if (await PopupHelper.ShowConfirmAsync(TranslationService.GetText("group:Mobile_TimeRecording;key:FormPage_Message_Back_Confirmation"), TranslationService.GetText("group:Mobile_TimeRecording;key:FormPage_Message_Back_GoBackAndLooseChanges"), TranslationService.GetText("group:Mobile_TimeRecording;key:FormPage_Message_Back_OK"), TranslationService.GetText("group:Mobile_TimeRecording;key:FormPage_Message_Back_Cancel")))
                 {
                     CancelChanges = true;
                     await base.OnBackButton();

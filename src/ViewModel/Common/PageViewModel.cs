@@ -14,22 +14,22 @@ namespace ZalreTia.ViewModel.Common
     /// </summary>
     public class PageViewModel : ViewModelBase
     {
-        protected readonly ICommandFactory npa;
-        protected readonly IMessagingHelper npb;
-        protected readonly INavigationService npc;
-        protected readonly IPopupHelper npd;
-        protected readonly ITranslationService npe;
-        protected readonly IOperationHelper npf;
+        protected readonly ICommandFactory CommandFactory;
+        protected readonly IMessagingHelper MessagingHelper;
+        protected readonly INavigationService NavigationService;
+        protected readonly IPopupHelper PopupHelper;
+        protected readonly ITranslationService TranslationService;
+        protected readonly IOperationHelper Operation;
 
         public PageViewModel(INavigationService navigationService, ICommandFactory commandFactory, IPopupHelper popupHelper, IMessagingHelper messagingHelper, ILoggerManager loggerManager,
             ITranslationService translationService, IOperationHelper operation) : base(loggerManager)
         {
-            npe = translationService;
-            npc = navigationService;
-            npa = commandFactory;
-            npd = popupHelper;
-            npb = messagingHelper;
-            npf = operation;
+            TranslationService = translationService;
+            NavigationService = navigationService;
+            CommandFactory = commandFactory;
+            PopupHelper = popupHelper;
+            MessagingHelper = messagingHelper;
+            Operation = operation;
             PageMode = PageMode.None;
             CancelChanges = false;
         }
@@ -101,7 +101,7 @@ namespace ZalreTia.ViewModel.Common
             }
         }
 
-        public Dictionary<string, string> Texts => npe.Texts;
+        public Dictionary<string, string> Texts => TranslationService.Texts;
 
         public bool IsTablet => Microsoft.Maui.Devices.DeviceInfo.Idiom == Microsoft.Maui.Devices.DeviceIdiom.Tablet;
 
@@ -112,7 +112,7 @@ namespace ZalreTia.ViewModel.Common
         /// Returns true when the page may be edited. Non-local data is always read-only, whatever
         /// isNew says.
         /// </summary>
-        protected bool SetPageMode(bool isLocalOnly, bool isNew)
+        protected bool SetPageMode(bool isLocalOnly, bool isNew = false)
         {
             if (isLocalOnly)
             {
@@ -181,12 +181,12 @@ namespace ZalreTia.ViewModel.Common
         /// </summary>
         public virtual void OnAppearing()
         {
-            npc.AddToHistory(this.GetType().ToString());
+            NavigationService.AddToHistory(this.GetType().ToString());
         }
 
         public virtual async Task OnBackButton()
         {
-            await npc.NavigateBackAsync(true);
+            await NavigationService.NavigateBackAsync(true);
         }
 
         public virtual void OnDisappearing()
@@ -228,9 +228,9 @@ namespace ZalreTia.ViewModel.Common
         {
             _loggerManager.Start("ChangeCurrentLanguage", "/Users/builduser/JenkinsServerJobs/Builds/Maple_9.58.6/BuildProcess/Sources/ZalreTia/ViewModel/Common/PageViewModel.cs");
 
-            await npe.ChangeCurrentCulture(culture);
+            await TranslationService.ChangeCurrentCulture(culture);
 
-            var pageList = npc.GetPageViewModelStack();
+            var pageList = NavigationService.GetPageViewModelStack();
 
             foreach (var page in pageList)
             {

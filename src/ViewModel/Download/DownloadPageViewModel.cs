@@ -10,7 +10,6 @@ using ZalreTia.Interfaces.Managers;
 using ZalreTia.Interfaces.Communication.SyncServices;
 using ZalreTia.Interfaces.Consts;
 using ZalreTia.Interfaces.Services;
-using ZalreTia.CommonNoninjectables.CustomTypes;
 using ZalreTia.Interfaces.DataServices;
 using ZalreTia.ViewModel.Landing;
 using ZalreTia.Interfaces.Communication;
@@ -80,10 +79,10 @@ namespace ZalreTia.ViewModel.Download
 
 			// The download starts only on a StartDownload message from the landing page;
 			// StartDownload unsubscribes first so a repeated message cannot start a second run.
-			Subscribe<LandingDetailViewModel>(this, MessagesTypes.StartDownload, (LandingDetailViewModel sender) =>
+			MessagingHelper.Subscribe<LandingDetailViewModel>(this, MessagesTypes.StartDownload, (LandingDetailViewModel sender) =>
 			{
 				_loggerManager.Start();
-				ExecAsync(StartDownload);
+				Operation.ExecAsync(StartDownload);
 				_loggerManager.End();
 			}, null);
 
@@ -114,47 +113,47 @@ namespace ZalreTia.ViewModel.Download
 				switch (value)
 				{
 					case SyncState.CheckingInternetConnection:
-						SyncLabel = GetText("group:Mobile_Download;key:DownloadPage_CheckingInternetConnection");
+						SyncLabel = TranslationService.GetText("group:Mobile_Download;key:DownloadPage_CheckingInternetConnection");
 						IndicatorRunning = true;
 						CancelVisibility = true;
 						break;
 
 					case SyncState.UserAuthentication:
-						SyncLabel = GetText("group:Mobile_Main;key:DownloadPage_UserAuthentication");
+						SyncLabel = TranslationService.GetText("group:Mobile_Main;key:DownloadPage_UserAuthentication");
 						IndicatorRunning = true;
 						CancelVisibility = true;
 						break;
 
 					case SyncState.UserAuthenticationFailed:
-						SyncLabel = GetText("group:Mobile_Main;key:DownloadPage_UserAuthenticationFailed");
+						SyncLabel = TranslationService.GetText("group:Mobile_Main;key:DownloadPage_UserAuthenticationFailed");
 						IndicatorRunning = false;
 						CancelVisibility = false;
 						break;
 					case SyncState.CheckPrivacyPolicy:
-						SyncLabel = GetText("group:Mobile_Main;key:DownloadPage_CheckingPrivacyPolicy");
+						SyncLabel = TranslationService.GetText("group:Mobile_Main;key:DownloadPage_CheckingPrivacyPolicy");
 						IndicatorRunning = true;
 						CancelVisibility = true;
 						break;
 					case SyncState.PrivacyPolicyNotAccepted:
-						SyncLabel = GetText("group:Mobile_Main;key:DownloadPage_PrivacyPolicyNotAccepted");
+						SyncLabel = TranslationService.GetText("group:Mobile_Main;key:DownloadPage_PrivacyPolicyNotAccepted");
 						IndicatorRunning = false;
 						CancelVisibility = false;
 						break;
 
 					case SyncState.DownloadPending:
-						SyncLabel = GetText("group:Mobile_Download;key:DownloadPage_Downloading");
+						SyncLabel = TranslationService.GetText("group:Mobile_Download;key:DownloadPage_Downloading");
 						IndicatorRunning = true;
 						CancelVisibility = true;
 						break;
 
 					case SyncState.CancelPending:
-						SyncLabel = GetText("group:Mobile_Download;key:DownloadPage_Cancelling");
+						SyncLabel = TranslationService.GetText("group:Mobile_Download;key:DownloadPage_Cancelling");
 						IndicatorRunning = true;
 						CancelVisibility = false;
 						break;
 
 					case SyncState.Downloaded:
-						SyncLabel = GetText("group:Mobile_Download;key:DownloadPage_Completed");
+						SyncLabel = TranslationService.GetText("group:Mobile_Download;key:DownloadPage_Completed");
 						IndicatorRunning = false;
 						CancelVisibility = false;
 						// Only the completed state sets this id and no state clears it, so once
@@ -163,37 +162,37 @@ namespace ZalreTia.ViewModel.Download
 						break;
 
 					case SyncState.Cancelled:
-						SyncLabel = GetText("group:Mobile_Download;key:DownloadPage_Cancelled");
+						SyncLabel = TranslationService.GetText("group:Mobile_Download;key:DownloadPage_Cancelled");
 						IndicatorRunning = false;
 						CancelVisibility = false;
 						break;
 
 					case SyncState.Timeout:
-						SyncLabel = GetText("group:Mobile_Main;key:DownloadPage_Timeout");
+						SyncLabel = TranslationService.GetText("group:Mobile_Main;key:DownloadPage_Timeout");
 						IndicatorRunning = false;
 						CancelVisibility = false;
 						break;
 
 					case SyncState.NoNetwork:
-						SyncLabel = GetText("group:Mobile_Main;key:Message_NoNetwork");
+						SyncLabel = TranslationService.GetText("group:Mobile_Main;key:Message_NoNetwork");
 						IndicatorRunning = false;
 						CancelVisibility = false;
 						break;
 
 					case SyncState.UserIsNotRegistered:
-						SyncLabel = GetText("group:Mobile_Main;key:DownloadPage_UserIsNotRegistered");
+						SyncLabel = TranslationService.GetText("group:Mobile_Main;key:DownloadPage_UserIsNotRegistered");
 						IndicatorRunning = false;
 						CancelVisibility = false;
 						break;
 
 					case SyncState.Forbidden:
-						SyncLabel = GetText("group:Mobile_Main;key:DownloadPage_Forbidden");
+						SyncLabel = TranslationService.GetText("group:Mobile_Main;key:DownloadPage_Forbidden");
 						IndicatorRunning = false;
 						CancelVisibility = false;
 						break;
 
 					case SyncState.SyncError:
-						SyncLabel = GetText("group:Mobile_Download;key:DownloadPage_DownloadingFailed");
+						SyncLabel = TranslationService.GetText("group:Mobile_Download;key:DownloadPage_DownloadingFailed");
 						IndicatorRunning = false;
 						CancelVisibility = false;
 						break;
@@ -275,12 +274,12 @@ namespace ZalreTia.ViewModel.Download
 			get
 			{
 				// Created once on first access and then reused.
-				return _cancelSyncCommand ?? (_cancelSyncCommand = CreateCommand(() =>
+				return _cancelSyncCommand ?? (_cancelSyncCommand = CommandFactory.CreateCommand(() =>
 				{
 					_loggerManager.Start();
 					// Runs even while the page is busy, since a download in progress is exactly
 					// when cancelling is needed.
-					UserActionIgnoreIsBusy(() =>
+					Operation.UserActionIgnoreIsBusy(() =>
 					{
 						// The download service is cancelled both while downloading and during the
 						// network check, because its progress handler is attached before the check
@@ -325,13 +324,13 @@ namespace ZalreTia.ViewModel.Download
 			// cancel first.
 			if (DownloadState == SyncState.DownloadPending || DownloadState == SyncState.CheckingInternetConnection)
 			{
-				await ShowMessageAsync(GetText("group:Mobile_Download;key:DownloadPage_Message_SynchronizationTitle"), GetText("group:Mobile_Download;key:DownloadPage_Message_YouMustCancelBeforeBack"), "OK");
+				await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Download;key:DownloadPage_Message_SynchronizationTitle"), TranslationService.GetText("group:Mobile_Download;key:DownloadPage_Message_YouMustCancelBeforeBack"), "OK");
 			}
 			else if (DownloadState == SyncState.CancelPending)
 			{
 				// After a cancel request, back stays blocked until the cancel resolves into a
 				// final state.
-				await ShowMessageAsync(GetText("group:Mobile_Download;key:DownloadPage_Message_SynchronizationTitle"), GetText("group:Mobile_Download;key:DownloadPage_Message_WaitForCancellation"), "OK");
+				await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Download;key:DownloadPage_Message_SynchronizationTitle"), TranslationService.GetText("group:Mobile_Download;key:DownloadPage_Message_WaitForCancellation"), "OK");
 			}
 			else
 			{
@@ -345,7 +344,7 @@ namespace ZalreTia.ViewModel.Download
 		{
 			_loggerManager.Start();
 
-			Unsubscribe<LandingDetailViewModel>(this, MessagesTypes.StartDownload);
+			MessagingHelper.Unsubscribe<LandingDetailViewModel>(this, MessagesTypes.StartDownload);
 
 			DownloadState = SyncState.CheckingInternetConnection;
 			// Attached before the first check so the state moves to DownloadPending as soon as the
@@ -370,10 +369,10 @@ namespace ZalreTia.ViewModel.Download
 
 			if (await _diagnosticService.IsServerConnectionOfLowQualilty())
 			{
-				var result = await ShowConfirmAsync(GetText("group:Mobile_Main;key:SynchronizationPage_Message_Title_WeakServerConnection"),
-					GetText("group:Mobile_Main;key:SynchronizationPage_Message_Weak_Server_Connection_WeakServerConnection"),
-					GetText("group:Mobile_Main;key:SynchronizationPage_Message_Weak_Server_Connection_TryAgainLater"),
-					GetText("group:Mobile_Main;key:SynchronizationPage_Message_Weak_Server_Connection_ContinueAnyway"));
+				var result = await PopupHelper.ShowConfirmAsync(TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Title_WeakServerConnection"),
+					TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Weak_Server_Connection_WeakServerConnection"),
+					TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Weak_Server_Connection_TryAgainLater"),
+					TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Weak_Server_Connection_ContinueAnyway"));
 
 				// The first button means "try again later", so a true result leaves the page and
 				// false continues with the weak link.
@@ -403,7 +402,7 @@ namespace ZalreTia.ViewModel.Download
                 // The subscription is set up before navigating, so the policy page can restart the
                 // download once the policy is accepted.
                 SubscribeMessageFromPrivacyPolicyPage();
-                await MessagingHelper.GoToPrivacyPolicyPage();
+                await NavigationService.GoToPrivacyPolicyPage();
 				_loggerManager.End();
 				return;
 			}
@@ -474,11 +473,11 @@ namespace ZalreTia.ViewModel.Download
 					DownloadState = SyncState.UserIsNotRegistered;
 					// An unregistered user, or one removed from the jobsite, is sent to the
 					// jobsite change page after the state is set.
-					await MessagingHelper.GoToChangeJobsitePage();
+					await NavigationService.GoToChangeJobsitePage();
 					break;
 				case ErrorCode.UserRemovedFromJobsite:
 					DownloadState = SyncState.Forbidden;
-					await MessagingHelper.GoToChangeJobsitePage();
+					await NavigationService.GoToChangeJobsitePage();
 					break;
 				case ErrorCode.Forbidden:
 					DownloadState = SyncState.Forbidden;
@@ -528,14 +527,14 @@ namespace ZalreTia.ViewModel.Download
 
         private void SubscribeMessageFromPrivacyPolicyPage()
         {
-            Subscribe<PrivacyPolicyPageViewModel>(this, MessagesTypes.StartDownload,
+            MessagingHelper.Subscribe<PrivacyPolicyPageViewModel>(this, MessagesTypes.StartDownload,
                 (PrivacyPolicyPageViewModel sender) =>
                 {
                     _loggerManager.Start();
-                    ExecAsync(StartDownload);
+                    Operation.ExecAsync(StartDownload);
                     // Unsubscribes after one message so a repeated acceptance cannot start a
                     // second download.
-                    Unsubscribe<PrivacyPolicyPageViewModel>(this, MessagesTypes.StartDownload);
+                    MessagingHelper.Unsubscribe<PrivacyPolicyPageViewModel>(this, MessagesTypes.StartDownload);
                     _loggerManager.End();
                 },
                 null);

@@ -78,6 +78,10 @@ public interface INavigationService
     /// <param name="animated">Should the views use an animation? (optional)</param>
     /// <exception cref="UnregisteredPageTypeException">No page type was registered with the given name</exception>
     Task PushViewAsync(Type key, bool animated = true);
+    /// <summary>
+    /// Same as PushViewAsync(typeof(T), animated).
+    /// </summary>
+    Task PushViewAsync<T>(bool animated = true);
 
     /// <summary>
     /// Pushes a new View to the top of the stack without the requirement that it be attached to itself, 

@@ -140,9 +140,9 @@ namespace ZalreTia.ViewModel.LEM
         /// Created on first access and cached, so the binding always gets the same command
         /// instance.
         /// </summary>
-        public ICommand TabChangedCommand => _tabChangedCommand ?? ( _tabChangedCommand = CreateCommand( () =>
+        public ICommand TabChangedCommand => _tabChangedCommand ?? ( _tabChangedCommand = CommandFactory.CreateCommand( () =>
         {
-            UserActionAsync( async () =>
+            Operation.UserActionAsync( async () =>
             {
                 await OnTabChange();
                 // The title is set after the tab has loaded because it depends on SelectedTab and
@@ -186,8 +186,8 @@ namespace ZalreTia.ViewModel.LEM
                 var team = (await PersonManager.GetTeamList( _userManager.CurrentUser.PersonId, true )).FirstOrDefault();
                 if (team == null)
                 {
-                    await ShowMessageAsync(GetText("group:Mobile_TimeRecording;key:MetadataPage_Message_TeamNeeded_Warning"), GetText("group:Mobile_TimeRecording;key:MetadataPage_Message_TeamNeeded_TeamIsMandatory"));
-                    await NavigateBackAsync();
+                    await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_TimeRecording;key:MetadataPage_Message_TeamNeeded_Warning"), TranslationService.GetText("group:Mobile_TimeRecording;key:MetadataPage_Message_TeamNeeded_TeamIsMandatory"));
+                    await NavigationService.NavigateBackAsync();
                     _loggerManager.End( "1684648" );
                     // This tells OnLoading to return at once, because Lem stays null after
                     // navigating back.
@@ -260,7 +260,7 @@ namespace ZalreTia.ViewModel.LEM
         public override async Task OnBackButton()
         {
             _loggerManager.Start();
-            await UserActionAsync( OnBackButtonAsync );
+            await Operation.UserActionAsync( OnBackButtonAsync );
             // Cleared after the back handling, so a deleted or abandoned recording does not stay
             // marked as changed.
             LemManager.IsLemDirty = false;
@@ -275,9 +275,9 @@ namespace ZalreTia.ViewModel.LEM
             _loggerManager.Start();
             if ( Lem.TeamId == null )
             {
-                await ShowMessageAsync(
-                    GetText( "group:Mobile_TimeRecording;key:MetadataPage_Message_TeamNeeded_Warning" ),
-                    GetText( "group:Mobile_TimeRecording;key:MetadataPage_Message_TeamNeeded_TeamIsMandatory" ) );
+                await PopupHelper.ShowMessageAsync(
+                    TranslationService.GetText( "group:Mobile_TimeRecording;key:MetadataPage_Message_TeamNeeded_Warning" ),
+                    TranslationService.GetText( "group:Mobile_TimeRecording;key:MetadataPage_Message_TeamNeeded_TeamIsMandatory" ) );
                 _loggerManager.End( "2371140" );
                 return false;
             }
@@ -359,23 +359,23 @@ namespace ZalreTia.ViewModel.LEM
             var selectedTab = (TimeRecordingTab)SelectedTab;
             // The prefix says whether the recording is new, and the suffix for the selected tab is
             // appended to it. The signatures text comes from a different translation group.
-            var title = GetText( IsNew ? "group:Mobile_TimeRecording;key:LemTab_New" : "group:Mobile_TimeRecording;key:LemTab_TimeRecording" );
+            var title = TranslationService.GetText( IsNew ? "group:Mobile_TimeRecording;key:LemTab_New" : "group:Mobile_TimeRecording;key:LemTab_TimeRecording" );
             switch ( selectedTab )
             {
                 case TimeRecordingTab.Metadata:
-                    title += GetText( "group:Mobile_TimeRecording;key:LemTab_Metadata" );
+                    title += TranslationService.GetText( "group:Mobile_TimeRecording;key:LemTab_Metadata" );
                     break;
                 case TimeRecordingTab.Weather:
-                    title += GetText( "group:Mobile_TimeRecording;key:LemTab_Weather" );
+                    title += TranslationService.GetText( "group:Mobile_TimeRecording;key:LemTab_Weather" );
                     break;
                 case TimeRecordingTab.WorkPackages:
-                    title += GetText( "group:Mobile_TimeRecording;key:LemTab_WorkPackages" );
+                    title += TranslationService.GetText( "group:Mobile_TimeRecording;key:LemTab_WorkPackages" );
                     break;
                 case TimeRecordingTab.People:
-                    title += GetText( "group:Mobile_TimeRecording;key:LemTab_People" );
+                    title += TranslationService.GetText( "group:Mobile_TimeRecording;key:LemTab_People" );
                     break;
                 case TimeRecordingTab.Signatures:
-                    title += GetText( "group:Mobile_Main;key:LemTab_Signatures" );
+                    title += TranslationService.GetText( "group:Mobile_Main;key:LemTab_Signatures" );
                     break;
             }
             Title = title;
@@ -388,11 +388,11 @@ namespace ZalreTia.ViewModel.LEM
             // Confirming deletes it.
             if ( IsNew && !LemManager.IsLemDirty )
             {
-                var isUserConfirmed = await ShowConfirmAsync(
-                    GetText( "group:Mobile_TimeRecording;key:MetadataPage_Message_KeepNewTimeRecording_Confirmation" ),
-                    GetText( "group:Mobile_TimeRecording;key:MetadataPage_Message_KeepNewTimeRecording_KeepNewTimeRecording" ),
-                    GetText( "group:Mobile_TimeRecording;key:MetadataPage_Message_KeepNewTimeRecording_NoRejectIt" ),
-                    GetText( "group:Mobile_TimeRecording;key:MetadataPage_Message_KeepNewTimeRecording_Yes" ) );
+                var isUserConfirmed = await PopupHelper.ShowConfirmAsync(
+                    TranslationService.GetText( "group:Mobile_TimeRecording;key:MetadataPage_Message_KeepNewTimeRecording_Confirmation" ),
+                    TranslationService.GetText( "group:Mobile_TimeRecording;key:MetadataPage_Message_KeepNewTimeRecording_KeepNewTimeRecording" ),
+                    TranslationService.GetText( "group:Mobile_TimeRecording;key:MetadataPage_Message_KeepNewTimeRecording_NoRejectIt" ),
+                    TranslationService.GetText( "group:Mobile_TimeRecording;key:MetadataPage_Message_KeepNewTimeRecording_Yes" ) );
                 if ( isUserConfirmed )
                 {
                     await DeleteLemAndSendMessage();
@@ -414,7 +414,7 @@ namespace ZalreTia.ViewModel.LEM
             await LemManager.DeleteCurrent();
             Lem = null;
 
-            SendMessage<TimeRecordingTabPageViewModel>( this, MessagesTypes.NewLemRejected );
+            MessagingHelper.SendMessage<TimeRecordingTabPageViewModel>( this, MessagesTypes.NewLemRejected );
             _loggerManager.End( "4529753" );
         }
     }

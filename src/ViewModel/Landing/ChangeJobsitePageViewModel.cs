@@ -7,7 +7,6 @@ using ZalreTia.Interfaces;
 using ZalreTia.Interfaces.Communication;
 using ZalreTia.Interfaces.Communication.SyncServices;
 using ZalreTia.Interfaces.Consts;
-using ZalreTia.Interfaces.Extensions;
 using ZalreTia.Interfaces.Helpers;
 using ZalreTia.Interfaces.Managers;
 using ZalreTia.Interfaces.Services;
@@ -120,9 +119,9 @@ public class ChangeJobsitePageViewModel : PageViewModel
         {
             // The command is created once and cached; the parameter is the jobsite the user
             // tapped.
-            return _jobsiteChangeCommand ??= CreateCommand<ChangeJobsiteViewModel>((jobsite) =>
+            return _jobsiteChangeCommand ??= CommandFactory.CreateCommand<ChangeJobsiteViewModel>((jobsite) =>
             {
-                UserActionAsync(async () =>
+                Operation.UserActionAsync(async () =>
                 {
                     // A null jobsite ends the logging scope without saving anything or navigating.
                     if (jobsite is null)
@@ -137,13 +136,13 @@ public class ChangeJobsitePageViewModel : PageViewModel
                     if (_appSettings.IsRegistrationProcessSuccess())
                     {
                         _appSettings.SaveAppSetting(_consts.AppSettings.JOBSITE_CHANGE_IN_PROCESS, jobsite.Id);
-                        await _navigationService.GoBackToRootAsync(animated: true);
+                        await NavigationService.GoBackToRootAsync(animated: true);
                         return;
                     }
 
                     _appSettings.SaveAppSetting(_consts.AppSettings.JOBSITE_CHOICE_AT_REGISTRATION_IN_PROCESS,
                         jobsite.Id);
-                    await _navigationService.NavigateBackAsync(animated: true);
+                    await NavigationService.NavigateBackAsync(animated: true);
                 });
             });
         }
@@ -268,8 +267,8 @@ public class ChangeJobsitePageViewModel : PageViewModel
             if (!string.IsNullOrEmpty(currentJobsiteId) && currentJobsiteId == jobsiteId)
             {
                 ticks = _appSettingsHelper.GetAppSettingOrDefault(
-                    key: _consts.AppSettings.LAST_SYNC_DATE_UTC_TICKS,
-                    unjobsitedDefaultValue: "");
+                    settingName: _consts.AppSettings.LAST_SYNC_DATE_UTC_TICKS,
+                    defaultValue: "");
             }
         }
 
@@ -282,8 +281,8 @@ public class ChangeJobsitePageViewModel : PageViewModel
     private string GetLastSyncDateTimeDisplayInfo()
     {
         string ticks = _appSettingsHelper.GetAppSettingOrDefault(
-            key: _consts.AppSettings.LAST_SYNC_DATE_UTC_TICKS,
-            unjobsitedDefaultValue: "");
+            settingName: _consts.AppSettings.LAST_SYNC_DATE_UTC_TICKS,
+            defaultValue: "");
 
         return FormatTicksToDisplay(ticks);
     }
@@ -313,15 +312,15 @@ public class ChangeJobsitePageViewModel : PageViewModel
         // count is zero.
         if (summary == null || !summary.Any())
         {
-            return TELVAVIKTranslator.GetText("group:Mobile_Main;key:ChangeJobsitePage_SynchronizationInfoIsMissing");
+            return TranslationService.GetText("group:Mobile_Main;key:ChangeJobsitePage_SynchronizationInfoIsMissing");
         }
         else if (summary.Values.All(x => x == 0))
         {
-            return TELVAVIKTranslator.GetText("group:Mobile_Main;key:ChangeJobsitePage_FullySynchronized");
+            return TranslationService.GetText("group:Mobile_Main;key:ChangeJobsitePage_FullySynchronized");
         }
         else
         {
-            string result = TELVAVIKTranslator.GetText("group:Mobile_Main;key:ChangeJobsitePage_UnsynchronizedItemsIncluding");
+            string result = TranslationService.GetText("group:Mobile_Main;key:ChangeJobsitePage_UnsynchronizedItemsIncluding");
             // The total counts every key, including types not listed in the switch, so the
             // breakdown may add up to less than the total.
             result = $"{summary.Sum(x => x.Value)} {result}";
@@ -331,30 +330,30 @@ public class ChangeJobsitePageViewModel : PageViewModel
                 switch (kvp.Key)
                 {
                     case (int) UnsyncItemType.Lems:
-                        string lemSummary = TELVAVIKTranslator.GetText("group:Mobile_Main;key:ChangeJobsitePage_UnsynchronizedItemsIncludingLems");
+                        string lemSummary = TranslationService.GetText("group:Mobile_Main;key:ChangeJobsitePage_UnsynchronizedItemsIncludingLems");
                         // Zero counts add nothing; each nonzero entry ends in a comma so the last
                         // can be trimmed. For example {Lems:2, Pictures:3} gives "5 <text> <lems>:
                         // 2, <pictures>: 3".
                         result += $"{((kvp.Value > 0) ? $" {lemSummary}: {kvp.Value}," : string.Empty)}";
                         break;
                     case (int) UnsyncItemType.Movements:
-                        string movesSummary = TELVAVIKTranslator.GetText("group:Mobile_Main;key:ChangeJobsitePage_UnsynchronizedItemsIncludingMovements");
+                        string movesSummary = TranslationService.GetText("group:Mobile_Main;key:ChangeJobsitePage_UnsynchronizedItemsIncludingMovements");
                         result += $"{((kvp.Value > 0) ? $" {movesSummary}: {kvp.Value}," : string.Empty)}";
                         break;
                     case (int) UnsyncItemType.Inspections:
-                        string inspectionsSummary = TELVAVIKTranslator.GetText("group:Mobile_Main;key:ChangeJobsitePage_UnsynchronizedItemsIncludingInspections");
+                        string inspectionsSummary = TranslationService.GetText("group:Mobile_Main;key:ChangeJobsitePage_UnsynchronizedItemsIncludingInspections");
                         result += $"{((kvp.Value > 0) ? $" {inspectionsSummary}: {kvp.Value}," : string.Empty)}";
                         break;
                     case (int) UnsyncItemType.Requests:
-                        string requestsSummary = TELVAVIKTranslator.GetText("group:Mobile_Main;key:ChangeJobsitePage_UnsynchronizedItemsIncludingRequests");
+                        string requestsSummary = TranslationService.GetText("group:Mobile_Main;key:ChangeJobsitePage_UnsynchronizedItemsIncludingRequests");
                         result += $"{((kvp.Value > 0) ? $" {requestsSummary}: {kvp.Value}," : string.Empty)}";
                         break;
                     case (int) UnsyncItemType.LogSync:
-                        string logSyncSummary = TELVAVIKTranslator.GetText("group:Mobile_Main;key:ChangeJobsitePage_UnsynchronizedItemsIncludingLogSyncCount");
+                        string logSyncSummary = TranslationService.GetText("group:Mobile_Main;key:ChangeJobsitePage_UnsynchronizedItemsIncludingLogSyncCount");
                         result += $"{((kvp.Value > 0) ? $" {logSyncSummary}: {kvp.Value}," : string.Empty)}";
                         break;
                     case (int) UnsyncItemType.Pictures:
-                        string picturesSyncSummary = TELVAVIKTranslator.GetText("group:Mobile_Main;key:ChangeJobsitePage_UnsynchronizedItemsIncludingPictures");
+                        string picturesSyncSummary = TranslationService.GetText("group:Mobile_Main;key:ChangeJobsitePage_UnsynchronizedItemsIncludingPictures");
                         result += $"{((kvp.Value > 0) ? $" {picturesSyncSummary}: {kvp.Value}," : string.Empty)}";
                         break;
                     default: break;

@@ -85,7 +85,7 @@ namespace ZalreTia.ViewModel.Landing
             get { return _showErrors; }
             set
             {
-                _loggerManager.Exec(() =>
+                Operation.Exec(() =>
                 {
                     // RefreshView runs even when SetProperty found the value unchanged, so setting
                     // a filter to its current value still rebuilds the filtered list.
@@ -101,7 +101,7 @@ namespace ZalreTia.ViewModel.Landing
             get { return _showWarnings; }
             set
             {
-                _loggerManager.Exec(() =>
+                Operation.Exec(() =>
                 {
                     SetProperty(ref _showWarnings, value);
 
@@ -115,7 +115,7 @@ namespace ZalreTia.ViewModel.Landing
             get { return _showInfos; }
             set
             {
-                _loggerManager.Exec(() =>
+                Operation.Exec(() =>
                 {
                     SetProperty(ref _showInfos, value);
 
@@ -130,7 +130,7 @@ namespace ZalreTia.ViewModel.Landing
             get { return _showDebugs; }
             set
             {
-                _loggerManager.Exec(() =>
+                Operation.Exec(() =>
                 {
                     SetProperty(ref _showDebugs, value);
 
@@ -206,9 +206,9 @@ namespace ZalreTia.ViewModel.Landing
             {
                 // Created lazily once and cached, so bindings always get the same command
                 // instance.
-                return _readLastLogCommand ?? (_readLastLogCommand = CreateCommand(() =>
+                return _readLastLogCommand ?? (_readLastLogCommand = CommandFactory.CreateCommand(() =>
                 {
-                    _loggerManager.UserAction(() =>
+                    Operation.UserAction(() =>
                     {
                         // Replaces the whole list with the previous log's entries; the current
                         // filter settings are kept and applied to the new list.
@@ -223,9 +223,9 @@ namespace ZalreTia.ViewModel.Landing
         {
             get
             {
-                return _readCurrentLogCommand ?? (_readCurrentLogCommand = CreateCommand(() =>
+                return _readCurrentLogCommand ?? (_readCurrentLogCommand = CommandFactory.CreateCommand(() =>
                 {
-                    _loggerManager.UserAction(() =>
+                    Operation.UserAction(() =>
                     {
                         LogContent = _diagnosticService.CurrentLogContent;
                     });
@@ -238,9 +238,9 @@ namespace ZalreTia.ViewModel.Landing
         {
             get
             {
-                return _sendLogs ?? (_sendLogs = CreateCommand(() =>
+                return _sendLogs ?? (_sendLogs = CommandFactory.CreateCommand(() =>
                 {
-                    _loggerManager.UserActionAsync(async () =>
+                    Operation.UserActionAsync(async () =>
                     {
                         SendingInProgress = true;
                         // The database is sent before the logs, and each call is wrapped so a
@@ -257,12 +257,12 @@ namespace ZalreTia.ViewModel.Landing
                         // shows the no-network message, whatever the actual cause.
                         if (result.Success && sendDbOperationResult.Success)
                         {
-                            await _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_Messages;key:Message_SendingLogs_Success"), _translationService.GetText("group:Mobile_Messages;key:Message_SendingLogs_LogsHasBeenSynchronizedSuccessfully"), _translationService.GetText("group:Mobile_Messages;key:Message_SendingLogs_OK"));
+                            await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Messages;key:Message_SendingLogs_Success"), TranslationService.GetText("group:Mobile_Messages;key:Message_SendingLogs_LogsHasBeenSynchronizedSuccessfully"), TranslationService.GetText("group:Mobile_Messages;key:Message_SendingLogs_OK"));
                         }
                         else
                         {
                             _loggerManager.Info("Manual sending logs failed no network or timeout.");
-                            await _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_Messages;key:Message_SendingLogs_Failed"), _translationService.GetText("group:Mobile_Main;key:Message_NoNetwork"), _translationService.GetText("group:Mobile_Messages;key:Message_SendingLogs_OK"));
+                            await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Messages;key:Message_SendingLogs_Failed"), TranslationService.GetText("group:Mobile_Main;key:Message_NoNetwork"), TranslationService.GetText("group:Mobile_Messages;key:Message_SendingLogs_OK"));
                         }
                     });
                 }));
@@ -273,13 +273,13 @@ namespace ZalreTia.ViewModel.Landing
         {
             get
             {
-                return _logTapCommand ?? (_logTapCommand = CreateCommand<LogDto>((item) =>
+                return _logTapCommand ?? (_logTapCommand = CommandFactory.CreateCommand<LogDto>((item) =>
                 {
-                    _loggerManager.UserActionAsync(async () =>
+                    Operation.UserActionAsync(async () =>
                     {
                         // The severity text is the popup title; the message and exception are
                         // joined by a newline, and a null exception adds only an empty line.
-                        await _popupHelper.ShowMessageAsync(item.Level, item.Message + "\n" + item.Exception, "OK");
+                        await PopupHelper.ShowMessageAsync(item.Level, item.Message + "\n" + item.Exception, "OK");
                     });
 
                 }));

@@ -32,7 +32,7 @@ namespace ZalreTia.ViewModel.Movement
         /// </summary>
         protected void PutToBucketCurrentId()
         {
-            var pageModelStack = npc.GetPageViewModelStack();
+            var pageModelStack = NavigationService.GetPageViewModelStack();
             // Needs at least two entries on the stack; with only this page on it, the index
             // becomes -1 and throws.
             var secondLastPageModelStack = pageModelStack[pageModelStack.Count - 2];
@@ -42,12 +42,12 @@ namespace ZalreTia.ViewModel.Movement
                 // Only New and Edit produce a bucket item; any other page mode passes no id back.
                 if (PageMode == PageMode.New)
                 {
-                    npc.PutToBucketBeforePopTo<MovementListPageViewModel>(_movementDataService.CurrentId, BucketItem.NewMovementId);
+                    NavigationService.PutToBucketBeforePopTo<MovementListPageViewModel>(_movementDataService.CurrentId, BucketItem.NewMovementId);
                 }
 
                 if (PageMode == PageMode.Edit)
                 {
-                    npc.PutToBucketBeforePopTo<MovementListPageViewModel>(_movementDataService.CurrentId, BucketItem.EditMovementId);
+                    NavigationService.PutToBucketBeforePopTo<MovementListPageViewModel>(_movementDataService.CurrentId, BucketItem.EditMovementId);
                 }
             }
         }

@@ -58,14 +58,14 @@ namespace ZalreTia.ViewModel.Movement
                     {
                         // Index 0 is metadata and 1 is articles; views may rely on this order.
                         Index = 0,
-                        Label = npe.GetText("group:Mobile_Movement;key:MovementTabPage_Metadata"),
+                        Label = TranslationService.GetText("group:Mobile_Movement;key:MovementTabPage_Metadata"),
                         Icon = Icon.FA_tags,
                         Command = MetadataCommand
                     },
                     new()
                     {
                         Index = 1,
-                        Label = npe.GetText("group:Mobile_Movement;key:MovementTabPage_Articles"),
+                        Label = TranslationService.GetText("group:Mobile_Movement;key:MovementTabPage_Articles"),
                         Icon= Icon.FA_truck_loading,
                         Command = ArticlesCommand
                     }
@@ -86,31 +86,31 @@ namespace ZalreTia.ViewModel.Movement
         /// Chooses the metadata page that matches the stored movement's type; a type not listed
         /// here leaves the view unchanged.
         /// </summary>
-        public ICommand MetadataCommand => _metadataCommand ??= npa.CreateCommand(() => npf.UserActionAsync(async () =>
+        public ICommand MetadataCommand => _metadataCommand ??= CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
             // Assumes a current movement exists; a null result throws on the type check.
             var model = await _movementDataService.GetCurrent();
             if (model.MovementTypeId == _consts.MovementType.DELIVERY)
             {
-                await npc.ReplaceViewAsync(typeof(DeliveryMovementPageViewModel).ToString());
+                await NavigationService.ReplaceViewAsync(typeof(DeliveryMovementPageViewModel).ToString());
             }
             else if (model.MovementTypeId == _consts.MovementType.RETURN)
             {
-                await npc.ReplaceViewAsync(typeof(ReturnMovementPageViewModel).ToString());
+                await NavigationService.ReplaceViewAsync(typeof(ReturnMovementPageViewModel).ToString());
             }
             else if (model.MovementTypeId == _consts.MovementType.TRANSFER)
             {
-                await npc.ReplaceViewAsync(typeof(TransferMovementPageViewModel).ToString());
+                await NavigationService.ReplaceViewAsync(typeof(TransferMovementPageViewModel).ToString());
             }
             else if (model.MovementTypeId == _consts.MovementType.INFLOW)
             {
                 // Inflow and outflow pass the Type itself while the other branches pass its string
                 // name, so two overloads of ReplaceViewAsync are in use.
-                await npc.ReplaceViewAsync(typeof(InflowMovementPageViewModel));
+                await NavigationService.ReplaceViewAsync(typeof(InflowMovementPageViewModel));
             }
             else if (model.MovementTypeId == _consts.MovementType.OUTFLOW)
             {
-                await npc.ReplaceViewAsync(typeof(OutflowMovementPageViewModel));
+                await NavigationService.ReplaceViewAsync(typeof(OutflowMovementPageViewModel));
             }
 
         }));
@@ -118,9 +118,9 @@ namespace ZalreTia.ViewModel.Movement
         /// <summary>
         /// The article list is shared by every movement type, so no type check is needed.
         /// </summary>
-        public ICommand ArticlesCommand => _articlesCommand ??= npa.CreateCommand(() => npf.UserActionAsync(async () =>
+        public ICommand ArticlesCommand => _articlesCommand ??= CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
-           await npc.ReplaceViewAsync(typeof(ArticleListPageViewModel).ToString());
+           await NavigationService.ReplaceViewAsync(typeof(ArticleListPageViewModel).ToString());
         }));
 
         #endregion Commands

@@ -1,12 +1,14 @@
 namespace ZalreTia.ViewModel.Pictures;
 
 using System.Windows.Input;
-using Interfaces.Managers;
-using Interfaces.Services;
+using ZalreTia.Interfaces;
+using ZalreTia.ViewModel.Interfaces;
+using ZalreTia.Interfaces.Managers;
+using ZalreTia.Interfaces.Services;
 using Common;
 using CommonNoninjectables.Enums;
 using CommonNoninjectables.Classes;
-using Interfaces.Helpers;
+using ZalreTia.Interfaces.Helpers;
 using SkiaSharp;
 
 /// <summary>
@@ -115,12 +117,10 @@ public class ImageDrawingViewPageViewModel : PageViewModel
         if (IsImageDirty)
         {
             var accept = await PopupHelper.ShowConfirmAsync(
-                TranslationService.GetText(
-                    TranslationGroups.MobilePicture, "PictureDrawPage_Message_Back_Confirmation"),
-                TranslationService.GetText(
-                    TranslationGroups.MobilePicture, "PictureDrawPage_Message_Back_GoBackAndLooseChanges"),
-                TranslationService.GetText(TranslationGroups.MobilePicture, "PictureDrawPage_Message_Back_OK"),
-                TranslationService.GetText(TranslationGroups.MobilePicture, "PictureDrawPage_Message_Back_Cancel"));
+                TranslationService.GetText("group:Mobile_Picture;key:PictureDrawPage_Message_Back_Confirmation"),
+                TranslationService.GetText("group:Mobile_Picture;key:PictureDrawPage_Message_Back_GoBackAndLooseChanges"),
+                TranslationService.GetText("group:Mobile_Picture;key:PictureDrawPage_Message_Back_OK"),
+                TranslationService.GetText("group:Mobile_Picture;key:PictureDrawPage_Message_Back_Cancel"));
 
             if (accept)
             {

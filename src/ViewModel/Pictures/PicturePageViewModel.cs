@@ -3,9 +3,11 @@ namespace ZalreTia.ViewModel.Pictures;
 using System.Windows.Input;
 using Common;
 using CommonNoninjectables.Enums;
-using Interfaces.Helpers;
-using Interfaces.Managers;
-using Interfaces.Services;
+using ZalreTia.Interfaces;
+using ZalreTia.ViewModel.Interfaces;
+using ZalreTia.Interfaces.Helpers;
+using ZalreTia.Interfaces.Managers;
+using ZalreTia.Interfaces.Services;
 using LEM.PicturesPage;
 using Movement.PicturePage;
 using Inspections.InspectionPicturesPage;
@@ -179,12 +181,9 @@ public class PicturePageViewModel : PageViewModel
         if(ImageInfo.IsUploaded)
         {
             await PopupHelper.ShowMessageAsync(
-                TranslationService.GetText(
-                TranslationGroups.MobilePicture, "PicturePage_Message_PictureIsUploaded_Information"), 
-                TranslationService.GetText(
-                TranslationGroups.MobilePicture, "PicturePage_Message_PictureIsUploaded_PictureIsAlreadyUploadedAndCannotBeEdited"), 
-                TranslationService.GetText(
-                TranslationGroups.MobilePicture, "PicturePage_Message_PictureIsUploaded_OK"));
+                TranslationService.GetText("group:Mobile_Picture;key:PicturePage_Message_PictureIsUploaded_Information"), 
+                TranslationService.GetText("group:Mobile_Picture;key:PicturePage_Message_PictureIsUploaded_PictureIsAlreadyUploadedAndCannotBeEdited"), 
+                TranslationService.GetText("group:Mobile_Picture;key:PicturePage_Message_PictureIsUploaded_OK"));
             return;
         }
         // This is a one-shot subscription for the drawing page's result. It unsubscribes itself,
@@ -206,10 +205,10 @@ public class PicturePageViewModel : PageViewModel
 
     private async Task DeletePictureAsync()
     {
-        var result = await PopupHelper.ShowConfirmAsync(TranslationService.GetText(TranslationGroups.MobilePicture, "PicturePage_Message_DeletePicture_Confirmation"), 
-            TranslationService.GetText(TranslationGroups.MobilePicture, "PicturePage_Message_DeletePicture_AreYouSureToDeletePhotoFromDevice"),  
-            TranslationService.GetText(TranslationGroups.MobilePicture, "PicturePage_Message_DeletePicture_OK"), 
-            TranslationService.GetText(TranslationGroups.MobilePicture, "PicturePage_Message_DeletePicture_Cancel"));
+        var result = await PopupHelper.ShowConfirmAsync(TranslationService.GetText("group:Mobile_Picture;key:PicturePage_Message_DeletePicture_Confirmation"), 
+            TranslationService.GetText("group:Mobile_Picture;key:PicturePage_Message_DeletePicture_AreYouSureToDeletePhotoFromDevice"),  
+            TranslationService.GetText("group:Mobile_Picture;key:PicturePage_Message_DeletePicture_OK"), 
+            TranslationService.GetText("group:Mobile_Picture;key:PicturePage_Message_DeletePicture_Cancel"));
         if (result)
         {
             await DeletePicturesAndUpdateView(ImageInfo);

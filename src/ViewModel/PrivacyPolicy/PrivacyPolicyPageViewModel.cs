@@ -2,10 +2,12 @@ namespace ZalreTia.ViewModel.PrivacyPolicy;
 
 using System.Windows.Input;
 using CommonNoninjectables.Enums;
-using Interfaces.Communication.SyncServices;
-using Interfaces.Helpers;
-using Interfaces.Managers;
-using Interfaces.Services;
+using ZalreTia.Interfaces;
+using ZalreTia.ViewModel.Interfaces;
+using ZalreTia.Interfaces.Communication.SyncServices;
+using ZalreTia.Interfaces.Helpers;
+using ZalreTia.Interfaces.Managers;
+using ZalreTia.Interfaces.Services;
 using Common;
 using CommonNoninjectables.Classes;
 using Microsoft.Maui;
@@ -94,9 +96,9 @@ public class PrivacyPolicyPageViewModel : PageViewModel
             // popup rather than nothing.
             if (!await _privacyPolicyService.View())
             {
-                await PopupHelper.ShowMessageAsync(TranslationService.GetText(TranslationGroups.MobileMain, "Message_PrivacyPolicyPage_Information"), 
-                    TranslationService.GetText(TranslationGroups.MobileMain, "Message_PrivacyPolicyPage_PrivacyPolicyCouldNotBeRetrieved"), 
-                    TranslationService.GetText(TranslationGroups.MobileMain, "Message_PrivacyPolicyPage_OK"));
+                await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Main;key:Message_PrivacyPolicyPage_Information"), 
+                    TranslationService.GetText("group:Mobile_Main;key:Message_PrivacyPolicyPage_PrivacyPolicyCouldNotBeRetrieved"), 
+                    TranslationService.GetText("group:Mobile_Main;key:Message_PrivacyPolicyPage_OK"));
             }
         });
     });
@@ -135,7 +137,7 @@ public class PrivacyPolicyPageViewModel : PageViewModel
                 // Both network failures share one message.
                 case ErrorCode.NetworkNotEnabled:
                 case ErrorCode.InternetConnectionProblem:
-                    InfoLabel = TranslationService.GetText(TranslationGroups.MobileMain, "Message_NoNetwork");
+                    InfoLabel = TranslationService.GetText("group:Mobile_Main;key:Message_NoNetwork");
                     break;
                 
                 // On a version mismatch the app service handles the reset, and InfoLabel is left
@@ -145,7 +147,7 @@ public class PrivacyPolicyPageViewModel : PageViewModel
                     break;
                 
                 default:
-                    InfoLabel = TranslationService.GetText(TranslationGroups.MobileMain, "PrivacyPolicyPage_Error");
+                    InfoLabel = TranslationService.GetText("group:Mobile_Main;key:PrivacyPolicyPage_Error");
                     break;
             }
         }

@@ -159,21 +159,21 @@ public class RegisterPageViewModel : PageViewModel
     }
 
     public ICommand RetryCommand =>
-        _retryCommand ??= CreateCommand(() => UserActionAsync(UpdateUsers));
+        _retryCommand ??= CommandFactory.CreateCommand(() => Operation.UserActionAsync(UpdateUsers));
     public ICommand RegisterCommand =>
-        _registerCommand ??= CreateCommand(() => UserActionAsync(RegisterAndUpdateUsers));
+        _registerCommand ??= CommandFactory.CreateCommand(() => Operation.UserActionAsync(RegisterAndUpdateUsers));
 
     public override void OnAppearing()
     {
         _loggerManager.Start();
-        ExecAsync(async () =>
+        Operation.ExecAsync(async () =>
         {
             base.OnAppearing();
             _sessionService.CreateToken();
             // The register button is shown only while no register code is stored.
             RegisterButtonIsVisible = !IsRegisterCodeProvided;
             string versionInformation = _applicationVersion.GetVersion();
-            AppNameAndVersion = GetText(StringResourceId.LoginPageVersion.GetStringResourceEntryId()) + " " + versionInformation;
+            AppNameAndVersion = TranslationService.GetText("group:Mobile_Main;key:LoginPage_Version") + " " + versionInformation;
             _appSettings.SaveAppSetting(_consts.AppSettings.APP_VERSION, versionInformation);
 
             // A negative top margin proportional to the screen size; with ScreenSize 700 the
@@ -202,7 +202,7 @@ public class RegisterPageViewModel : PageViewModel
             
             // Taking the item from the bucket consumes it, so an accepted policy starts
             // registration only on the appearance that follows it.
-            bool? policyAccepted = _messagingHelper.TakeFromBucket<bool?>(BucketItem.PolicyAccepted, this);
+            bool? policyAccepted = NavigationService.TakeFromBucket<bool?>(BucketItem.PolicyAccepted, this);
             if (policyAccepted.HasValue && policyAccepted.Value)
             {
                 await RegisterAndUpdateUsers();
@@ -280,7 +280,7 @@ public class RegisterPageViewModel : PageViewModel
         IsUpdating = true;
         if (!await _translationDataService.IsDefaultLanguageDownloaded(culture))
         {
-            ConnectionStatusInfo = GetText(StringResourceId.LoginPageSynchronizingDefaultLanguage.GetStringResourceEntryId());
+            ConnectionStatusInfo = TranslationService.GetText("group:Mobile_Main;key:LoginPage_SynchronizingDefaultLanguage");
             OperationResult operationResult = await _continuationHelper.ContinueOnErrorAsync(async () =>
             {
                 await _defaultTranslationSync.DownloadDefaultTranslationAsync(culture);
@@ -290,9 +290,9 @@ public class RegisterPageViewModel : PageViewModel
             if (operationResult.Exception is NetworkException || operationResult.ErrorCode == ErrorCode.OperationCancelled || operationResult.ErrorCode == ErrorCode.Timeout)
             {
                 ShowRetry = false;
-                ConnectionStatusInfo = GetText(StringResourceId.LoginPageMessageLanguageInitialisationCheckNetwork.GetStringResourceEntryId());
+                ConnectionStatusInfo = TranslationService.GetText("group:Mobile_Main;key:LoginPage_Message_LanguageInitialisationCheckNetwork");
                 IsUpdating = false;
-                await _popupHelper.ShowMessageAsync(GetText(StringResourceId.MessageFailedOperationTitleFailedOperation.GetStringResourceEntryId()), GetText("group:Mobile_Messages;key:LoginPage_Message_LanguageInitialisationCheckNetwork"), GetText(StringResourceId.MessageFailedOperationFailedOperationOk.GetStringResourceEntryId()));
+                await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Messages;key:Message_FailedOperationTitle_FailedOperation"), TranslationService.GetText("group:Mobile_Messages;key:LoginPage_Message_LanguageInitialisationCheckNetwork"), TranslationService.GetText("group:Mobile_Messages;key:Message_FailedOperation_FailedOperation_OK"));
             }
         }
         ConnectionStatusInfo = string.Empty;
@@ -303,9 +303,9 @@ public class RegisterPageViewModel : PageViewModel
     private async Task InitLanguage()
     {
         _loggerManager.Start();
-        await InitCulture();
+        await TranslationService.InitCulture();
 
-        foreach (PageViewModel item in _messagingHelper.GetPageViewModelStack())
+        foreach (PageViewModel item in NavigationService.GetPageViewModelStack())
         {
             item.OnTranslationsChanged();
         }
@@ -320,7 +320,7 @@ public class RegisterPageViewModel : PageViewModel
 
         if (string.IsNullOrEmpty(RegisterId) || string.IsNullOrEmpty(RegisterPassword))
         {
-            await _popupHelper.ShowMessageAsync(GetText(StringResourceId.MessagePassCodeValidationTitleValidation.GetStringResourceEntryId()), GetText(StringResourceId.MessagePassCodeValidationMessageMissingRegistrationInfo.GetStringResourceEntryId()), GetText(StringResourceId.MessagePassCodeValidationOk.GetStringResourceEntryId()));
+            await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Messages;key:Message_PassCodeValidationTitle_Validation"), TranslationService.GetText("group:Mobile_Messages;key:Message_PassCodeValidationMessage_MissingRegistrationInfo"), TranslationService.GetText("group:Mobile_Messages;key:Message_PassCodeValidation_OK"));
             RegisterButtonIsVisible = !IsRegisterCodeProvided;
             IsUpdating = false;
             return;
@@ -359,7 +359,7 @@ public class RegisterPageViewModel : PageViewModel
                     // IsRegisterCodeProvided turns false and the register button comes back.
                     case ErrorCode.WrongPassCode:
                         _appSettings.ClearRegisterCode();
-                        ConnectionStatusInfo = GetText(StringResourceId.LoginPageWrongPassCode.GetStringResourceEntryId());
+                        ConnectionStatusInfo = TranslationService.GetText("group:Mobile_Main;key:LoginPage_WrongPassCode");
 
                         break;
                     case ErrorCode.InvalidVersion:
@@ -368,7 +368,7 @@ public class RegisterPageViewModel : PageViewModel
                         break;
                     case ErrorCode.PassCodeExpired:
                         _appSettings.ClearRegisterCode();
-                        ConnectionStatusInfo = GetText(StringResourceId.LoginPagePassCodeExpired.GetStringResourceEntryId());
+                        ConnectionStatusInfo = TranslationService.GetText("group:Mobile_Main;key:LoginPage_PassCodeExpired");
 
                         break;
                 }
@@ -393,7 +393,7 @@ public class RegisterPageViewModel : PageViewModel
             // ends without resetting IsUpdating or the button.
             if(jobsites.Count > 1)
             {
-                await _messagingHelper.GoToChangeJobsitePage();
+                await NavigationService.GoToChangeJobsitePage();
                 _loggerManager.End();
                 return;
             }
@@ -404,7 +404,7 @@ public class RegisterPageViewModel : PageViewModel
         }
         else
         {
-            ConnectionStatusInfo = GetText(StringResourceId.LoginPageErrorGettingJobsitesData.GetStringResourceEntryId());
+            ConnectionStatusInfo = TranslationService.GetText("group:Mobile_Main;key:LoginPage_ErrorGettingJobsitesData");
         }
         
         IsUpdating = false;
@@ -433,7 +433,7 @@ public class RegisterPageViewModel : PageViewModel
     {
         _loggerManager.Start();
         IsUpdating = true;
-        ConnectionStatusInfo = GetText(StringResourceId.LoginPageSynchronizingUsers.GetStringResourceEntryId());
+        ConnectionStatusInfo = TranslationService.GetText("group:Mobile_Main;key:LoginPage_SynchronizingUsers");
 
         OperationResult result = await _continuationHelper.ContinueOnErrorAsync(_userSync.DownloadUserAsync);
 
@@ -459,23 +459,23 @@ public class RegisterPageViewModel : PageViewModel
                 case ErrorCode.ResponseTypeNotSupported:
                 case ErrorCode.OperationCancelled:
                 case ErrorCode.Timeout:
-                    ConnectionStatusInfo = GetText(StringResourceId.MessageServerNotConnected.GetStringResourceEntryId());
+                    ConnectionStatusInfo = TranslationService.GetText("group:Mobile_Messages;key:Message_ServerNotConnected");
                     break;
                 // Unregistered or forbidden devices lose their stored register code, so the user
                 // must enter codes again.
                 case ErrorCode.UserIsNotRegistered:
                     _appSettings.ClearRegisterCode();
-                    ConnectionStatusInfo = GetText(StringResourceId.RegisterPageDeviceIsNotRegistered.GetStringResourceEntryId());
+                    ConnectionStatusInfo = TranslationService.GetText("group:Mobile_Main;key:RegisterPage_DeviceIsNotRegistered");
                     break;
                 case ErrorCode.Forbidden:
                     _appSettings.ClearRegisterCode();
-                    ConnectionStatusInfo = GetText(StringResourceId.RegisterPageForbidden.GetStringResourceEntryId());
+                    ConnectionStatusInfo = TranslationService.GetText("group:Mobile_Main;key:RegisterPage_Forbidden");
                     break;
                 case ErrorCode.InvalidVersion:
                     await _appService.ResetAppCompatibilityVersionChanged();
                     break;
                 default:
-                    ConnectionStatusInfo = GetText(StringResourceId.LoginPageCouldNotUpdateUsers.GetStringResourceEntryId());
+                    ConnectionStatusInfo = TranslationService.GetText("group:Mobile_Main;key:LoginPage_CouldNotUpdateUsers");
                     break;
             }
         }
@@ -502,12 +502,12 @@ public class RegisterPageViewModel : PageViewModel
     private async Task Start()
     {
         _loggerManager.Start();
-        _messagingHelper.SendMessage(this, MessagesTypes.UserNameChanged);
+        MessagingHelper.SendMessage(this, MessagesTypes.UserNameChanged);
         // Default translations for the user's own culture are fetched before switching to it, so
         // the language change has texts to show.
         await InsertDefaultLanguage(_userManager.CurrentUser.Culture);
         await ChangeCurrentLanguage(_userManager.CurrentUser!.Culture);
-        await _messagingHelper.GoBackToRootAsync(true);
+        await NavigationService.GoBackToRootAsync(true);
         _loggerManager.End();
     }
 

@@ -81,9 +81,9 @@ public class RequestPicturesPageViewModel : PageViewModel
 
         // The request only arrives by this message, so the subscription is made in the
         // constructor, before the list page sends it. It is removed in OnUnLoading.
-        Messenger.Subscribe<RequestListPageViewModel, string>(this, MessagesTypes.RequestAddPictureTapped, (sender, requestId) =>
+        MessagingHelper.Subscribe<RequestListPageViewModel, string>(this, MessagesTypes.RequestAddPictureTapped, (sender, requestId) =>
         {
-            Exec.ExecAsync(async () =>
+            Operation.ExecAsync(async () =>
             {
                 // Set request
                 _requestModel = await _requestDataService.GetRequest(requestId);
@@ -131,7 +131,7 @@ public class RequestPicturesPageViewModel : PageViewModel
 
         set
         {
-            Exec.Exec(() =>
+            Operation.Exec(() =>
             {
                 // Saved before UpdateView runs, because the filter reads ShowUploaded back from
                 // the setting.
@@ -149,9 +149,9 @@ public class RequestPicturesPageViewModel : PageViewModel
     {
         get
         {
-            return _addCommand ??= CreateCommand(() =>
+            return _addCommand ??= CommandFactory.CreateCommand(() =>
             {
-                Exec.UserAction(() =>
+                Operation.UserAction(() =>
                 {
                     AddMenuIsExpanded = !AddMenuIsExpanded;
                 });
@@ -164,9 +164,9 @@ public class RequestPicturesPageViewModel : PageViewModel
     {
         get
         {
-            return _showUploadedCommand ??= CreateCommand(() =>
+            return _showUploadedCommand ??= CommandFactory.CreateCommand(() =>
             {
-                Exec.UserAction(() =>
+                Operation.UserAction(() =>
                 {
                     // Goes through the setter, so the toggle is saved and the list is filtered
                     // again.
@@ -181,9 +181,9 @@ public class RequestPicturesPageViewModel : PageViewModel
     {
         get
         {
-            return _useCameraCommand ??= CreateCommand(() =>
+            return _useCameraCommand ??= CommandFactory.CreateCommand(() =>
             {
-                Exec.UserActionAsync(async () =>
+                Operation.UserActionAsync(async () =>
                 {
                     AddMenuIsExpanded = false;
                     await GetPictureFromCamera();
@@ -197,9 +197,9 @@ public class RequestPicturesPageViewModel : PageViewModel
     {
         get
         {
-            return _useGalleryCommand ??= CreateCommand(() =>
+            return _useGalleryCommand ??= CommandFactory.CreateCommand(() =>
             {
-                Exec.UserActionAsync(async () =>
+                Operation.UserActionAsync(async () =>
                 {
                     AddMenuIsExpanded = false;
                     await GetPictureFormGallery();
@@ -213,9 +213,9 @@ public class RequestPicturesPageViewModel : PageViewModel
     {
         get
         {
-            return _openPictureCommand ??= CreateCommand<ImageInfo>(imageInfo =>
+            return _openPictureCommand ??= CommandFactory.CreateCommand<ImageInfo>(imageInfo =>
             {
-                Exec.UserActionAsync(async () =>
+                Operation.UserActionAsync(async () =>
                 {
                     await OpenPicture(imageInfo);
                 });
@@ -228,9 +228,9 @@ public class RequestPicturesPageViewModel : PageViewModel
     {
         get
         {
-            return _deletePictureCommand ??= CreateCommand<ImageInfo>(imageInfo =>
+            return _deletePictureCommand ??= CommandFactory.CreateCommand<ImageInfo>(imageInfo =>
             {
-                Exec.UserActionAsync(async () =>
+                Operation.UserActionAsync(async () =>
                 {
                     await DeletePictureAsync(imageInfo);
                 });
@@ -253,7 +253,7 @@ public class RequestPicturesPageViewModel : PageViewModel
         _loggerManager.Start();
         // Matches the subscription made in the constructor. A later message would otherwise still
         // reach a page that has been unloaded.
-        Messenger.Unsubscribe<RequestListPageViewModel, string>(this, MessagesTypes.RequestAddPictureTapped);
+        MessagingHelper.Unsubscribe<RequestListPageViewModel, string>(this, MessagesTypes.RequestAddPictureTapped);
 
         var task = base.OnUnLoading();
 
@@ -411,7 +411,7 @@ public class RequestPicturesPageViewModel : PageViewModel
         // Navigates first so the picture page exists and has subscribed before PictureSelected is
         // sent.
         await NavigationService.PushViewAsync(typeof(Pictures.PicturePageViewModel));
-        Messenger.SendMessage<RequestPicturesPageViewModel, ImageInfo>(this, MessagesTypes.PictureSelected, imageInfo);
+        MessagingHelper.SendMessage<RequestPicturesPageViewModel, ImageInfo>(this, MessagesTypes.PictureSelected, imageInfo);
 
         _loggerManager.End();
     }

@@ -104,10 +104,10 @@ namespace ZalreTia.ViewModel.Synchronization
             _deviceHelper = deviceHelper;
             _privacyPolicyService = privacyPolicyService;
 
-            _messagingHelper.Subscribe<LandingDetailViewModel>(this, MessagesTypes.StartSynchronization,
+            MessagingHelper.Subscribe<LandingDetailViewModel>(this, MessagesTypes.StartSynchronization,
                 sender => { 
                     _loggerManager.Start(); 
-                    _operation.ExecAsync(StartSynchronization); 
+                    Operation.ExecAsync(StartSynchronization); 
                     _loggerManager.End(); 
                 });
 
@@ -136,37 +136,37 @@ namespace ZalreTia.ViewModel.Synchronization
                 switch (value)
                 {
                     case SyncState.CheckingInternetConnection:
-                        SyncLabel = _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_CheckingInternetConnection");
+                        SyncLabel = TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_CheckingInternetConnection");
                         IndicatorRunning = true;
                         CancelVisibility = true;
                         break;
                     case SyncState.UserAuthentication:
-                        SyncLabel = _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_UserAuthentication");
+                        SyncLabel = TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_UserAuthentication");
                         IndicatorRunning = true;
                         CancelVisibility = true;
                         break;
                     case SyncState.CheckPrivacyPolicy:
-                        SyncLabel = _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_CheckingPrivacyPolicy");
+                        SyncLabel = TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_CheckingPrivacyPolicy");
                         IndicatorRunning = true;
                         CancelVisibility = true;
                         break;
                     case SyncState.PrivacyPolicyNotAccepted:
-                        SyncLabel = _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_PrivacyPolicyNotAccepted");
+                        SyncLabel = TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_PrivacyPolicyNotAccepted");
                         IndicatorRunning = false;
                         CancelVisibility = false;
                         break;
                     case SyncState.UserAuthenticationFailed:
-                        SyncLabel = _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_UserAuthenticationFailed");
+                        SyncLabel = TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_UserAuthenticationFailed");
                         IndicatorRunning = false;
                         CancelVisibility = false;
                         break;
                     case SyncState.DownloadPending:
-                        SyncLabel = _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Downloading");
+                        SyncLabel = TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Downloading");
                         IndicatorRunning = true;
                         CancelVisibility = true;
                         break;
                     case SyncState.Uploading:
-                        SyncLabel = _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Uploading");
+                        SyncLabel = TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Uploading");
                         IndicatorRunning = true;
                         CancelVisibility = true;
                         break;
@@ -175,73 +175,73 @@ namespace ZalreTia.ViewModel.Synchronization
                         // the label is formatted once, at the moment the state is set.
                         // HandleSyncProgressChange keeps that order.
                         SyncLabel = string.Format(
-                            _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_UploadingTimesheet{0}/{1}"), ItemCounter,
+                            TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_UploadingTimesheet{0}/{1}"), ItemCounter,
                             ItemsTotal);
                         IndicatorRunning = true;
                         CancelVisibility = true;
                         break;
                     case SyncState.UploadNotLinkedMovementPending:
                         SyncLabel = string.Format(
-                            _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_UploadingMovement{0}/{1}"),
+                            TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_UploadingMovement{0}/{1}"),
                             ItemCounter, ItemsTotal);
                         IndicatorRunning = true;
                         CancelVisibility = true;
                         break;
                     case SyncState.CancelPending:
-                        SyncLabel = _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Cancelling");
+                        SyncLabel = TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Cancelling");
                         IndicatorRunning = true;
                         CancelVisibility = false;
                         break;
                     case SyncState.Synchronized:
-                        SyncLabel = _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Completed");
+                        SyncLabel = TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Completed");
                         IndicatorRunning = false;
                         CancelVisibility = false;
                         break;
                     case SyncState.Cancelled:
-                        SyncLabel = _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Cancelled");
+                        SyncLabel = TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Cancelled");
                         IndicatorRunning = false;
                         CancelVisibility = false;
                         break;
                     case SyncState.Timeout:
-                        SyncLabel = _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Timeout");
+                        SyncLabel = TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Timeout");
                         IndicatorRunning = false;
                         CancelVisibility = false;
                         break;
                     case SyncState.NoNetwork:
-                        SyncLabel = _translationService.GetText("group:Mobile_Main;key:Message_NoNetwork");
+                        SyncLabel = TranslationService.GetText("group:Mobile_Main;key:Message_NoNetwork");
                         IndicatorRunning = false;
                         CancelVisibility = false;
                         break;
                     case SyncState.UserIsNotRegistered:
-                        SyncLabel = _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_UserIsNotRegistered");
+                        SyncLabel = TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_UserIsNotRegistered");
                         IndicatorRunning = false;
                         CancelVisibility = false;
                         break;
                     case SyncState.Forbidden:
-                        SyncLabel = _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Forbidden");
+                        SyncLabel = TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Forbidden");
                         IndicatorRunning = false;
                         CancelVisibility = false;
                         break;
                     case SyncState.SyncError:
-                        SyncLabel = _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_SynchronizationFailed");
+                        SyncLabel = TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_SynchronizationFailed");
                         IndicatorRunning = false;
                         CancelVisibility = false;
                         break;
                     case SyncState.SendingLogs:
-                        SyncLabel = _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_SendingLogs");
+                        SyncLabel = TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_SendingLogs");
                         IndicatorRunning = true;
                         CancelVisibility = false;
                         break;
                     case SyncState.UploadInspectionPending:
                         SyncLabel = string.Format(
-                            _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_UploadingInspection{0}/{1}"),
+                            TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_UploadingInspection{0}/{1}"),
                             ItemCounter, ItemsTotal);
                         IndicatorRunning = true;
                         CancelVisibility = true;
                         break;
                     case SyncState.UploadRequestPending:
                         SyncLabel = string.Format(
-                            _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_UploadingRequest{0}/{1}"),
+                            TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_UploadingRequest{0}/{1}"),
                             ItemCounter, ItemsTotal);
                         IndicatorRunning = true;
                         CancelVisibility = true;
@@ -338,11 +338,11 @@ namespace ZalreTia.ViewModel.Synchronization
         }
 
         public ICommand CancelSyncCommand =>
-            _cancelSyncCommand ??= _commandFactory.CreateCommand(() =>
+            _cancelSyncCommand ??= CommandFactory.CreateCommand(() =>
             {
                 // The ignore-is-busy variant is used because a sync is normally running as a busy
                 // operation when Cancel is pressed.
-                _operation.UserActionIgnoreIsBusy(() =>
+                Operation.UserActionIgnoreIsBusy(() =>
                 {
                     // Cancel is routed to the service that owns the current phase. In any other
                     // state the tap is ignored and the state does not change, so the button has no
@@ -390,15 +390,15 @@ namespace ZalreTia.ViewModel.Synchronization
                 || SyncState == SyncState.UploadInspectionPending
                 || SyncState == SyncState.UploadRequestPending)
             {
-                await _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Back_Synchronization"),
-                    _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Back_YouMustCancelBeforeBack"),
-                    _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Back_OK"));
+                await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Back_Synchronization"),
+                    TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Back_YouMustCancelBeforeBack"),
+                    TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Back_OK"));
             }
             else if (SyncState == SyncState.CancelPending)
             {
-                await _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Back_Synchronization"),
-                    _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Back_WaitForCancellation"),
-                    _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Back_OK"));
+                await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Back_Synchronization"),
+                    TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Back_WaitForCancellation"),
+                    TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Back_OK"));
             }
             else
             {
@@ -413,7 +413,7 @@ namespace ZalreTia.ViewModel.Synchronization
             // Unsubscribing first means that a second StartSynchronization message from the
             // landing page cannot start a parallel run while this one is in progress. Later runs
             // come only through the privacy policy subscription.
-            _messagingHelper.Unsubscribe<LandingDetailViewModel>(this, MessagesTypes.StartSynchronization);
+            MessagingHelper.Unsubscribe<LandingDetailViewModel>(this, MessagesTypes.StartSynchronization);
             // Every exit path below calls SynchronizationFinished. This keeps the shared sync
             // state paired with this start on each early return.
             _syncStateService.SynchronizationStarted();
@@ -441,11 +441,11 @@ namespace ZalreTia.ViewModel.Synchronization
             // later" leaves the page, and declining continues the sync.
             if (await _diagnosticService.IsServerConnectionOfLowQualilty())
             {
-                var tryAgainLater = await _popupHelper.ShowConfirmAsync(
-                    _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Title_WeakServerConnection"),
-                    _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Weak_Server_Connection_WeakServerConnection"),
-                    _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Weak_Server_Connection_TryAgainLater"),
-                    _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Weak_Server_Connection_ContinueAnyway"));
+                var tryAgainLater = await PopupHelper.ShowConfirmAsync(
+                    TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Title_WeakServerConnection"),
+                    TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Weak_Server_Connection_WeakServerConnection"),
+                    TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Weak_Server_Connection_TryAgainLater"),
+                    TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Message_Weak_Server_Connection_ContinueAnyway"));
 
                 if (tryAgainLater)
                 {
@@ -481,7 +481,7 @@ namespace ZalreTia.ViewModel.Synchronization
             {
                 SyncState = SyncState.PrivacyPolicyNotAccepted;
                 SubscribeMessageFromPrivacyPolicyPage();
-                await _navigationService.GoToPrivacyPolicyPage();
+                await NavigationService.GoToPrivacyPolicyPage();
                 _syncStateService.SynchronizationFinished();
                 _loggerManager.End();
                 return;
@@ -559,12 +559,12 @@ namespace ZalreTia.ViewModel.Synchronization
             var summaryContainsData = _summaryItems != null && _summaryItems.Any();
             if (summaryContainsData)
             {
-                Page.Title = _translationService.GetText("group:Mobile_Main;key:SyncSummaryPage_Summary");
+                Page.Title = TranslationService.GetText("group:Mobile_Main;key:SyncSummaryPage_Summary");
                 Page.BackgroundColor = MauiConsts.Colors.White.Color;
                 ShowSyncProcess = summaryContainsData;
             }
 
-            _messagingHelper.SendMessage<SynchronizationPageViewModel, ObservableCollection<SummaryItemGroupViewModel>>(
+            MessagingHelper.SendMessage<SynchronizationPageViewModel, ObservableCollection<SummaryItemGroupViewModel>>(
                 this, MessagesTypes.SummaryPageShown, _summaryItems);
             _loggerManager.End();
         }
@@ -643,7 +643,7 @@ namespace ZalreTia.ViewModel.Synchronization
             // Picture progress writes the label directly instead of going through SyncState.
             // Because UploadPicturesPending has no case in the SyncState setter, this is the only
             // place that label is set.
-            SyncLabel = string.Format(_translationService.GetText("group:Mobile_Main;key:SynchronizationPage_UploadingPhoto{0}/{1}"),
+            SyncLabel = string.Format(TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_UploadingPhoto{0}/{1}"),
                 syncProgressInfoPicture.ItemNumber, syncProgressInfoPicture.ItemsTotal);
         }
 
@@ -698,10 +698,10 @@ namespace ZalreTia.ViewModel.Synchronization
                             {
                                 Label = workPackageLabel,
                                 ErrorMessage =
-                                    _translationService.GetText(
+                                    TranslationService.GetText(
                                         "group:Mobile_Main;key:SynchronizationPage_Summary_Scaffold") + ": " +
                                     workPackageValidationResult.ScaffoldLabel + ". " +
-                                    _translationService.GetText(
+                                    TranslationService.GetText(
                                         "group:Mobile_Main;key:SynchronizationPage_Summary_PercentErrorMessage") + ": " +
                                     workPackageValidationResult.PercentErrorMessage
                             });
@@ -711,7 +711,7 @@ namespace ZalreTia.ViewModel.Synchronization
                             {
                                 Label = workPackageLabel,
                                 ErrorMessage =
-                                    _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Summary_CostCodeErrorMessage") +
+                                    TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Summary_CostCodeErrorMessage") +
                                     ": " + workPackageValidationResult.CostCode1ErrorMessage
                             });
                         if (!string.IsNullOrEmpty(workPackageValidationResult.CostCode2ErrorMessage))
@@ -719,7 +719,7 @@ namespace ZalreTia.ViewModel.Synchronization
                             {
                                 Label = workPackageLabel,
                                 ErrorMessage =
-                                    _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Summary_CostCodeErrorMessage") +
+                                    TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Summary_CostCodeErrorMessage") +
                                     ": " + workPackageValidationResult.CostCode2ErrorMessage
                             });
                         if (!string.IsNullOrEmpty(workPackageValidationResult.CostCode3ErrorMessage))
@@ -727,7 +727,7 @@ namespace ZalreTia.ViewModel.Synchronization
                             {
                                 Label = workPackageLabel,
                                 ErrorMessage =
-                                    _translationService.GetText("group:Mobile_Main;key:SynchronizationPage_Summary_CostCodeErrorMessage") +
+                                    TranslationService.GetText("group:Mobile_Main;key:SynchronizationPage_Summary_CostCodeErrorMessage") +
                                     ": " + workPackageValidationResult.CostCode3ErrorMessage
                             });
                         if (!string.IsNullOrEmpty(workPackageValidationResult.StatusErrorMessage))
@@ -735,13 +735,13 @@ namespace ZalreTia.ViewModel.Synchronization
                             {
                                 Label = workPackageLabel,
                                 ErrorMessage =
-                                    _translationService.GetText(
+                                    TranslationService.GetText(
                                         "group:Mobile_Main;key:SynchronizationPage_Summary_Scaffold") + ": " +
                                     workPackageValidationResult.ScaffoldLabel + ". " +
-                                    _translationService.GetText(
+                                    TranslationService.GetText(
                                         "group:Mobile_Main;key:SynchronizationPage_Summary_CurrentStatus") + ": " +
                                     workPackageValidationResult.ScaffoldCurrentStatus + ". " +
-                                    _translationService.GetText(
+                                    TranslationService.GetText(
                                         "group:Mobile_Main;key:SynchronizationPage_Summary_StatusErrorMessage") + ": " +
                                     workPackageValidationResult.StatusErrorMessage
                             });
@@ -750,10 +750,10 @@ namespace ZalreTia.ViewModel.Synchronization
                             {
                                 Label = workPackageLabel,
                                 ErrorMessage =
-                                    _translationService.GetText(
+                                    TranslationService.GetText(
                                         "group:Mobile_Main;key:SynchronizationPage_Summary_Scaffold") + ": " +
                                     workPackageValidationResult.ScaffoldLabel + ". " +
-                                    _translationService.GetText(
+                                    TranslationService.GetText(
                                         "group:Mobile_Main;key:SynchronizationPage_Summary_RequisitionErrorMessage") + ": " +
                                     workPackageValidationResult.RequisitionErrorMessage
                             });
@@ -763,10 +763,10 @@ namespace ZalreTia.ViewModel.Synchronization
                             {
                                 Label = workPackageLabel,
                                 ErrorMessage =
-                                    _translationService.GetText(
+                                    TranslationService.GetText(
                                         "group:Mobile_Main;key:SynchronizationPage_Summary_Scaffold") + ": " +
                                     workPackageValidationResult.ScaffoldLabel + ". " +
-                                    _translationService.GetText(
+                                    TranslationService.GetText(
                                         "group:Mobile_Main;key:SynchronizationPage_Summary_WorkTypeErrorMessage") + ": " +
                                     workPackageValidationResult.WorkTypeErrorMessage
                             });
@@ -777,7 +777,7 @@ namespace ZalreTia.ViewModel.Synchronization
                             {
                                 var name =
                                     await _displayFormatHelper.GetWorkerNameToDisplay(_personManager, wh.PersonId);
-                                var msg = string.Format(_translationService.GetText(
+                                var msg = string.Format(TranslationService.GetText(
                                         "group:Mobile_Main;key:SynchronizationPage_Worker{0}{1}"),
                                     name, _displayFormatHelper.GetWorkerHoursToDisplay(wh));
                                 groupItem.Add(new SummaryItemViewModel
@@ -802,10 +802,10 @@ namespace ZalreTia.ViewModel.Synchronization
                             {
                                 groupItem.Add(new SummaryItemViewModel
                                 {
-                                    Label = string.Format(_translationService.GetText(
+                                    Label = string.Format(TranslationService.GetText(
                                             "group:Mobile_Main;key:SynchronizationPage_Article{0}"),
                                         av.ArticlesOfMovementId),
-                                    ErrorMessage = string.Format(_translationService.GetText(
+                                    ErrorMessage = string.Format(TranslationService.GetText(
                                             "group:Mobile_Main;key:SynchronizationPage_QuantityOnScaffold{0}"),
                                         av.Quantity)
                                 });
@@ -843,11 +843,11 @@ namespace ZalreTia.ViewModel.Synchronization
                     break;
                 case ErrorCode.UserIsNotRegistered:
                     SyncState = SyncState.UserIsNotRegistered;
-                    await _navigationService.GoToChangeJobsitePage();
+                    await NavigationService.GoToChangeJobsitePage();
                     break;
                 case ErrorCode.UserRemovedFromJobsite:
                     SyncState = SyncState.Forbidden;
-                    await _navigationService.GoToChangeJobsitePage();
+                    await NavigationService.GoToChangeJobsitePage();
                     break;
                 case ErrorCode.Forbidden:
                     SyncState = SyncState.Forbidden;
@@ -865,14 +865,14 @@ namespace ZalreTia.ViewModel.Synchronization
 
         private void SubscribeMessageFromPrivacyPolicyPage()
         {
-            _messagingHelper.Subscribe<PrivacyPolicyPageViewModel>(this, MessagesTypes.StartSynchronization,
+            MessagingHelper.Subscribe<PrivacyPolicyPageViewModel>(this, MessagesTypes.StartSynchronization,
                 sender =>
                 {
                     _loggerManager.Start();
-                    _operation.ExecAsync(StartSynchronization);
+                    Operation.ExecAsync(StartSynchronization);
                     // The handler unsubscribes itself, so returning from the privacy policy page
                     // restarts the sync at most once for each time the subscription is made.
-                    _messagingHelper.Unsubscribe<PrivacyPolicyPageViewModel>(this,
+                    MessagingHelper.Unsubscribe<PrivacyPolicyPageViewModel>(this,
                         MessagesTypes.StartSynchronization);
                     _loggerManager.End();
                 });

@@ -107,7 +107,7 @@ public class InspectionCheckListPageViewModel : FormPageViewModel
             // Selecting an item saves the newly selected item, not the one being left; the
             // previous item relies on ItemDisappearingCommand or the answer commands to have been
             // saved.
-            NPerformanceF.UserActionAsync(async () => await SaveSingleCriteria(value), nameof(SelectedCriteriaItem));
+            Operation.UserActionAsync(async () => await SaveSingleCriteria(value), nameof(SelectedCriteriaItem));
         }
     }
 
@@ -116,15 +116,15 @@ public class InspectionCheckListPageViewModel : FormPageViewModel
     /// changing the selection.
     /// </summary>
     public ICommand ItemDisappearingCommand =>
-        _itemDisappearingCommand ??= CreateCommand<InspectionCriteriaItemViewModel>((item) =>
+        _itemDisappearingCommand ??= CommandFactory.CreateCommand<InspectionCriteriaItemViewModel>((item) =>
         {
-            NPerformanceF.UserActionAsync(async () => await SaveSingleCriteria(item));
+            Operation.UserActionAsync(async () => await SaveSingleCriteria(item));
         });
 
     public ICommand AnswerYesCommand =>
-        _answerYesCommand ??= CreateCommand<InspectionCriteriaItemViewModel>((model) =>
+        _answerYesCommand ??= CommandFactory.CreateCommand<InspectionCriteriaItemViewModel>((model) =>
         {
-            NPerformanceF.UserActionAsync(async () =>
+            Operation.UserActionAsync(async () =>
             {
                 // Repeats the read-only check so that no answer flags change on screen when the
                 // page cannot save them.
@@ -144,9 +144,9 @@ public class InspectionCheckListPageViewModel : FormPageViewModel
         });
 
     public ICommand AnswerNoCommand =>
-        _answerNoCommand ??= CreateCommand<InspectionCriteriaItemViewModel>((model) =>
+        _answerNoCommand ??= CommandFactory.CreateCommand<InspectionCriteriaItemViewModel>((model) =>
         {
-            NPerformanceF.UserActionAsync(async () =>
+            Operation.UserActionAsync(async () =>
             {
                 if (PageMode == PageMode.ReadOnly)
                 {
@@ -162,9 +162,9 @@ public class InspectionCheckListPageViewModel : FormPageViewModel
         });
 
     public ICommand AnswerNotAssignedCommand =>
-        _answerNotAssignedCommand ??= CreateCommand<InspectionCriteriaItemViewModel>((model) =>
+        _answerNotAssignedCommand ??= CommandFactory.CreateCommand<InspectionCriteriaItemViewModel>((model) =>
         {
-            NPerformanceF.UserActionAsync(async () =>
+            Operation.UserActionAsync(async () =>
             {
                 if (PageMode == PageMode.ReadOnly)
                 {
@@ -188,7 +188,7 @@ public class InspectionCheckListPageViewModel : FormPageViewModel
         // colon because scaffold is null.
         var scaffoldId = inspectionTask != null ? inspectionTask.ScaffoldId : string.Empty;
         var scaffold = await _scaffoldDataService.Get(scaffoldId);
-        var result = $"{GetText("group:Mobile_Main;key:InspectionCheckListPage_Title")}: {scaffold?.Label}";
+        var result = $"{TranslationService.GetText("group:Mobile_Main;key:InspectionCheckListPage_Title")}: {scaffold?.Label}";
 
         _loggerManager.End("4352586");
         return result;
@@ -244,7 +244,7 @@ public class InspectionCheckListPageViewModel : FormPageViewModel
         }
         else
         {
-            SetPageMode(isReadOnly: isInspectionLocalOnly, isIncompleteVisible: false);
+            SetPageMode(isLocalOnly: isInspectionLocalOnly, isNew: false);
         }
 
         // Runs after the page mode is set, because visibility depends on IsReadOnly.

@@ -98,7 +98,7 @@ namespace ZalreTia.ViewModel.Inspections.InspectionPicturesPage
             {
                 // Saves the setting, notifies, then rebuilds the list so the filter in UpdateView
                 // uses the new value.
-                ExThread.Exec(() =>
+                Operation.Exec(() =>
                 {
                     _appSettings.SaveAppSetting(_consts.AppSettings.SHOW_UPLOADED_IMAGES, value ? "1" : "0");
                     OnPropertyChanged(nameof(ShowUploaded));
@@ -111,7 +111,7 @@ namespace ZalreTia.ViewModel.Inspections.InspectionPicturesPage
         {
             get => _addCommand ?? (_addCommand = CommandFactory.CreateCommand(() =>
             {
-                ExThread.UserAction(() => { AddMenuIsExpanded = !AddMenuIsExpanded; });
+                Operation.UserAction(() => { AddMenuIsExpanded = !AddMenuIsExpanded; });
             }));
         }
 
@@ -119,7 +119,7 @@ namespace ZalreTia.ViewModel.Inspections.InspectionPicturesPage
         {
             get => _showUploadedCommand ?? (_showUploadedCommand = CommandFactory.CreateCommand(() =>
             {
-                ExThread.UserAction(() => { ShowUploaded = !ShowUploaded; });
+                Operation.UserAction(() => { ShowUploaded = !ShowUploaded; });
             }));
         }
 
@@ -127,7 +127,7 @@ namespace ZalreTia.ViewModel.Inspections.InspectionPicturesPage
         {
             get => _useCameraCommand ?? (_useCameraCommand = CommandFactory.CreateCommand(() =>
             {
-                ExThread.UserActionAsync(async () =>
+                Operation.UserActionAsync(async () =>
                 {
                     AddMenuIsExpanded = false;
                     await GetPictureFromCamera();
@@ -139,7 +139,7 @@ namespace ZalreTia.ViewModel.Inspections.InspectionPicturesPage
         {
             get => _useGalleryCommand ?? (_useGalleryCommand = CommandFactory.CreateCommand(() =>
             {
-                ExThread.UserActionAsync(async () =>
+                Operation.UserActionAsync(async () =>
                 {
                     AddMenuIsExpanded = false;
                     await GetPictureFormGallery();
@@ -151,7 +151,7 @@ namespace ZalreTia.ViewModel.Inspections.InspectionPicturesPage
         {
             get => _openPictureCommand ?? (_openPictureCommand = CommandFactory.CreateCommand<ImageInfo>((imageInfo) =>
             {
-                ExThread.UserActionAsync(async () => { await OpenPicture(imageInfo); });
+                Operation.UserActionAsync(async () => { await OpenPicture(imageInfo); });
             }));
         }
 
@@ -159,7 +159,7 @@ namespace ZalreTia.ViewModel.Inspections.InspectionPicturesPage
         {
             get => _deletePictureCommand ?? (_deletePictureCommand = CommandFactory.CreateCommand<ImageInfo>((imageInfo) =>
             {
-                ExThread.UserActionAsync(async () => { await DeletePictureAsync(imageInfo); });
+                Operation.UserActionAsync(async () => { await DeletePictureAsync(imageInfo); });
             }));
         }
         private async Task DeletePictureAsync(ImageInfo imageInfo)
@@ -168,10 +168,10 @@ namespace ZalreTia.ViewModel.Inspections.InspectionPicturesPage
             // The list is rebuilt on both answers, so the view always reflects storage after the
             // dialog closes.
             if (await PopupHelper.ShowConfirmAsync(
-                    Tx.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_Confirmation"),
-                    Tx.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_AllYouSureToDeletePhoto"),
-                    Tx.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_OK"),
-                    Tx.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_Cancel")))
+                    TranslationService.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_Confirmation"),
+                    TranslationService.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_AllYouSureToDeletePhoto"),
+                    TranslationService.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_OK"),
+                    TranslationService.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_Cancel")))
             {
                 DeletePicturesAndUpdateView(imageInfo);
             }
@@ -228,7 +228,7 @@ namespace ZalreTia.ViewModel.Inspections.InspectionPicturesPage
             _loggerManager.Start(nameof(OnBackButton));
             await base.OnBackButton();
             // Runs after base navigation back; clears the current id with no argument.
-            _inspectionDataService.SetCurrentId();
+            _inspectionDataService.SetCurrentId(null);
             _loggerManager.End("9343765");
         }
 

@@ -9,7 +9,6 @@ using ZalreTia.Interfaces.Helpers;
 using ZalreTia.Interfaces.Managers;
 using ZalreTia.Interfaces.Services;
 using ZalreTia.ViewModel.Common;
-using ZalreTia.ViewModel.Extensions;
 using ZalreTia.ViewModel.Interfaces;
 
 namespace ZalreTia.ViewModel.Inspections.InspectionSummaryPage;
@@ -45,7 +44,7 @@ public class InspectionSignaturePageViewModel : PageViewModel
 
         // The subscription is made in the constructor so the message sent before navigation is
         // caught. LoadPage unsubscribes after the first message, so each instance loads once.
-        _messagingHelper.Subscribe<InspectionSummaryPageViewModel, InspectionSignatureInfo>(this, MessagesTypes.InspectionToSign, (sender, signatureInfo) =>
+        MessagingHelper.Subscribe<InspectionSummaryPageViewModel, InspectionSignatureInfo>(this, MessagesTypes.InspectionToSign, (sender, signatureInfo) =>
         {
             _loggerManager.Start();
             Operation.Exec(() => LoadPage(signatureInfo));
@@ -71,9 +70,9 @@ public class InspectionSignaturePageViewModel : PageViewModel
         set => this.SetProperty(ref _isLoadingData, value);
     }
 
-    public ICommand SaveSignCommand => _saveSignCommand ??= _commandFactory.CreateCommand(
+    public ICommand SaveSignCommand => _saveSignCommand ??= CommandFactory.CreateCommand(
         () => Operation.UserActionAsync(SaveSignAndBack));
-    public ICommand BackCommand => _backCommand ??= _commandFactory.CreateCommand(
+    public ICommand BackCommand => _backCommand ??= CommandFactory.CreateCommand(
         () => Operation.UserActionAsync(Back));
 
     private void LoadPage(InspectionSignatureInfo signatureInfo)
@@ -85,7 +84,7 @@ public class InspectionSignaturePageViewModel : PageViewModel
         // A null FilePath becomes an empty string, so bindings never receive null.
         Source = signatureInfo.FilePath ?? string.Empty;
 
-        _messagingHelper.Unsubscribe<InspectionSummaryPageViewModel, InspectionSignatureInfo>(this, MessagesTypes.InspectionToSign);
+        MessagingHelper.Unsubscribe<InspectionSummaryPageViewModel, InspectionSignatureInfo>(this, MessagesTypes.InspectionToSign);
 
         _loggerManager.End("5677532");
     }
@@ -124,11 +123,11 @@ public class InspectionSignaturePageViewModel : PageViewModel
         // returns at once.
         if (SignBitmapData != null)
         {
-            var confirmed = await _popupHelper.ShowConfirmAsync(
-                _translationService.GetText("group:Mobile_Main;key:InspectionSignaturePage_Message_Back_Confirmation"),
-                _translationService.GetText("group:Mobile_Main;key:InspectionSignaturePage_Message_Back_GoBackAndLooseChanges"),
-                _translationService.GetText("group:Mobile_Main;key:InspectionSignaturePage_Message_Back_OK"),
-                _translationService.GetText("group:Mobile_Main;key:InspectionSignaturePage_Message_Back_Cancel"));
+            var confirmed = await PopupHelper.ShowConfirmAsync(
+                TranslationService.GetText("group:Mobile_Main;key:InspectionSignaturePage_Message_Back_Confirmation"),
+                TranslationService.GetText("group:Mobile_Main;key:InspectionSignaturePage_Message_Back_GoBackAndLooseChanges"),
+                TranslationService.GetText("group:Mobile_Main;key:InspectionSignaturePage_Message_Back_OK"),
+                TranslationService.GetText("group:Mobile_Main;key:InspectionSignaturePage_Message_Back_Cancel"));
 
             // Cancelling keeps the user on the page with the drawing intact.
             if (confirmed)
@@ -148,7 +147,7 @@ public class InspectionSignaturePageViewModel : PageViewModel
     {
         _loggerManager.Start();
 
-        await _navigationService.NavigateBackAsync(true);
+        await NavigationService.NavigateBackAsync(true);
 
         _loggerManager.End("7798980");
     }

@@ -7,7 +7,6 @@ using ZalreTia.Interfaces.Helpers;
 using ZalreTia.Interfaces.Managers;
 using ZalreTia.Interfaces.Services;
 using ZalreTia.ViewModel.Common;
-using ZalreTia.ViewModel.Extensions;
 using ZalreTia.ViewModel.Interfaces;
 
 namespace ZalreTia.ViewModel.Inspections.InspectionSummaryPage;
@@ -33,7 +32,7 @@ public class InspectionSignatureReadOnlyPageViewModel : PageViewModel
     {
         // Unsubscribes after handling the first message, whether or not the file was found, so
         // each instance loads once.
-        _messagingHelper.Subscribe<InspectionSummaryPageViewModel, InspectionSignatureInfo>(this, MessagesTypes.InspectionToSign, (sender, signatureInfo) =>
+        MessagingHelper.Subscribe<InspectionSummaryPageViewModel, InspectionSignatureInfo>(this, MessagesTypes.InspectionToSign, (sender, signatureInfo) =>
         {
             _loggerManager.Start();
             Operation.Exec(() =>
@@ -49,7 +48,7 @@ public class InspectionSignatureReadOnlyPageViewModel : PageViewModel
                     Source = ImageSource.FromStream(() => new MemoryStream(bytes));
                 }
 
-                _messagingHelper.Unsubscribe<InspectionSummaryPageViewModel, InspectionSignatureInfo>(this, MessagesTypes.InspectionToSign);
+                MessagingHelper.Unsubscribe<InspectionSummaryPageViewModel, InspectionSignatureInfo>(this, MessagesTypes.InspectionToSign);
             });
             _loggerManager.End("2229133");
         });

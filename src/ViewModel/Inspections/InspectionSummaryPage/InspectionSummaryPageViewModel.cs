@@ -12,7 +12,6 @@ using ZalreTia.ViewModel.Interfaces;
 using ZalreTia.ViewModel.Interfaces.InspectionTask;
 using System.Linq;
 using System.Windows.Input;
-using ZalreTia.CommonNoninjectables.Builders;
 using ZalreTia.CommonNoninjectables.Extensions;
 using ZalreTia.CommonNoninjectables.Models;
 using ZalreTia.Interfaces;
@@ -215,7 +214,7 @@ namespace ZalreTia.ViewModel.Inspections.InspectionSummaryPage
                 SetProperty(ref _selectedSecondInspector, value);
                 // Selecting an inspector enables or disables the second signature button. The
                 // refresh is started and not awaited.
-                _operation.ExecAsync(RefreshSecondSignatureState);
+                Operation.ExecAsync(RefreshSecondSignatureState);
             }
         }
 
@@ -241,25 +240,25 @@ namespace ZalreTia.ViewModel.Inspections.InspectionSummaryPage
 
         public string SecondSignatureButtonText => GetSignatureButtonText(SecondInspectorSignatureState);
 
-        public ICommand FirstSignatureCommand => _firstSignCommand ??= _commandFactory.CreateCommand(() =>
+        public ICommand FirstSignatureCommand => _firstSignCommand ??= CommandFactory.CreateCommand(() =>
         {
-            _operation.UserActionAsync(async () =>
+            Operation.UserActionAsync(async () =>
             {
                 await GoToProperSignaturePage(InspectionSignatureType.Main);
             });
         });
 
-        public ICommand SecondSignatureCommand => _secondSignCommand ??= _commandFactory.CreateCommand(() =>
+        public ICommand SecondSignatureCommand => _secondSignCommand ??= CommandFactory.CreateCommand(() =>
         {
-            _operation.UserActionAsync(async () =>
+            Operation.UserActionAsync(async () =>
             {
                 await GoToProperSignaturePage(InspectionSignatureType.Additional);
             });
         });
 
-        public ICommand ClearSecondInspectorCommand => _clearSecondInspectorCommand ??= _commandFactory.CreateCommand(() =>
+        public ICommand ClearSecondInspectorCommand => _clearSecondInspectorCommand ??= CommandFactory.CreateCommand(() =>
         {
-            _operation.UserAction(() =>
+            Operation.UserAction(() =>
             {
                 if (_selectedSecondInspector == null)
                 {
@@ -274,15 +273,15 @@ namespace ZalreTia.ViewModel.Inspections.InspectionSummaryPage
             });
         });
 
-        public ICommand ClearFirstSignatureCommand => _clearFirstSignCommand ??= _commandFactory.CreateCommand(() =>
+        public ICommand ClearFirstSignatureCommand => _clearFirstSignCommand ??= CommandFactory.CreateCommand(() =>
         {
-            _operation.UserActionAsync(async () =>
+            Operation.UserActionAsync(async () =>
             {
-                if (await _popupHelper.ShowConfirmAsync(
-                        _translationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_Confirmation"),
-                        _translationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_Delete_AreYouSureToDeleteSign"),
-                        _translationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_OK"),
-                        _translationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_Cancel")))
+                if (await PopupHelper.ShowConfirmAsync(
+                        TranslationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_Confirmation"),
+                        TranslationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_Delete_AreYouSureToDeleteSign"),
+                        TranslationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_OK"),
+                        TranslationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_Cancel")))
                 {
                     // The signature is removed straight away after confirmation, and the state
                     // refresh then unlocks the comment and tag if no other signature exists.
@@ -293,15 +292,15 @@ namespace ZalreTia.ViewModel.Inspections.InspectionSummaryPage
             });
         });
 
-        public ICommand ClearSecondSignatureCommand => _clearSecondSignCommand ??= _commandFactory.CreateCommand(() =>
+        public ICommand ClearSecondSignatureCommand => _clearSecondSignCommand ??= CommandFactory.CreateCommand(() =>
         {
-            _operation.UserActionAsync(async () =>
+            Operation.UserActionAsync(async () =>
             {
-                if (await _popupHelper.ShowConfirmAsync(
-                        _translationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_Confirmation"),
-                        _translationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_Delete_AreYouSureToDeleteSign"),
-                        _translationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_OK"),
-                        _translationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_Cancel")))
+                if (await PopupHelper.ShowConfirmAsync(
+                        TranslationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_Confirmation"),
+                        TranslationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_Delete_AreYouSureToDeleteSign"),
+                        TranslationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_OK"),
+                        TranslationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_Cancel")))
                 {
                     var inspectionId = _inspectionDataService.CurrentId;
                     _inspectionSignatureStorageService.RemoveSignature(inspectionId, InspectionSignatureType.Additional);
@@ -310,9 +309,9 @@ namespace ZalreTia.ViewModel.Inspections.InspectionSummaryPage
             });
         });
 
-        public ICommand ChangeScaffoldTagCommand => _changeScaffoldTagCommand ??= _commandFactory.CreateCommand<InspectionTaskCriteriaTags>((tag) =>
+        public ICommand ChangeScaffoldTagCommand => _changeScaffoldTagCommand ??= CommandFactory.CreateCommand<InspectionTaskCriteriaTags>((tag) =>
         {
-            _operation.UserActionAsync(async () =>
+            Operation.UserActionAsync(async () =>
             {
                 // The tag is frozen once any signature exists, because the signatures confirm the
                 // chosen tag. Changing it would leave signatures attached to a different result.
@@ -499,7 +498,7 @@ namespace ZalreTia.ViewModel.Inspections.InspectionSummaryPage
             var scaffoldId = inspection != null ? inspection.ScaffoldId : string.Empty;
             var scaffoldRecord = await _scaffoldDataService.Get(scaffoldId);
 
-            var title = string.Format(_translationService.GetText("group:Mobile_Main;key:InspectionTabPage_Summary_Title"),
+            var title = string.Format(TranslationService.GetText("group:Mobile_Main;key:InspectionTabPage_Summary_Title"),
                 scaffoldRecord?.Label);
             _loggerManager.End("1201381");
             return title;
@@ -511,11 +510,11 @@ namespace ZalreTia.ViewModel.Inspections.InspectionSummaryPage
             {
                 case SignatureState.NotSet:
                 case SignatureState.Unknown:
-                    return _translationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Unknown");
+                    return TranslationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Unknown");
                 case SignatureState.NotExist:
-                    return _translationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Sign");
+                    return TranslationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Sign");
                 case SignatureState.Exist:
-                    return _translationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Signed");
+                    return TranslationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Signed");
                 default:
                     // A new SignatureState value must be added here, or the button text getter
                     // throws.
@@ -548,10 +547,10 @@ namespace ZalreTia.ViewModel.Inspections.InspectionSummaryPage
                 // there because that mode is read-only.
                 inspection.InspectedBy = FirstInspectorSignatureState == SignatureState.Exist
                     ? _userManager.CurrentUser.PersonId
-                    : (int?)null;
+                    : null;
                 // A second inspector chosen without a signature is saved as null, so the choice
                 // does not survive reopening until that inspector signs.
-                inspection.AdditionalInspectedBy = SecondInspectorSignatureState == SignatureState.Exist ? SelectedSecondInspector?.Id : (int?)null;
+                inspection.AdditionalInspectedBy = SecondInspectorSignatureState == SignatureState.Exist ? SelectedSecondInspector?.Id : null;
 
                 await _inspectionDataService.UpdateInspectionTask(inspection);
             }
@@ -574,17 +573,17 @@ namespace ZalreTia.ViewModel.Inspections.InspectionSummaryPage
             if (existingSignatureInfo == null
                 && inspectionState == InspectionTaskState.TaggedInspectionTask)
             {
-                await _popupHelper.ShowMessageAsync(
-                    _translationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_NoSignature_Information"),
-                    _translationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_NoSignature_Signature_does_not_exists_on_the_device"),
-                    _translationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_NoSignature_OK"));
+                await PopupHelper.ShowMessageAsync(
+                    TranslationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_NoSignature_Information"),
+                    TranslationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_NoSignature_Signature_does_not_exists_on_the_device"),
+                    TranslationService.GetText("group:Mobile_Main;key:InspectionSummaryPage_Message_NoSignature_OK"));
             }
             else if (existingSignatureInfo != null)
             {
                 // An existing signature opens read-only. The message is sent after navigation so
                 // the new page is already listening.
-                await _navigationService.PushViewAsync(typeof(InspectionSignatureReadOnlyPageViewModel).ToString(), true);
-                _messagingHelper.SendMessage(this, MessagesTypes.InspectionToSign, existingSignatureInfo);
+                await NavigationService.PushViewAsync(typeof(InspectionSignatureReadOnlyPageViewModel).ToString(), true);
+                MessagingHelper.SendMessage(this, MessagesTypes.InspectionToSign, existingSignatureInfo);
             }
             else
             {
@@ -593,15 +592,15 @@ namespace ZalreTia.ViewModel.Inspections.InspectionSummaryPage
                 switch (Device.RuntimePlatform)
                 {
                     case Device.iOS:
-                        await _navigationService.PushModalAsync(typeof(InspectionSignaturePageViewModel), true);
+                        await NavigationService.PushModalAsync(typeof(InspectionSignaturePageViewModel), true);
                         break;
                     case Device.Android:
-                        await _navigationService.PushViewAsync(typeof(InspectionSignaturePageViewModel), true);
+                        await NavigationService.PushViewAsync(typeof(InspectionSignaturePageViewModel), true);
                         break;
                 }
                 // The signature info has no image yet, which tells the signature page to capture a
                 // new one for this inspection and signature type.
-                _messagingHelper.SendMessage(this, MessagesTypes.InspectionToSign, new InspectionSignatureInfo(inspectionTaskModel.Id, signatureType, null));
+                MessagingHelper.SendMessage(this, MessagesTypes.InspectionToSign, new InspectionSignatureInfo(inspectionTaskModel.Id, signatureType, null));
             }
             _loggerManager.End("6306921");
         }

@@ -15,6 +15,7 @@ using ZalreTia.Interfaces.Services;
 using ZalreTia.ViewModel.BarcodeScan;
 using ZalreTia.ViewModel.Common;
 using ZalreTia.ViewModel.Enums;
+using ZalreTia.ViewModel.LEM.WorkPackagePage;
 using ZalreTia.ViewModel.Interfaces;
 using ZalreTia.ViewModel.Interfaces.InspectionTask;
 using ZalreTia.ViewModel.Interfaces.InspectionTask.Logic;
@@ -321,7 +322,7 @@ public class InspectionTaskPageViewModel : FormPageViewModel
             
             SelectedScaffoldDescription = string.Empty;
             
-            ExecAsync(async () =>
+            Operation.ExecAsync(async () =>
             {
                 // A null selection leaves the description empty. The lookup uses the value passed
                 // in, checked through the field, so a later selection may finish first and its
@@ -508,36 +509,36 @@ public class InspectionTaskPageViewModel : FormPageViewModel
     #region Commands
 
     public ICommand UnfocusedScaffoldCommand => _unfocusedScaffoldCommand
-        ??= CreateCommand(() =>
+        ??= CommandFactory.CreateCommand(() =>
         {
-            UserAction(() =>
+            Operation.UserAction(() =>
             {
                 UpdateAllProperties(InspectionTaskChangeSource.SelectedScaffold);
             });
         });
 
     public ICommand UnfocusedProjectCommand => _unfocusedProjectCommand
-        ??= CreateCommand(() =>
+        ??= CommandFactory.CreateCommand(() =>
         {
-            UserAction(() =>
+            Operation.UserAction(() =>
             {
                 UpdateAllProperties(InspectionTaskChangeSource.SelectedProject);
             });
         });
 
     public ICommand UnfocusedAreaCommand => _unfocusedAreaCommand
-        ??= CreateCommand(() =>
+        ??= CommandFactory.CreateCommand(() =>
         {
-            UserAction(() =>
+            Operation.UserAction(() =>
             {
                 UpdateAllProperties(InspectionTaskChangeSource.SelectedArea);
             });
         });
 
     public ICommand UnfocusedPlannedInspectionDateCommand => _unfocusedPlannedInspectionDateCommand
-        ??= CreateCommand(() =>
+        ??= CommandFactory.CreateCommand(() =>
         {
-            UserAction(() =>
+            Operation.UserAction(() =>
             {
                 UpdateAllProperties(InspectionTaskChangeSource.PlannedInspectionDate);
             });
@@ -548,9 +549,9 @@ public class InspectionTaskPageViewModel : FormPageViewModel
     /// navigation and removed in SelectScaffold after a result arrives, so each scan is handled
     /// once.
     /// </summary>
-    public ICommand BarcodeScanCommand => _barcodeScanCommand ??= CreateCommand(() =>
+    public ICommand BarcodeScanCommand => _barcodeScanCommand ??= CommandFactory.CreateCommand(() =>
     {
-        UserActionAsync(async () =>
+        Operation.UserActionAsync(async () =>
         {
             // Without camera permission the scan is abandoned; the logger scope opened by
             // UserActionAsync still has to be closed here on the early return.
@@ -560,16 +561,16 @@ public class InspectionTaskPageViewModel : FormPageViewModel
                 return;
             }
 
-            _messagingHelper.Subscribe<BarcodeScanPageViewModel, string>(this,
+            MessagingHelper.Subscribe<BarcodeScanPageViewModel, string>(this,
                 MessagesTypes.ListItemSelected, SelectScaffold);
 
-            await _operation.PushViewAsync(typeof(BarcodeScanPageViewModel));
+            await NavigationService.PushViewAsync(typeof(BarcodeScanPageViewModel));
         });
     });
 
-    public ICommand DoneCommand => _doneCommand ??= CreateCommand(() =>
+    public ICommand DoneCommand => _doneCommand ??= CommandFactory.CreateCommand(() =>
     {
-        UserActionAsync(async () =>
+        Operation.UserActionAsync(async () =>
         {
             // Mandatory flags are recomputed from the current values before validation, because
             // Validate reads these flags and they may be stale after edits that did not trigger a
@@ -580,9 +581,9 @@ public class InspectionTaskPageViewModel : FormPageViewModel
     });
 
     public ICommand SwitchedReadyToSyncCommand => _switchedReadyToSyncCommand
-        ??= CreateCommand(() =>
+        ??= CommandFactory.CreateCommand(() =>
         {
-            UserActionAsync(async () =>
+            Operation.UserActionAsync(async () =>
             {
                 // In read-only mode the switch is handled only for a task with local criteria, so
                 // the user can be told why syncing is refused; every other read-only case ignores
@@ -600,11 +601,11 @@ public class InspectionTaskPageViewModel : FormPageViewModel
                     // off and nothing is saved.
                     case InspectionTaskState.LocalInspectionTaskWithCriteria:
                     {
-                        var criteriaListWillBeDeleted = await _popupHelper.ShowConfirmAsync(
-                            _translationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_DeleteChecklist_Confirmation"),
-                            _translationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_DeleteChecklist_Message"),
-                            _translationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_OK"),
-                            _translationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_Cancel")
+                        var criteriaListWillBeDeleted = await PopupHelper.ShowConfirmAsync(
+                            TranslationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_DeleteChecklist_Confirmation"),
+                            TranslationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_DeleteChecklist_Message"),
+                            TranslationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_OK"),
+                            TranslationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_Cancel")
                         );
 
                         if (criteriaListWillBeDeleted)
@@ -629,10 +630,10 @@ public class InspectionTaskPageViewModel : FormPageViewModel
                     {
                         IsReadyToSync = false;
                         
-                        await _popupHelper.ShowMessageAsync(
-                            _translationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_Validation_Information"),
-                            _translationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_OnlyTaggedInspectionCanBeSynchronized"),
-                            _translationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_OK")
+                        await PopupHelper.ShowMessageAsync(
+                            TranslationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_Validation_Information"),
+                            TranslationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_OnlyTaggedInspectionCanBeSynchronized"),
+                            TranslationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_OK")
                         );
                         
                         _loggerManager.End();
@@ -659,7 +660,7 @@ public class InspectionTaskPageViewModel : FormPageViewModel
     public override void OnDisappearing()
     {
         _loggerManager.Start();
-        Exec(() =>
+        Operation.Exec(() =>
         {
             PropertyChanged -= OnChanged;
             base.OnDisappearing();
@@ -761,9 +762,9 @@ public class InspectionTaskPageViewModel : FormPageViewModel
         {
             if (SelectedScaffold?.Id == null)
             {
-                await _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_Validation_Information"),
-                    _translationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_Validation_ScaffoldIsMandatory"),
-                    _translationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_Validation_OK"));
+                await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_Validation_Information"),
+                    TranslationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_Validation_ScaffoldIsMandatory"),
+                    TranslationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_Validation_OK"));
 
                 _loggerManager.End();
                 return false;
@@ -774,9 +775,9 @@ public class InspectionTaskPageViewModel : FormPageViewModel
         {
             if (!PlannedInspectionDate.HasValue)
             {
-                await _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_Validation_Information"),
-                    _translationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_Validation_PlannedDateIsMandatory"),
-                    _translationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_Validation_OK"));
+                await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_Validation_Information"),
+                    TranslationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_Validation_PlannedDateIsMandatory"),
+                    TranslationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Message_Validation_OK"));
 
                 _loggerManager.End();
                 return false;
@@ -854,7 +855,7 @@ public class InspectionTaskPageViewModel : FormPageViewModel
     {
         _loggerManager.Start();
 
-        ExecAsync(async () =>
+        Operation.ExecAsync(async () =>
         {
             if (!string.IsNullOrEmpty(scaffoldLabel))
             {
@@ -870,16 +871,16 @@ public class InspectionTaskPageViewModel : FormPageViewModel
                 }
                 else
                 {
-                    await _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_ScaffoldNotFound_InformationTitle"),
-                        string.Format(_translationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_ScaffoldNotFound_Scaffold{0}NotFound"),
+                    await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_ScaffoldNotFound_InformationTitle"),
+                        string.Format(TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_ScaffoldNotFound_Scaffold{0}NotFound"),
                             scaffoldLabel),
-                        _translationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_ScaffoldNotFound_OK"));
+                        TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_ScaffoldNotFound_OK"));
                 }
             }
 
             // Unsubscribed in every branch, including an empty label, so a later scan does not
             // deliver into a stale handler.
-            _messagingHelper.Unsubscribe<BarcodeScanPageViewModel, string>(this, MessagesTypes.ListItemSelected);
+            MessagingHelper.Unsubscribe<BarcodeScanPageViewModel, string>(this, MessagesTypes.ListItemSelected);
         });
 
         _loggerManager.End();

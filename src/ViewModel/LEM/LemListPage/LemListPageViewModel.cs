@@ -69,7 +69,7 @@ namespace ZalreTia.ViewModel.LEM.LemListPage
             MessagingHelper.Subscribe<MetadataPageViewModel>(
                 this,
                 MessagesTypes.NewLemRejected,
-                sender => OperationHelper.ExecAsync(LoadPage),
+                sender => Operation.ExecAsync(LoadPage),
                 null);
         }
 
@@ -99,7 +99,7 @@ namespace ZalreTia.ViewModel.LEM.LemListPage
             get
             {
                 return _showUploadedCommand ?? (_showUploadedCommand = CommandFactory.CreateCommand(
-                    () => OperationHelper.UserActionAsync(async () =>
+                    () => Operation.UserActionAsync(async () =>
                     {
                         IsLoadingData = true;
 
@@ -120,7 +120,7 @@ namespace ZalreTia.ViewModel.LEM.LemListPage
             get
             {
                 return _lemAddCommand ?? (_lemAddCommand = CommandFactory.CreateCommand(
-                    () => OperationHelper.UserActionAsync(async () =>
+                    () => Operation.UserActionAsync(async () =>
                     {
                         _lemManager.IsNewLem = true;
 
@@ -135,7 +135,7 @@ namespace ZalreTia.ViewModel.LEM.LemListPage
             get
             {
                 return _lemEditCommand ?? (_lemEditCommand = CommandFactory.CreateCommand<LemViewModel>(
-                    (LemViewModel lem) => OperationHelper.UserActionAsync(async () =>
+                    (LemViewModel lem) => Operation.UserActionAsync(async () =>
                     {
                         if (lem != null)
                         {
@@ -175,7 +175,7 @@ namespace ZalreTia.ViewModel.LEM.LemListPage
             get
             {
                 return _lemDeleteCommand ?? (_lemDeleteCommand = CommandFactory.CreateCommand<LemViewModel>(
-                    (LemViewModel lem) => OperationHelper.UserActionAsync(async () =>
+                    (LemViewModel lem) => Operation.UserActionAsync(async () =>
                     {
                         if (lem == null)
                         {
@@ -220,7 +220,7 @@ namespace ZalreTia.ViewModel.LEM.LemListPage
             get
             {
                 return _lemLockedCommand ?? (_lemLockedCommand = CommandFactory.CreateCommand(
-                    () => OperationHelper.UserActionAsync(async () =>
+                    () => Operation.UserActionAsync(async () =>
                     {
                         // Showing a dialog with a message
                         await PopupHelper.ShowMessageAsync(

@@ -85,7 +85,7 @@ public class PicturesPageViewModel(
         get => _appSettings.GetAppSettingOrDefault(_consts.AppSettings.SHOW_UPLOADED_IMAGES, "0").IsEqualTo("1");
         // Saving, notifying and rebuilding happen together so the list always matches the toggle
         // the user sees.
-        set => _operation.Exec(() =>
+        set => Operation.Exec(() =>
         {
             _appSettings.SaveAppSetting(_consts.AppSettings.SHOW_UPLOADED_IMAGES, value ? "1" : "0");
             OnPropertyChanged(nameof(ShowUploaded));
@@ -97,22 +97,22 @@ public class PicturesPageViewModel(
 
     public ICommand AddCommand
     {
-        get => _addCommand ?? (_addCommand = _commandFactory.CreateCommand(
-            () => _operation.UserAction(nameof(AddCommand), () => { AddMenuIsExpanded = !AddMenuIsExpanded; })
+        get => _addCommand ?? (_addCommand = CommandFactory.CreateCommand(
+            () => Operation.UserAction(methodName: nameof(AddCommand), action: () => { AddMenuIsExpanded = !AddMenuIsExpanded; })
         ));
     }
 
     public ICommand ShowUploadedCommand
     {
-        get => _showUploadedCommand ?? (_showUploadedCommand = _commandFactory.CreateCommand(
-            () => _operation.UserAction(nameof(ShowUploadedCommand), () => { ShowUploaded = !ShowUploaded; })
+        get => _showUploadedCommand ?? (_showUploadedCommand = CommandFactory.CreateCommand(
+            () => Operation.UserAction(methodName: nameof(ShowUploadedCommand), action: () => { ShowUploaded = !ShowUploaded; })
         ));
     }
 
     public ICommand UseCameraCommand
     {
-        get => _useCameraCommand ?? (_useCameraCommand = _commandFactory.CreateCommand(
-            () => _operation.UserActionAsync(nameof(UseCameraCommand), async () =>
+        get => _useCameraCommand ?? (_useCameraCommand = CommandFactory.CreateCommand(
+            () => Operation.UserActionAsync(methodName: nameof(UseCameraCommand), task: async () =>
             {
                 AddMenuIsExpanded = false;
                 await GetPictureFromCamera();
@@ -122,8 +122,8 @@ public class PicturesPageViewModel(
 
     public ICommand UseGalleryCommand
     {
-        get => _useGalleryCommand ?? (_useGalleryCommand = _commandFactory.CreateCommand(
-            () => _operation.UserActionAsync(nameof(UseGalleryCommand), async () =>
+        get => _useGalleryCommand ?? (_useGalleryCommand = CommandFactory.CreateCommand(
+            () => Operation.UserActionAsync(methodName: nameof(UseGalleryCommand), task: async () =>
             {
                 AddMenuIsExpanded = false;
                 await GetPictureFormGallery();
@@ -133,14 +133,14 @@ public class PicturesPageViewModel(
 
     public ICommand OpenPictureCommand
     {
-        get => _openPictureCommand ?? (_openPictureCommand = _commandFactory.CreateCommand<ImageInfo>(imageInfo =>
-            _operation.UserActionAsync(nameof(OpenPictureCommand), async () => await OpenPicture(imageInfo))));
+        get => _openPictureCommand ?? (_openPictureCommand = CommandFactory.CreateCommand<ImageInfo>(imageInfo =>
+            Operation.UserActionAsync(methodName: nameof(OpenPictureCommand), task: async () => await OpenPicture(imageInfo))));
     }
 
     public ICommand DeletePictureCommand
     {
-        get => _deletePictureCommand ?? (_deletePictureCommand = _commandFactory.CreateCommand<ImageInfo>(imageInfo =>
-            _operation.UserActionAsync(nameof(DeletePictureCommand), async () => await DeletePictureAsync(imageInfo))));
+        get => _deletePictureCommand ?? (_deletePictureCommand = CommandFactory.CreateCommand<ImageInfo>(imageInfo =>
+            Operation.UserActionAsync(methodName: nameof(DeletePictureCommand), task: async () => await DeletePictureAsync(imageInfo))));
     }
 
     private async Task DeletePictureAsync(ImageInfo imageInfo)
@@ -149,10 +149,10 @@ public class PicturesPageViewModel(
 
         // Both outcomes refresh the list, so it is re-read from storage even when the delete is
         // cancelled.
-        if (await _popupHelper.ShowConfirmAsync(_translationService.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_Confirmation"),
-                _translationService.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_AllYouSureToDeletePhoto"),
-                _translationService.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_OK"),
-                _translationService.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_Cancel")))
+        if (await PopupHelper.ShowConfirmAsync(TranslationService.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_Confirmation"),
+                TranslationService.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_AllYouSureToDeletePhoto"),
+                TranslationService.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_OK"),
+                TranslationService.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_Cancel")))
         {
             DeletePicturesAndUpdateView(imageInfo);
         }
@@ -316,8 +316,8 @@ public class PicturesPageViewModel(
         _loggerManager.Start();
         // The page is pushed before the selection is sent, so the picture page can receive the
         // message.
-        await _navigationService.PushViewAsync(typeof(PicturePageViewModel), true);
-        _messagingHelper.SendMessage<PicturesPageViewModel, ImageInfo>(this, MessagesTypes.PictureSelected, imageInfo!);
+        await NavigationService.PushViewAsync(typeof(PicturePageViewModel), true);
+        MessagingHelper.SendMessage<PicturesPageViewModel, ImageInfo>(this, MessagesTypes.PictureSelected, imageInfo!);
         _loggerManager.End();
     }
 }

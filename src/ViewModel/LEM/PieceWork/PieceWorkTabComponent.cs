@@ -82,12 +82,12 @@ namespace ZalreTia.ViewModel.LEM.PieceWork
                 {
                     // ReplaceViewAsync swaps the current view instead of pushing one, so moving
                     // between tabs does not build up a back stack.
-                    UserActionAsync(async () => { await NavigationService.ReplaceViewAsync(typeof(PieceWorkListPageViewModel)); });
+                    Operation.UserActionAsync(async () => { await NavigationService.ReplaceViewAsync(typeof(PieceWorkListPageViewModel)); });
                 }));
 
         public ICommand WorkPieceSignatureCommand => _workPieceSignatureCommand ?? (_workPieceSignatureCommand = CommandFactory.CreateCommand(() =>
                 {
-                    UserActionAsync(async () => { await NavigationService.ReplaceViewAsync(typeof(PieceWorkSignatureManagePageViewModel)); });
+                    Operation.UserActionAsync(async () => { await NavigationService.ReplaceViewAsync(typeof(PieceWorkSignatureManagePageViewModel)); });
                 }));
 
         #endregion
@@ -101,13 +101,13 @@ namespace ZalreTia.ViewModel.LEM.PieceWork
         /// </summary>
         public void RefreshTabsAccessibility(List<AccessoryViewModel> accessoryViewModelList)
         {
-            _loggerManager.Start(nameof(RefreshTabsAccessibility), filePath: "ViewModel/LEM/PieceWork/PieceWorkTabComponent.cs");
+            _loggerManager.Start(nameof(RefreshTabsAccessibility), className: "ViewModel/LEM/PieceWork/PieceWorkTabComponent.cs");
 
 
             // Tabs[Count - 1] is the signature tab, so inserting a tab after it would change which
             // tab this enables.
             Tabs[Tabs.Count - 1].IsEnabled = accessoryViewModelList.Any(x => x.Quantity > 0);
-            _loggerManager.End("5377465", nameof(RefreshTabsAccessibility), filePath: "ViewModel/LEM/PieceWork/PieceWorkTabComponent.cs");
+            _loggerManager.End("5377465", nameof(RefreshTabsAccessibility), className: "ViewModel/LEM/PieceWork/PieceWorkTabComponent.cs");
         }
 
         #endregion

@@ -130,7 +130,7 @@ namespace ZalreTia.ViewModel.LEM.SignaturePage
                     {
                         // A record that was never saved returns to Create mode, and an existing
                         // one returns to Edit mode.
-                        _timeRecordingTabPageViewModel.SetMode(_lemManager.IsNewLem ? PageMode.Create : PageMode.Edit);
+                        _timeRecordingTabPageViewModel.SetMode(_lemManager.IsNewLem ? PageMode.New : PageMode.Edit);
                     }
                 }
             }))); }
@@ -153,7 +153,7 @@ namespace ZalreTia.ViewModel.LEM.SignaturePage
                     // signatures are gone.
                     if (IsForemanSigned != true)
                     {
-                        _timeRecordingTabPageViewModel.SetMode(_lemManager.IsNewLem ? PageMode.Create : PageMode.Edit);
+                        _timeRecordingTabPageViewModel.SetMode(_lemManager.IsNewLem ? PageMode.New : PageMode.Edit);
                     }
                 }
             }))); }

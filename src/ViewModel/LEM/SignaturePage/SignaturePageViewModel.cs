@@ -59,16 +59,16 @@ namespace ZalreTia.ViewModel.LEM.SignaturePage
             // Only messages sent by SignatureManagePageViewModel are handled, and LoadPage
             // unsubscribes after the first one, so a later LemToSign message cannot retarget this
             // page to another report or signature type.
-            Messenger.Subscribe<SignatureManagePageViewModel, LemSignatureInfo>(
+            MessagingHelper.Subscribe<SignatureManagePageViewModel, LemSignatureInfo>(
                 this,
                 MessagesTypes.LemToSign,
                 (sender, signatureInfo) =>
                 {
-                    _loggerManager.Start(".ctor", filePath: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
+                    _loggerManager.Start(".ctor", className: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
 
-                    UserAction(() => { LoadPage(signatureInfo); });
+                    Operation.UserAction(() => { LoadPage(signatureInfo); });
 
-                    _loggerManager.End("3270720", ".ctor", filePath: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
+                    _loggerManager.End("3270720", ".ctor", className: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
                 });
         }
 
@@ -106,10 +106,10 @@ namespace ZalreTia.ViewModel.LEM.SignaturePage
         /// </summary>
         public ICommand SaveSignCommand => _saveSignCommand
                                            ?? (_saveSignCommand = CommandFactory.CreateCommand(
-                                               () => { UserActionAsync(SaveSignAndBack); }));
+                                               () => { Operation.UserActionAsync(SaveSignAndBack); }));
 
         public ICommand BackCommand => _backCommand ?? (_backCommand = CommandFactory.CreateCommand(
-                                                            () => { UserActionAsync(Back); }));
+                                                            () => { Operation.UserActionAsync(Back); }));
 
         #endregion
 
@@ -121,7 +121,7 @@ namespace ZalreTia.ViewModel.LEM.SignaturePage
         /// </summary>
         private void LoadPage(LemSignatureInfo signatureInfo)
         {
-            _loggerManager.Start(nameof(LoadPage), filePath: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
+            _loggerManager.Start(nameof(LoadPage), className: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
 
             _lemId = signatureInfo.Id;
             _signatureType = signatureInfo.LemSignatureType;
@@ -132,11 +132,11 @@ namespace ZalreTia.ViewModel.LEM.SignaturePage
             // A null file path becomes an empty string so the bound Source never receives null.
             Source = signatureInfo.FilePath ?? string.Empty;
             // Unsubscribing here makes the page take its target from the first message only.
-            Messenger.Unsubscribe<SignatureManagePageViewModel, LemSignatureInfo>(
+            MessagingHelper.Unsubscribe<SignatureManagePageViewModel, LemSignatureInfo>(
                 this,
                 MessagesTypes.LemToSign);
 
-            _loggerManager.End("5677532", nameof(LoadPage), filePath: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
+            _loggerManager.End("5677532", nameof(LoadPage), className: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
         }
 
         #region BackButton
@@ -147,11 +147,11 @@ namespace ZalreTia.ViewModel.LEM.SignaturePage
         /// </summary>
         public override async Task OnBackButton()
         {
-            _loggerManager.Start(nameof(OnBackButton), filePath: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
+            _loggerManager.Start(nameof(OnBackButton), className: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
 
             await Back();
 
-            _loggerManager.End("1199982", nameof(OnBackButton), filePath: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
+            _loggerManager.End("1199982", nameof(OnBackButton), className: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
         }
 
         #endregion
@@ -162,7 +162,7 @@ namespace ZalreTia.ViewModel.LEM.SignaturePage
         /// </summary>
         private async Task SaveSignAndBack()
         {
-            _loggerManager.Start(nameof(SaveSignAndBack), filePath: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
+            _loggerManager.Start(nameof(SaveSignAndBack), className: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
 
             // The loading flag is raised before saving and is reset only after navigation
             // completes; an exception in between leaves it set.
@@ -177,7 +177,7 @@ namespace ZalreTia.ViewModel.LEM.SignaturePage
 
             IsLoadingData = false;
 
-            _loggerManager.End("6769824", nameof(SaveSignAndBack), filePath: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
+            _loggerManager.End("6769824", nameof(SaveSignAndBack), className: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
         }
 
         /// <summary>
@@ -186,7 +186,7 @@ namespace ZalreTia.ViewModel.LEM.SignaturePage
         /// </summary>
         private async Task Back()
         {
-            _loggerManager.Start(nameof(Back), filePath: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
+            _loggerManager.Start(nameof(Back), className: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
 
             if (SignBitmapData != null)
             {
@@ -204,18 +204,18 @@ namespace ZalreTia.ViewModel.LEM.SignaturePage
                 await GoBack();
             }
 
-            _loggerManager.End("9518055", nameof(Back), filePath: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
+            _loggerManager.End("9518055", nameof(Back), className: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
         }
 
         private async Task GoBack()
         {
-            _loggerManager.Start(nameof(GoBack), filePath: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
+            _loggerManager.Start(nameof(GoBack), className: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
 
             // The true argument is passed to the navigation service as it stands for every way of
             // leaving this page.
             await NavigationService.NavigateBackAsync(true);
 
-            _loggerManager.End("7798980", nameof(GoBack), filePath: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
+            _loggerManager.End("7798980", nameof(GoBack), className: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
         }
 
         #endregion

@@ -31,14 +31,14 @@ namespace ZalreTia.ViewModel.LEM.SignaturePage
             : base(navigationService, commandFactory, popupHelper, messagingHelper, loggerManager,
                    translationService, operation)
         {
-            Messenger.Subscribe<SignatureManagePageViewModel, LemSignatureInfo>(
+            MessagingHelper.Subscribe<SignatureManagePageViewModel, LemSignatureInfo>(
                 this,
                 MessagesTypes.LemToSign,
                 (sender, signatureInfo) =>
                 {
-                    _loggerManager.Start(".ctor", filePath: "ViewModel/LEM/SignaturePage/SignatureReadOnlyPageViewModel.cs");
+                    _loggerManager.Start(".ctor", className: "ViewModel/LEM/SignaturePage/SignatureReadOnlyPageViewModel.cs");
 
-                    UserAction(() =>
+                    Operation.UserAction(() =>
                     {
                         // Resolving the stored path and checking that the file exists lets a
                         // missing or empty path leave ImageSource unset instead of failing on
@@ -60,12 +60,12 @@ namespace ZalreTia.ViewModel.LEM.SignaturePage
 
                         // Unsubscribing inside the action means the view model responds only to
                         // the first message it receives.
-                        Messenger.Unsubscribe<SignatureManagePageViewModel, LemSignatureInfo>(
+                        MessagingHelper.Unsubscribe<SignatureManagePageViewModel, LemSignatureInfo>(
                             this,
                             MessagesTypes.LemToSign);
                     });
 
-                    _loggerManager.End("4211069", ".ctor", filePath: "ViewModel/LEM/SignaturePage/SignatureReadOnlyPageViewModel.cs");
+                    _loggerManager.End("4211069", ".ctor", className: "ViewModel/LEM/SignaturePage/SignatureReadOnlyPageViewModel.cs");
                 });
         }
 

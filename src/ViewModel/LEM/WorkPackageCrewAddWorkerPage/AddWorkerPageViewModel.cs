@@ -120,7 +120,7 @@ public class AddWorkerPageViewModel : PageViewModel
         // reappears.
         get => _itemTappedCommand ?? (_itemTappedCommand = CommandFactory.CreateCommand<WorkerViewModel>(worker =>
         {
-            OperationHelper.UserActionAsync(async () =>
+            Operation.UserActionAsync(async () =>
             {
                 this.MessagingHelper.SendMessage(this, MessagesTypes.ListItemSelected, worker);
                 await this.NavigationService.NavigateBackAsync(true);
@@ -132,7 +132,7 @@ public class AddWorkerPageViewModel : PageViewModel
     {
         get => _searchCommand ?? (_searchCommand = CommandFactory.CreateCommand(() =>
         {
-            OperationHelper.UserActionAsync(async () =>
+            Operation.UserActionAsync(async () =>
             {
                 Workers.Clear();
 

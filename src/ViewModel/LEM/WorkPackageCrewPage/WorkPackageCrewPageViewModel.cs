@@ -63,7 +63,7 @@ public class WorkPackageCrewPageViewModel : PageViewModel
     }
 
     public ICommand MarkUnmarkCommand => _markUnmarkCommand ??= CommandFactory.CreateCommand<WorkerViewModel>(worker =>
-        _operationHelper.UserAction(() =>
+        Operation.UserAction(() =>
         {
             if (worker is not null)
             {
@@ -71,12 +71,12 @@ public class WorkPackageCrewPageViewModel : PageViewModel
             }
         }));
     public ICommand WorkerAddCommand =>  _workerAddCommand ??= CommandFactory.CreateCommand(() =>
-        _operationHelper.UserActionAsync(async () =>
+        Operation.UserActionAsync(async () =>
         {
-            await _navigationService.PushViewAsync(typeof(AddWorkerPageViewModel), true);
+            await NavigationService.PushViewAsync(typeof(AddWorkerPageViewModel), true);
         }));
     public ICommand MarkAllCommand => _markAllCommand ??= CommandFactory.CreateCommand(() =>
-        _operationHelper.UserAction(() =>
+        Operation.UserAction(() =>
         {
             foreach (var worker in Workers)
             {
@@ -84,14 +84,14 @@ public class WorkPackageCrewPageViewModel : PageViewModel
             }
         }));
     public ICommand UnmarkAllCommand => _unmarkAllCommand ??= CommandFactory.CreateCommand(() =>
-        _operationHelper.UserAction(() =>
+        Operation.UserAction(() =>
         {
             foreach (var worker in Workers)
             {
                 worker.IsMarked = false;
             }
         }));
-    public ICommand DoneCommand => _doneCommand ??= CommandFactory.CreateCommand(() => _operationHelper.UserActionAsync(DoneAsync));
+    public ICommand DoneCommand => _doneCommand ??= CommandFactory.CreateCommand(() => Operation.UserActionAsync(DoneAsync));
     #endregion
 
     #region CTOR
@@ -107,7 +107,7 @@ public class WorkPackageCrewPageViewModel : PageViewModel
         _personManager = personManager;
 
         // Receives the worker picked on the add-worker page; handled by AddWorker.
-        _messagingHelper.SubscribeOnce<AddWorkerPageViewModel, WorkPackageCrewAddWorkerPage.WorkerViewModel>(this, MessagesTypes.ListItemSelected, AddWorker);
+        MessagingHelper.SubscribeOnce<AddWorkerPageViewModel, WorkPackageCrewAddWorkerPage.WorkerViewModel>(this, MessagesTypes.ListItemSelected, AddWorker);
     }
     #endregion
 
@@ -172,10 +172,10 @@ public class WorkPackageCrewPageViewModel : PageViewModel
         // differ.
         if (workers.Count != oldWorkers.Count || workers.Except(oldWorkers).Any())
         {
-            if (await _popupHelper.ShowConfirmAsync(_translationService.GetText("group:Mobile_TimeRecording;key:WorkPackageCrewPage_Message_Back_Confirmation"),
-                    _translationService.GetText("group:Mobile_TimeRecording;key:WorkPackageCrewPage_Message_Back_GoBackAndLooseChanges"),
-                    _translationService.GetText("group:Mobile_TimeRecording;key:WorkPackageCrewPage_Message_Back_OK"),
-                    _translationService.GetText("group:Mobile_TimeRecording;key:WorkPackageCrewPage_Message_Back_Cancel")))
+            if (await PopupHelper.ShowConfirmAsync(TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackageCrewPage_Message_Back_Confirmation"),
+                    TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackageCrewPage_Message_Back_GoBackAndLooseChanges"),
+                    TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackageCrewPage_Message_Back_OK"),
+                    TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackageCrewPage_Message_Back_Cancel")))
             {
                 await GoBackAndLooseChanges();
             }
@@ -184,7 +184,7 @@ public class WorkPackageCrewPageViewModel : PageViewModel
         {
             // Unsubscribing before leaving stops AddWorker from firing on a page that is no longer
             // shown; the same happens on every exit path.
-            _messagingHelper.Unsubscribe<AddWorkerPageViewModel, WorkPackageCrewAddWorkerPage.WorkerViewModel>(this, MessagesTypes.ListItemSelected);
+            MessagingHelper.Unsubscribe<AddWorkerPageViewModel, WorkPackageCrewAddWorkerPage.WorkerViewModel>(this, MessagesTypes.ListItemSelected);
             await base.OnBackButton();
         }
 
@@ -202,11 +202,11 @@ public class WorkPackageCrewPageViewModel : PageViewModel
         {
             await SaveWorkersAssignments();
 
-            await _navigationService.NavigateBackAsync();
+            await NavigationService.NavigateBackAsync();
         }
         finally
         {
-            _messagingHelper.Unsubscribe<AddWorkerPageViewModel, WorkPackageCrewAddWorkerPage.WorkerViewModel>(this, MessagesTypes.ListItemSelected);
+            MessagingHelper.Unsubscribe<AddWorkerPageViewModel, WorkPackageCrewAddWorkerPage.WorkerViewModel>(this, MessagesTypes.ListItemSelected);
         }
 
         _loggerManager.End();
@@ -216,7 +216,7 @@ public class WorkPackageCrewPageViewModel : PageViewModel
     {
         _loggerManager.Start();
 
-        _messagingHelper.Unsubscribe<AddWorkerPageViewModel, WorkPackageCrewAddWorkerPage.WorkerViewModel>(this, MessagesTypes.ListItemSelected);
+        MessagingHelper.Unsubscribe<AddWorkerPageViewModel, WorkPackageCrewAddWorkerPage.WorkerViewModel>(this, MessagesTypes.ListItemSelected);
         await base.OnBackButton();
 
         _loggerManager.End();
@@ -245,8 +245,8 @@ public class WorkPackageCrewPageViewModel : PageViewModel
         {
             _lastAddedWorkerId = worker.Id;
 
-            _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_TimeRecording;key:WorkPackageCrewPage_Message_AddWorker_Information"),
-                string.Format(_translationService.GetText("group:Mobile_TimeRecording;key:WorkPackageCrewPage_Message_AddWorker_Worker{0}hasAlreadyBeenAdded"), worker.Label), "OK");
+            PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackageCrewPage_Message_AddWorker_Information"),
+                string.Format(TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackageCrewPage_Message_AddWorker_Worker{0}hasAlreadyBeenAdded"), worker.Label), "OK");
         }
         else
         {

@@ -827,78 +827,78 @@ public class WorkPackagePageViewModel : FormPageViewModel
     #region Commands
 
     public ICommand UnfocusedScaffoldCommand => _unfocusedScaffoldCommand ?? (_unfocusedScaffoldCommand =
-        CreateCommand(() =>
+        CommandFactory.CreateCommand(() =>
         {
-            UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.SelectedScaffold); });
+            Operation.UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.SelectedScaffold); });
         }));
 
     public ICommand UnfocusedRequisitionCommand => _unfocusedRequisitionCommand ?? (_unfocusedRequisitionCommand =
-        CreateCommand(() =>
+        CommandFactory.CreateCommand(() =>
         {
-            UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.SelectedRequisition); });
+            Operation.UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.SelectedRequisition); });
         }));
 
     public ICommand UnfocusedWorkTypeCommand => _unfocusedWorkTypeCommand ?? (_unfocusedWorkTypeCommand =
-        CreateCommand(() =>
+        CommandFactory.CreateCommand(() =>
         {
-            UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.SelectedWorkType); });
+            Operation.UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.SelectedWorkType); });
         }));
 
     public ICommand UnfocusedProjectCommand => _unfocusedProjectCommand ?? (_unfocusedProjectCommand =
-        CreateCommand(() =>
+        CommandFactory.CreateCommand(() =>
         {
-            UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.SelectedProject); });
+            Operation.UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.SelectedProject); });
         }));
 
     public ICommand UnfocusedAreaCommand => _unfocusedAreaCommand ?? (_unfocusedAreaCommand =
-        CreateCommand(() =>
+        CommandFactory.CreateCommand(() =>
         {
-            UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.SelectedArea); });
+            Operation.UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.SelectedArea); });
         }));
 
     public ICommand UnfocusedCostCode1Command => _unfocusedCostCode1Command ?? (_unfocusedCostCode1Command =
-        CreateCommand(() =>
+        CommandFactory.CreateCommand(() =>
         {
-            UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.SelectedCostCode); });
+            Operation.UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.SelectedCostCode); });
         }));
 
     public ICommand UnfocusedCostCode2Command => _unfocusedCostCode2Command ?? (_unfocusedCostCode2Command =
-        CreateCommand(() =>
+        CommandFactory.CreateCommand(() =>
         {
-            UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.SelectedCostCode); });
+            Operation.UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.SelectedCostCode); });
         }));
 
     public ICommand UnfocusedCostCodeCommand => _unfocusedCostCode3Command ?? (_unfocusedCostCode3Command =
-        CreateCommand(() =>
+        CommandFactory.CreateCommand(() =>
         {
-            UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.SelectedCostCode); });
+            Operation.UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.SelectedCostCode); });
         }));
 
     public ICommand UnfocusedScaffoldStatusCommand => _unfocusedScaffoldStatusCommand ??
-        (_unfocusedScaffoldStatusCommand = CreateCommand(() =>
+        (_unfocusedScaffoldStatusCommand = CommandFactory.CreateCommand(() =>
         {
-            UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.SelectedScaffoldStatus); });
+            Operation.UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.SelectedScaffoldStatus); });
         }));
 
     public ICommand AddWorkersAutomaticallyCommand => _addWorkersAutomaticallyCommand ??
-        (_addWorkersAutomaticallyCommand = CreateCommand(() =>
+        (_addWorkersAutomaticallyCommand = CommandFactory.CreateCommand(() =>
         {
-            UserAction(() =>
+            Operation.UserAction(() =>
             {
                 AddWorkersAutomatically = !AddWorkersAutomatically;
             });
         }));
 
     public ICommand ClearCostCode1Command => _clearCostCode1Command ?? (_clearCostCode1Command =
-        CreateCommand(() =>
+        CommandFactory.CreateCommand(() =>
         {
-            UserAction(() =>
+            Operation.UserAction(() =>
             {
                 // Clearing an empty field only closes the log scope. Clearing a cost code does not
                 // refresh other controls, unlike work type, area, project and status.
                 if (_selectedCostCode1 is null)
                 {
-                    LoggerManager.End();
+                    _loggerManager.End();
                     return;
                 }
 
@@ -907,13 +907,13 @@ public class WorkPackagePageViewModel : FormPageViewModel
         }));
 
     public ICommand ClearCostCode2Command => _clearCostCode2Command ?? (_clearCostCode2Command =
-        CreateCommand(() =>
+        CommandFactory.CreateCommand(() =>
         {
-            UserAction(() =>
+            Operation.UserAction(() =>
             {
                 if (_selectedCostCode2 is null)
                 {
-                    LoggerManager.End();
+                    _loggerManager.End();
                     return;
                 }
 
@@ -922,13 +922,13 @@ public class WorkPackagePageViewModel : FormPageViewModel
         }));
 
     public ICommand ClearCostCode3Command => _clearCostCode3Command ?? (_clearCostCode3Command =
-        CreateCommand(() =>
+        CommandFactory.CreateCommand(() =>
         {
-            UserAction(() =>
+            Operation.UserAction(() =>
             {
                 if (_selectedCostCode3 is null)
                 {
-                    LoggerManager.End();
+                    _loggerManager.End();
                     return;
                 }
 
@@ -937,13 +937,13 @@ public class WorkPackagePageViewModel : FormPageViewModel
         }));
 
     public ICommand ClearWorktypeCommand => _clearWorktypeCommand ?? (_clearWorktypeCommand =
-        CreateCommand(() =>
+        CommandFactory.CreateCommand(() =>
         {
-            UserAction(() =>
+            Operation.UserAction(() =>
             {
                 if (_selectedWorktype is null)
                 {
-                    LoggerManager.End();
+                    _loggerManager.End();
                     return;
                 }
 
@@ -955,13 +955,13 @@ public class WorkPackagePageViewModel : FormPageViewModel
         }));
 
     public ICommand ClearAreaCommand => _clearAreaCommand ?? (_clearAreaCommand =
-        CreateCommand(() =>
+        CommandFactory.CreateCommand(() =>
         {
-            UserAction(() =>
+            Operation.UserAction(() =>
             {
                 if (_selectedArea is null)
                 {
-                    LoggerManager.End();
+                    _loggerManager.End();
                     return;
                 }
 
@@ -971,13 +971,13 @@ public class WorkPackagePageViewModel : FormPageViewModel
         }));
 
     public ICommand ClearProjectCommand => _clearProjectCommand ?? (_clearProjectCommand =
-        CreateCommand(() =>
+        CommandFactory.CreateCommand(() =>
         {
-            UserAction(() =>
+            Operation.UserAction(() =>
             {
                 if (_selectedProject is null)
                 {
-                    LoggerManager.End();
+                    _loggerManager.End();
                     return;
                 }
 
@@ -987,13 +987,13 @@ public class WorkPackagePageViewModel : FormPageViewModel
         }));
 
     public ICommand ClearScaffoldStatusCommand => _clearScaffoldStatusCommand ?? (_clearScaffoldStatusCommand =
-        CreateCommand(() =>
+        CommandFactory.CreateCommand(() =>
         {
-            UserAction(() =>
+            Operation.UserAction(() =>
             {
                 if (_selectedScaffoldStatus is null)
                 {
-                    LoggerManager.End();
+                    _loggerManager.End();
                     return;
                 }
 
@@ -1007,9 +1007,9 @@ public class WorkPackagePageViewModel : FormPageViewModel
     /// recomputes the mandatory flags before saving, because Validate depends on those flags.
     /// </summary>
     public ICommand DoneCommand => _doneCommand ?? (_doneCommand =
-        CreateCommand(() =>
+        CommandFactory.CreateCommand(() =>
         {
-            UserActionAsync(async () =>
+            Operation.UserActionAsync(async () =>
             {
                 if (PageMode == PageMode.ReadOnly)
                 {
@@ -1029,13 +1029,13 @@ public class WorkPackagePageViewModel : FormPageViewModel
     /// before navigating so the scanner's result is not missed, and SelectScaffold removes it.
     /// </summary>
     public ICommand BarcodeScanCommand => _barcodeScanCommand ?? (_barcodeScanCommand =
-        CreateCommand(() =>
+        CommandFactory.CreateCommand(() =>
         {
-            UserActionAsync(async () =>
+            Operation.UserActionAsync(async () =>
             {
                 if (!await _permissionService.CheckCameraPermissionGrantedAsync())
                 {
-                    LoggerManager.End();
+                    _loggerManager.End();
                     return;
                 }
 
@@ -1049,9 +1049,9 @@ public class WorkPackagePageViewModel : FormPageViewModel
         }));
 
     public ICommand CompletionDragCompletedCommand => _completionDragCompletedCommand ?? (_completionDragCompletedCommand =
-        CreateCommand(() =>
+        CommandFactory.CreateCommand(() =>
         {
-            UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.Completion); });
+            Operation.UserAction(() => { UpdateAllProperties(WorkPackageChangeSource.Completion); });
         }));
 
     #endregion
@@ -1060,28 +1060,28 @@ public class WorkPackagePageViewModel : FormPageViewModel
 
     public override void OnAppearing()
     {
-        LoggerManager.Start();
-        Execute(() => { base.OnAppearing(); });
-        LoggerManager.End();
+        _loggerManager.Start();
+        Operation.Exec(() => { base.OnAppearing(); });
+        _loggerManager.End();
     }
 
     public override async Task OnLoading()
     {
-        LoggerManager.Start();
+        _loggerManager.Start();
         await LoadPage();
         await base.OnLoading();
-        LoggerManager.End();
+        _loggerManager.End();
     }
 
     public override void OnDisappearing()
     {
-        LoggerManager.Start();
-        Execute(() =>
+        _loggerManager.Start();
+        Operation.Exec(() =>
         {
             PropertyChanged -= OnChanged;
             base.OnDisappearing();
         });
-        LoggerManager.End();
+        _loggerManager.End();
     }
 
     /// <summary>
@@ -1089,10 +1089,10 @@ public class WorkPackagePageViewModel : FormPageViewModel
     /// </summary>
     public override async Task OnUnLoading()
     {
-        LoggerManager.Start();
+        _loggerManager.Start();
         _previousWorkPackagePageState = GetPageState();
         await base.OnUnLoading();
-        LoggerManager.End();
+        _loggerManager.End();
     }
 
     /// <summary>
@@ -1102,11 +1102,11 @@ public class WorkPackagePageViewModel : FormPageViewModel
     /// </summary>
     private async Task SaveWorkPackageAndGoBackAsync()
     {
-        LoggerManager.Start();
+        _loggerManager.Start();
         var isValid = await Validate();
         if (!isValid)
         {
-            LoggerManager.End();
+            _loggerManager.End();
             return;
         }
 
@@ -1124,7 +1124,7 @@ public class WorkPackagePageViewModel : FormPageViewModel
             await NavigationService.NavigateBackAsync(true);
         }
 
-        LoggerManager.End();
+        _loggerManager.End();
     }
 
     /// <summary>
@@ -1134,24 +1134,23 @@ public class WorkPackagePageViewModel : FormPageViewModel
     /// </summary>
     private async Task SaveFromEditMode(WorkPackageModel workPackage)
     {
-        LoggerManager.Start();
+        _loggerManager.Start();
         // Pictures belong to the scaffold, so changing it, including clearing it, while pictures
         // exist asks whether to delete them.
         if (workPackage.ScaffoldId != SelectedScaffold?.Id && _imageStorageService.IsAnyPictureLinkedToWorkPackage(workPackage.Id))
         {
             var isOk = await PopupHelper.ShowConfirmAsync(
-                TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_RemovePicture_RemovingPictures"),
-                TranslationService.GetText(TranslationGroup.MobileTimeRecording,
-                    "WorkPackagePage_Message_RemovePicture_ThereArePicturesLinkedToThisWorkPackageAndScaffoldDoYouWantToR"),
-                TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_RemovePicture_OK"),
-                TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_RemovePicture_Cancel"));
+                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_RemovePicture_RemovingPictures"),
+                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_RemovePicture_ThereArePicturesLinkedToThisWorkPackageAndScaffoldDoYouWantToR"),
+                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_RemovePicture_OK"),
+                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_RemovePicture_Cancel"));
             if (isOk)
             {
                 _imageStorageService.DeleteImages(ImageType.WorkPackageImage, _workPackageManager.CurrentId);
             }
             else
             {
-                LoggerManager.End();
+                _loggerManager.End();
                 return;
             }
         }
@@ -1162,11 +1161,10 @@ public class WorkPackagePageViewModel : FormPageViewModel
         if (!IsMovementValid(movementModel))
         {
             var isOk = await PopupHelper.ShowConfirmAsync(
-                TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_RemoveMovement_RemovingMovement"),
-                TranslationService.GetText(TranslationGroup.MobileTimeRecording,
-                    "WorkPackagePage_Message_RemoveMovement_MovementWithDifferentRequisitionTypeIsLinked"),
-                TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_RemoveMovement_OK"),
-                TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_RemoveMovement_Cancel"));
+                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_RemoveMovement_RemovingMovement"),
+                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_RemoveMovement_MovementWithDifferentRequisitionTypeIsLinked"),
+                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_RemoveMovement_OK"),
+                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_RemoveMovement_Cancel"));
             if (isOk)
             {
                 await _movementDataService.Delete(movementModel.Id, true);
@@ -1174,7 +1172,7 @@ public class WorkPackagePageViewModel : FormPageViewModel
             }
             else
             {
-                LoggerManager.End();
+                _loggerManager.End();
                 return;
             }
         }
@@ -1184,17 +1182,17 @@ public class WorkPackagePageViewModel : FormPageViewModel
         if (await _pieceworkDataService.GetPieceworkWorkPackage(workPackage.Id) != null && SelectedScaffold == null)
         {
             var isOk = await PopupHelper.ShowConfirmAsync(
-                TranslationService.GetText(TranslationGroup.MobileMain, "WorkPackagePage_Message_RemovePiecework_RemovingPiecework"),
-                TranslationService.GetText(TranslationGroup.MobileMain, "WorkPackagePage_Message_RemovePiecework_ScaffoldNotSelected"),
-                TranslationService.GetText(TranslationGroup.MobileMain, "WorkPackagePage_Message_RemovePiecework_OK"),
-                TranslationService.GetText(TranslationGroup.MobileMain, "WorkPackagePage_Message_RemovePiecework_Cancel"));
+                TranslationService.GetText("group:Mobile_Main;key:WorkPackagePage_Message_RemovePiecework_RemovingPiecework"),
+                TranslationService.GetText("group:Mobile_Main;key:WorkPackagePage_Message_RemovePiecework_ScaffoldNotSelected"),
+                TranslationService.GetText("group:Mobile_Main;key:WorkPackagePage_Message_RemovePiecework_OK"),
+                TranslationService.GetText("group:Mobile_Main;key:WorkPackagePage_Message_RemovePiecework_Cancel"));
             if (isOk)
             {
                 await _pieceworkDataService.DeletePieceworkWorkPackageByWorkPackageId(workPackage.Id);
             }
             else
             {
-                LoggerManager.End();
+                _loggerManager.End();
                 return;
             }
         }
@@ -1204,7 +1202,7 @@ public class WorkPackagePageViewModel : FormPageViewModel
         await _movementDataService.UpdateMovementWithWorkPackage(workPackage.Id);
 
         await NavigationService.NavigateBackAsync(true);
-        LoggerManager.End();
+        _loggerManager.End();
     }
 
     /// <summary>
@@ -1252,7 +1250,7 @@ public class WorkPackagePageViewModel : FormPageViewModel
     /// </summary>
     protected override async Task LoadPage()
     {
-        LoggerManager.Start();
+        _loggerManager.Start();
         _currentLemDate = (await _lemManager.GetCurrent()).Date;
         _minRetentionDate = await _dataRetention.GetDataRetentionDate();
 
@@ -1271,7 +1269,7 @@ public class WorkPackagePageViewModel : FormPageViewModel
         // while the page is shown.
         PropertyChanged += OnChanged;
         await Task.CompletedTask;
-        LoggerManager.End();
+        _loggerManager.End();
     }
 
     /// <summary>
@@ -1301,9 +1299,9 @@ public class WorkPackagePageViewModel : FormPageViewModel
         var jobsite = _data.Jobsite;
         _statusProgressInterval = jobsite.StatusProgressInterval;
         OnPropertyChanged(nameof(CompletionSliderMaximum));
-        CostCode1Label = jobsite.CostCode1Label ?? TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_CostCode1");
-        CostCode2Label = jobsite.CostCode2Label ?? TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_CostCode2");
-        CostCode3Label = jobsite.CostCode3Label ?? TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_CostCode3");
+        CostCode1Label = jobsite.CostCode1Label ?? TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_CostCode1");
+        CostCode2Label = jobsite.CostCode2Label ?? TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_CostCode2");
+        CostCode3Label = jobsite.CostCode3Label ?? TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_CostCode3");
 
         // Comment values are set before LoadAllProperties, which then takes them from the comment
         // logic.
@@ -1315,12 +1313,12 @@ public class WorkPackagePageViewModel : FormPageViewModel
 
     private async Task SaveWorkPackage()
     {
-        LoggerManager.Start();
+        _loggerManager.Start();
         var pageState = GetPageState();
         var scaffold = _logicHelper.GetScaffoldModel(pageState);
 
         await _persistenceLogic.Save(pageState, scaffold, AddWorkersAutomatically);
-        LoggerManager.End();
+        _loggerManager.End();
     }
 
     /// <summary>
@@ -1359,14 +1357,14 @@ public class WorkPackagePageViewModel : FormPageViewModel
     /// </summary>
     public async Task<bool> Validate()
     {
-        LoggerManager.Start();
+        _loggerManager.Start();
         if (SelectedWorkType?.Id == null)
         {
             await PopupHelper.ShowMessageAsync(
-                TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_Information"),
-                TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_WorkTypeIsMandatory"),
-                TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_OK"));
-            LoggerManager.End();
+                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_Information"),
+                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_WorkTypeIsMandatory"),
+                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_OK"));
+            _loggerManager.End();
             return false;
         }
 
@@ -1375,10 +1373,10 @@ public class WorkPackagePageViewModel : FormPageViewModel
             if (SelectedRequisition?.Id == null)
             {
                 await PopupHelper.ShowMessageAsync(
-                    TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_Information"),
-                    TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_RequisitionIsMandatory"),
-                    TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_OK"));
-                LoggerManager.End();
+                    TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_Information"),
+                    TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_RequisitionIsMandatory"),
+                    TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_OK"));
+                _loggerManager.End();
                 return false;
             }
         }
@@ -1388,10 +1386,10 @@ public class WorkPackagePageViewModel : FormPageViewModel
             if (SelectedCostCode1?.Id == null)
             {
                 await PopupHelper.ShowMessageAsync(
-                    TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_Information"),
+                    TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_Information"),
                     CustomValidationMandatoryMessage(CostCode1Label, CostCode1IsEnabled),
-                    TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_OK"));
-                LoggerManager.End();
+                    TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_OK"));
+                _loggerManager.End();
                 return false;
             }
         }
@@ -1401,10 +1399,10 @@ public class WorkPackagePageViewModel : FormPageViewModel
             if (SelectedCostCode2?.Id == null)
             {
                 await PopupHelper.ShowMessageAsync(
-                    TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_Information"),
+                    TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_Information"),
                     CustomValidationMandatoryMessage(CostCode2Label, CostCode2IsEnabled),
-                    TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_OK"));
-                LoggerManager.End();
+                    TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_OK"));
+                _loggerManager.End();
                 return false;
             }
         }
@@ -1414,10 +1412,10 @@ public class WorkPackagePageViewModel : FormPageViewModel
             if (SelectedCostCode3?.Id == null)
             {
                 await PopupHelper.ShowMessageAsync(
-                    TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_Information"),
+                    TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_Information"),
                     CustomValidationMandatoryMessage(CostCode3Label, CostCode3IsEnabled),
-                    TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_OK"));
-                LoggerManager.End();
+                    TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_OK"));
+                _loggerManager.End();
                 return false;
             }
         }
@@ -1427,10 +1425,10 @@ public class WorkPackagePageViewModel : FormPageViewModel
             if (SelectedScaffoldStatus?.Id == null)
             {
                 await PopupHelper.ShowMessageAsync(
-                    TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_Information"),
-                    TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_ScaffoldStatusIsMandatory"),
-                    TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_OK"));
-                LoggerManager.End();
+                    TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_Information"),
+                    TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_ScaffoldStatusIsMandatory"),
+                    TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_OK"));
+                _loggerManager.End();
                 return false;
             }
         }
@@ -1446,11 +1444,11 @@ public class WorkPackagePageViewModel : FormPageViewModel
         if (Completion < minPossibleCompletion && CompletionIsVisible && CompletionIsEnabled)
         {
             await PopupHelper.ShowMessageAsync(
-                TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_Information"),
-                TranslationService.GetText(TranslationGroup.MobileMain, "WorkPackagePage_Message_Validation_CompletionCannotBeLessThan")
+                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_Information"),
+                TranslationService.GetText("group:Mobile_Main;key:WorkPackagePage_Message_Validation_CompletionCannotBeLessThan")
                 + " " + minPossibleCompletion + "%",
-                TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_OK"));
-            LoggerManager.End();
+                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_OK"));
+            _loggerManager.End();
             return false;
         }
 
@@ -1463,11 +1461,11 @@ public class WorkPackagePageViewModel : FormPageViewModel
         if (Completion > maxPossibleCompletion && CompletionIsVisible && CompletionIsEnabled)
         {
             await PopupHelper.ShowMessageAsync(
-                TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_Information"),
-                TranslationService.GetText(TranslationGroup.MobileMain, "WorkPackagePage_Message_Validation_CompletionCannotBeGreaterThan")
+                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_Information"),
+                TranslationService.GetText("group:Mobile_Main;key:WorkPackagePage_Message_Validation_CompletionCannotBeGreaterThan")
                 + " " + maxPossibleCompletion + "%",
-                TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_OK"));
-            LoggerManager.End();
+                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_OK"));
+            _loggerManager.End();
             return false;
         }
 
@@ -1475,14 +1473,14 @@ public class WorkPackagePageViewModel : FormPageViewModel
         if (Completion == 0 && CompletionIsVisible && CompletionIsEnabled)
         {
             await PopupHelper.ShowMessageAsync(
-                TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_Information"),
-                TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_CompletionCannotBe0"),
-                TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_Validation_OK"));
-            LoggerManager.End();
+                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_Information"),
+                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_CompletionCannotBe0"),
+                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_Validation_OK"));
+            _loggerManager.End();
             return false;
         }
 
-        LoggerManager.End();
+        _loggerManager.End();
         return true;
     }
 
@@ -1493,11 +1491,11 @@ public class WorkPackagePageViewModel : FormPageViewModel
     private string CustomValidationMandatoryMessage(string fieldName, bool costCodeIsEnabled)
     {
         var partOfMessageField =
-            TranslationService.GetText(TranslationGroup.MobileMain, "WorkPackagePage_Message_Validation_TheField");
+            TranslationService.GetText("group:Mobile_Main;key:WorkPackagePage_Message_Validation_TheField");
         var partOfMessageIsRequired =
-            TranslationService.GetText(TranslationGroup.MobileMain, costCodeIsEnabled ?
-                "WorkPackagePage_Message_Validation_IsRequired" :
-                "WorkPackagePage_Message_Validation_IsRequiredInRequisitionFirst");
+            TranslationService.GetText(costCodeIsEnabled ?
+                "group:Mobile_Main;key:WorkPackagePage_Message_Validation_IsRequired" :
+                "group:Mobile_Main;key:WorkPackagePage_Message_Validation_IsRequiredInRequisitionFirst");
 
         return $"{partOfMessageField} \"{fieldName}\" {partOfMessageIsRequired}";
     }
@@ -1508,8 +1506,8 @@ public class WorkPackagePageViewModel : FormPageViewModel
     /// </summary>
     private void SelectScaffold(object sender, string scaffoldLabel)
     {
-        LoggerManager.Start();
-        ExecuteAsync(async () =>
+        _loggerManager.Start();
+        Operation.ExecAsync(async () =>
         {
             if (!string.IsNullOrEmpty(scaffoldLabel))
             {
@@ -1527,16 +1525,16 @@ public class WorkPackagePageViewModel : FormPageViewModel
                 else
                 {
                     await PopupHelper.ShowMessageAsync(
-                        TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_ScaffoldNotFound_InformationTitle"),
-                        string.Format(TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_ScaffoldNotFound_Scaffold{0}NotFound"), scaffoldLabel),
-                        TranslationService.GetText(TranslationGroup.MobileTimeRecording, "WorkPackagePage_Message_ScaffoldNotFound_OK"));
+                        TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_ScaffoldNotFound_InformationTitle"),
+                        string.Format(TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_ScaffoldNotFound_Scaffold{0}NotFound"), scaffoldLabel),
+                        TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_ScaffoldNotFound_OK"));
                 }
             }
 
             // Unsubscribes on every path so a later scan does not call this handler twice.
             MessagingHelper.Unsubscribe<BarcodeScanPageViewModel, string>(this, MessagesTypes.ListItemSelected);
         });
-        LoggerManager.End();
+        _loggerManager.End();
     }
 
     /// <summary>

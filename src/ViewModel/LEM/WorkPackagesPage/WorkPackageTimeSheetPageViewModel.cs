@@ -10,7 +10,6 @@ using ZalreTia.Interfaces.Managers;
 using ZalreTia.Interfaces.Services;
 using ZalreTia.CommonNoninjectables.Models;
 using ZalreTia.CommonNoninjectables.SyncResult;
-using Plugin.Connectivity;
 using ZalreTia.CommonNoninjectables.DTOs;
 using ZalreTia.Interfaces.DataServices;
 using ZalreTia.Interfaces.Data;

@@ -2,8 +2,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows.Input;
 using ZalreTia.CommonNoninjectables.DTOs;
-using ZalreTia.CommonNoninjectables.Resources;
-using ZalreTia.Data.Data.Abstract;
 using ZalreTia.Interfaces;
 using ZalreTia.Interfaces.Data;
 using ZalreTia.Interfaces.DataServices;
@@ -19,14 +17,11 @@ using ZalreTia.ViewModel.LEM.WorkPackagePage;
 using ZalreTia.ViewModel.Movement.DeliveryMovementPage;
 using ZalreTia.ViewModel.Movement.ReturnMovementPage;
 using ZalreTia.Interfaces.Consts;
-using ZalreTia.ViewModel.LEM.WorkPackageTimeSheetPage;
 using ZalreTia.CommonNoninjectables.SyncResult;
 using ZalreTia.CommonNoninjectables.Models;
 using ZalreTia.CommonNoninjectables.Classes;
 using ZalreTia.CommonNoninjectables.Enums;
-using ZalreTia.ViewModel.LEM.LemContainingPage.TimeRecordingTabPage;
 using System;
-using ZalreTia.Api.Data.Entities;
 
 namespace ZalreTia.ViewModel.LEM.WorkPackagesPage;
 

@@ -131,7 +131,7 @@ public class WorkPackageHoursPageViewModel : PageViewModel
 
     public ICommand DoneCommand
     {
-        get => _doneCommand ?? (_doneCommand = CommandFactory.CreateCommand(() => OperationHelper.UserActionAsync(DoneAsync)));
+        get => _doneCommand ?? (_doneCommand = CommandFactory.CreateCommand(() => Operation.UserActionAsync(DoneAsync)));
     }
 
     #endregion

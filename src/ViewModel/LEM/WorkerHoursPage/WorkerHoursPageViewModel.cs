@@ -111,7 +111,7 @@ public class WorkerHoursPageViewModel : PageViewModel
 
     public ICommand DoneCommand
     {
-        get => _doneCommand ?? (_doneCommand = CommandFactory.CreateCommand(() => OperationHelper.UserActionAsync(DoneAsync)));
+        get => _doneCommand ?? (_doneCommand = CommandFactory.CreateCommand(() => Operation.UserActionAsync(DoneAsync)));
     }
 
     #endregion

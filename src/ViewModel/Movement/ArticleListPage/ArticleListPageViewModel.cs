@@ -193,13 +193,13 @@ namespace ZalreTia.ViewModel.Movement.ArticleListPage
             set => SetProperty(ref _isEditable, value);
         }
 
-        public ICommand DeleteAllCommand => _deleteAllCommand ?? (_deleteAllCommand = _commandFactory.CreateCommand(() => _operation.UserActionAsync(async () =>
+        public ICommand DeleteAllCommand => _deleteAllCommand ?? (_deleteAllCommand = CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
-            if (await _popupHelper.ShowConfirmAsync
-            (_translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_RemoveAll_Confirmation"),
-                _translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_RemoveAll_AreYouSureToRemoveAllArticles"),
-                _translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_RemoveAll_OK"),
-                _translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_RemoveAll_Cancel")))
+            if (await PopupHelper.ShowConfirmAsync
+            (TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_RemoveAll_Confirmation"),
+                TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_RemoveAll_AreYouSureToRemoveAllArticles"),
+                TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_RemoveAll_OK"),
+                TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_RemoveAll_Cancel")))
             {
                 // The buffer is cleared together with the rows, otherwise the next save would try
                 // to update articles that were already deleted.
@@ -214,13 +214,13 @@ namespace ZalreTia.ViewModel.Movement.ArticleListPage
         /// the list. The total weight is then recalculated, but IsNotFilled and IsDeleteAllVisible
         /// are not refreshed here.
         /// </summary>
-        public ICommand ArticleDeleteCommand => _articleDeleteCommand ?? (_articleDeleteCommand = _commandFactory.CreateCommand<ArticleOfMovementViewModel>(articleOfMovement => _operation.UserActionAsync(async () =>
+        public ICommand ArticleDeleteCommand => _articleDeleteCommand ?? (_articleDeleteCommand = CommandFactory.CreateCommand<ArticleOfMovementViewModel>(articleOfMovement => Operation.UserActionAsync(async () =>
         {
-            if (await _popupHelper.ShowConfirmAsync
-            (_translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_Remove_Confirmation"),
-                _translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_Remove_AreYouSureToRemoveArticle"),
-                _translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_Remove_OK"),
-                _translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_Remove_Cancel")))
+            if (await PopupHelper.ShowConfirmAsync
+            (TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_Remove_Confirmation"),
+                TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_Remove_AreYouSureToRemoveArticle"),
+                TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_Remove_OK"),
+                TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_Remove_Cancel")))
             {
                 await _articlesOfMovementDataService.Delete(articleOfMovement.Id);
                 var unsavedArticleOfMovementViewModel =
@@ -234,16 +234,16 @@ namespace ZalreTia.ViewModel.Movement.ArticleListPage
             }
         })));
 
-        public ICommand UseCountSheetCommand => _useCountSheetCommand ?? (_useCountSheetCommand = _commandFactory.CreateCommand(() => _operation.UserActionAsync(async () =>
+        public ICommand UseCountSheetCommand => _useCountSheetCommand ?? (_useCountSheetCommand = CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
             AddArticleFABMenuIsExpanded = false;
-            await _navigationService.PushViewAsync(typeof(Movement.CountSheetPage.CountSheetPageViewModel).ToString(), true);
+            await NavigationService.PushViewAsync(typeof(Movement.CountSheetPage.CountSheetPageViewModel).ToString(), true);
         })));
 
-        public ICommand UseTakeOffCommand => _useTakeOffCommand ?? (_useTakeOffCommand = _commandFactory.CreateCommand(() => _operation.UserActionAsync(async () =>
+        public ICommand UseTakeOffCommand => _useTakeOffCommand ?? (_useTakeOffCommand = CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
             AddArticleFABMenuIsExpanded = false;
-            await _navigationService.PushViewAsync(typeof(Movement.TakeOffPage.TakeOffPageViewModel).ToString(), true);
+            await NavigationService.PushViewAsync(typeof(Movement.TakeOffPage.TakeOffPageViewModel).ToString(), true);
         })));
 
         /// <summary>
@@ -252,16 +252,16 @@ namespace ZalreTia.ViewModel.Movement.ArticleListPage
         /// articles are deleted and the buffer is cleared before navigating, so no stale edits are
         /// written back later.
         /// </summary>
-        public ICommand UseStandingMaterialCommand => _useStandingMaterialCommand ?? (_useStandingMaterialCommand = _commandFactory.CreateCommand(() => _operation.UserActionAsync(async () =>
+        public ICommand UseStandingMaterialCommand => _useStandingMaterialCommand ?? (_useStandingMaterialCommand = CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
             //When ArticleList is not empty, the user will be asked whether he want to remove all saved articles or not
             if (ArticleList.Any())
             {
-                if (!await _popupHelper.ShowConfirmAsync
-                    (_translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_UseStandingMaterial_Confirmation"),
-                        _translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_UseStandingMaterial_AreYouSure"),
-                        _translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_UseStandingMaterial_Yes"),
-                        _translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_UseStandingMaterial_No")))
+                if (!await PopupHelper.ShowConfirmAsync
+                    (TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_UseStandingMaterial_Confirmation"),
+                        TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_UseStandingMaterial_AreYouSure"),
+                        TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_UseStandingMaterial_Yes"),
+                        TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_UseStandingMaterial_No")))
                 {
                     _loggerManager.End("8876751");
                     return;
@@ -271,7 +271,7 @@ namespace ZalreTia.ViewModel.Movement.ArticleListPage
                 await UpdateView();
             }
             AddArticleFABMenuIsExpanded = false;
-            await _navigationService.PushViewAsync(typeof(Movement.StandingMaterial.StandingMaterialPageViewModel).ToString(), true);
+            await NavigationService.PushViewAsync(typeof(Movement.StandingMaterial.StandingMaterialPageViewModel).ToString(), true);
         })));
 
         /// <summary>
@@ -279,7 +279,7 @@ namespace ZalreTia.ViewModel.Movement.ArticleListPage
         /// movement. A null list and an empty list show different messages, and in both cases the
         /// add page is not opened.
         /// </summary>
-        public ICommand AddArticleCommand => _addArticleCommand ?? (_addArticleCommand = _commandFactory.CreateCommand(() => _operation.UserActionAsync(async () =>
+        public ICommand AddArticleCommand => _addArticleCommand ?? (_addArticleCommand = CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
             if (_movementType == _consts.MovementType.RETURN)
             {
@@ -287,18 +287,18 @@ namespace ZalreTia.ViewModel.Movement.ArticleListPage
                     await _standingMaterialDataService.GetListOfNonUsedStandingMaterial(_movementDataService.CurrentId);
                 if (listOfNonUsedStandingMaterial == null)
                 {
-                    await _popupHelper.ShowMessageAsync
-                    (_translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_NothingToAssign_Information"),
-                        _translationService.GetText("group:Mobile_Main;key:ArticleListPage_Message_NothingToAssign_NoStandingMaterial"),
+                    await PopupHelper.ShowMessageAsync
+                    (TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_NothingToAssign_Information"),
+                        TranslationService.GetText("group:Mobile_Main;key:ArticleListPage_Message_NothingToAssign_NoStandingMaterial"),
                         "OK");
                     _loggerManager.End("9880502");
                     return;
                 }
                 if (!listOfNonUsedStandingMaterial.Any())
                 {
-                    await _popupHelper.ShowMessageAsync
-                    (_translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_NothingToAssign_Information"),
-                        _translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_NothingToAssign_AllArticlesAreAssigned"),
+                    await PopupHelper.ShowMessageAsync
+                    (TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_NothingToAssign_Information"),
+                        TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Message_NothingToAssign_AllArticlesAreAssigned"),
                         "OK");
                     _loggerManager.End("0307105");
                     return;
@@ -306,18 +306,18 @@ namespace ZalreTia.ViewModel.Movement.ArticleListPage
             }
 
             AddArticleFABMenuIsExpanded = false;
-            await _navigationService.PushViewAsync(typeof(Movement.ArticleOfMovementPage.ArticleOfMovementPageViewModel).ToString(), true);
+            await NavigationService.PushViewAsync(typeof(Movement.ArticleOfMovementPage.ArticleOfMovementPageViewModel).ToString(), true);
         })));
 
         /// <summary>
         /// Only toggles the add menu. Each add action closes the menu again before it navigates.
         /// </summary>
-        public ICommand ArticleManageCommand => _articleManageCommand ?? (_articleManageCommand = _commandFactory.CreateCommand(() => _operation.UserAction(() =>
+        public ICommand ArticleManageCommand => _articleManageCommand ?? (_articleManageCommand = CommandFactory.CreateCommand(() => Operation.UserAction(() =>
         {
             AddArticleFABMenuIsExpanded = !AddArticleFABMenuIsExpanded;
         })));
 
-        public ICommand SaveChangesCommand => _saveChangesCommand ?? (_saveChangesCommand = _commandFactory.CreateCommand(() => _operation.UserActionAsync(async () =>
+        public ICommand SaveChangesCommand => _saveChangesCommand ?? (_saveChangesCommand = CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
             await UpdateChangedQuantities();
         })));
@@ -488,7 +488,7 @@ namespace ZalreTia.ViewModel.Movement.ArticleListPage
         /// </summary>
         private void OnArticlePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            _operation.ExecAsync(async () =>
+            Operation.ExecAsync(async () =>
             {
                 if (e.PropertyName == nameof(ArticleOfMovementViewModel.Quantity) &&
                     sender is ArticleOfMovementViewModel articleViewModel)
@@ -501,9 +501,9 @@ namespace ZalreTia.ViewModel.Movement.ArticleListPage
                         if (maxValue.HasValue && articleViewModel.Quantity > maxValue.Value)
                         {
                             articleViewModel.PropertyChanged -= OnArticlePropertyChanged;
-                            await _popupHelper.ShowMessageAsync
-                            (_translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Warning"),
-                                $"{_translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Warning_QuantityCannotExceedStandingMaterial")}: {maxValue}", "OK");
+                            await PopupHelper.ShowMessageAsync
+                            (TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Warning"),
+                                $"{TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Warning_QuantityCannotExceedStandingMaterial")}: {maxValue}", "OK");
                             articleViewModel.Quantity = maxValue.Value;
                             articleViewModel.PropertyChanged += OnArticlePropertyChanged;
                         }
@@ -549,7 +549,7 @@ namespace ZalreTia.ViewModel.Movement.ArticleListPage
             if (movementModel.MovementTypeId == _consts.MovementType.DELIVERY)
             {
                 IsDelivery = (movementModel.MovementTypeId == _consts.MovementType.DELIVERY);
-                Title = _translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Delivery");
+                Title = TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Delivery");
                 var yardFrom = await _jobsiteManager.GetYard(movementModel.YardFromId);
                 var scaffoldTo = await _scaffoldDataService.Get(movementModel.ScaffoldToId);
                 LeftLabel = yardFrom.Label;
@@ -558,7 +558,7 @@ namespace ZalreTia.ViewModel.Movement.ArticleListPage
             else if (movementModel.MovementTypeId == _consts.MovementType.RETURN)
             {
                 IsReturn = (movementModel.MovementTypeId == _consts.MovementType.RETURN);
-                Title = _translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Return");
+                Title = TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Return");
                 var yardTo = await _jobsiteManager.GetYard(movementModel.YardToId);
                 var scaffoldFrom = await _scaffoldDataService.Get(movementModel.ScaffoldFromId);
                 LeftLabel = yardTo.Label;
@@ -567,7 +567,7 @@ namespace ZalreTia.ViewModel.Movement.ArticleListPage
             else if (movementModel.MovementTypeId == _consts.MovementType.TRANSFER)
             {
                 IsTransfer = (movementModel.MovementTypeId == _consts.MovementType.TRANSFER);
-                Title = _translationService.GetText("group:Mobile_Movement;key:ArticleListPage_Transfer");
+                Title = TranslationService.GetText("group:Mobile_Movement;key:ArticleListPage_Transfer");
                 var yardFrom = await _jobsiteManager.GetYard(movementModel.YardFromId);
                 var yardto = await _jobsiteManager.GetYard(movementModel.YardToId);
                 LeftLabel = yardFrom.Label;
@@ -576,7 +576,7 @@ namespace ZalreTia.ViewModel.Movement.ArticleListPage
             else if (movementModel.MovementTypeId == _consts.MovementType.INFLOW)
             {
                 IsInflow = (movementModel.MovementTypeId == _consts.MovementType.INFLOW);
-                Title = _translationService.GetText("group:Mobile_Main;key:ArticleListPage_Inflow");
+                Title = TranslationService.GetText("group:Mobile_Main;key:ArticleListPage_Inflow");
                 var supplierFrom = await _jobsiteManager.GetSupplier(movementModel.SupplierFromId);
                 var yardTo = await _jobsiteManager.GetYard(movementModel.YardToId);
                 LeftLabel = supplierFrom.Label;
@@ -585,7 +585,7 @@ namespace ZalreTia.ViewModel.Movement.ArticleListPage
             else if (movementModel.MovementTypeId == _consts.MovementType.OUTFLOW)
             {
                 IsOutflow = (movementModel.MovementTypeId == _consts.MovementType.OUTFLOW);
-                Title = _translationService.GetText("group:Mobile_Main;key:ArticleListPage_Outflow");
+                Title = TranslationService.GetText("group:Mobile_Main;key:ArticleListPage_Outflow");
                 var yardFrom = await _jobsiteManager.GetYard(movementModel.YardFromId);
                 var supplierTo = await _jobsiteManager.GetSupplier(movementModel.SupplierToId);
                 LeftLabel = yardFrom.Label;

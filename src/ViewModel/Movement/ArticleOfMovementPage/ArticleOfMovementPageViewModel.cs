@@ -79,7 +79,7 @@ namespace ZalreTia.ViewModel.Movement.ArticleOfMovementPage
             get => _selectedArticleByNumber;
             set
             {
-                Exec(() =>
+                Operation.Exec(() =>
                 {
                     SetProperty(ref _selectedArticleByNumber, value);
                     CalculateTotalWeight();
@@ -108,7 +108,7 @@ namespace ZalreTia.ViewModel.Movement.ArticleOfMovementPage
             get => _selectedArticleByDescription;
             set
             {
-                Exec(() =>
+                Operation.Exec(() =>
                 {
                     SetProperty(ref _selectedArticleByDescription, value);
                     CalculateTotalWeight();
@@ -133,7 +133,7 @@ namespace ZalreTia.ViewModel.Movement.ArticleOfMovementPage
             get => _quantity;
             set
             {
-                ExecAsync(async () =>
+                Operation.ExecAsync(async () =>
                 {
                     SetProperty(ref _quantity, value);
                     CalculateTotalWeight();
@@ -186,11 +186,11 @@ namespace ZalreTia.ViewModel.Movement.ArticleOfMovementPage
         /// In read-only mode the page navigates back without saving. Otherwise it marks the form
         /// dirty, so it stays dirty if validation fails and no save happens.
         /// </summary>
-        public ICommand DoneCommand => _doneCommand ?? (_doneCommand = CreateCommand(() => UserActionAsync(async () =>
+        public ICommand DoneCommand => _doneCommand ?? (_doneCommand = CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
             if (PageMode is PageMode.ReadOnly)
             {
-                await _navigationService.NavigateBackAsync(true);
+                await NavigationService.NavigateBackAsync(true);
             }
             else
             {
@@ -227,7 +227,7 @@ namespace ZalreTia.ViewModel.Movement.ArticleOfMovementPage
         public override void OnDisappearing()
         {
             _loggerManager.Start();
-            Exec(() =>
+            Operation.Exec(() =>
             {
                 // This removes the handler added at the end of LoadPage, so the page does not stay
                 // subscribed after it disappears.
@@ -378,7 +378,7 @@ namespace ZalreTia.ViewModel.Movement.ArticleOfMovementPage
             // as having unsaved changes.
             IsDirty = false;
 
-            await _navigationService.NavigateBackAsync(true);
+            await NavigationService.NavigateBackAsync(true);
             _loggerManager.End();
         }
 
@@ -399,18 +399,18 @@ namespace ZalreTia.ViewModel.Movement.ArticleOfMovementPage
             _loggerManager.Start();
             if (SelectedArticleByNumber?.Id == null)
             {
-                await _popupHelper.ShowMessageAsync(_span.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Message_Validation_Information"),
-                    _span.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Message_Validation_NumberIsMandatory"),
-                    _span.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Message_Validation_OK"));
+                await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Message_Validation_Information"),
+                    TranslationService.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Message_Validation_NumberIsMandatory"),
+                    TranslationService.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Message_Validation_OK"));
                 _loggerManager.End();
                 return false;
             }
 
             if (SelectedArticleByDescription?.Id == null)
             {
-                await _popupHelper.ShowMessageAsync(_span.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Message_Validation_Information"),
-                    _span.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Message_Validation_DescriptionIsMandatory"),
-                    _span.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Message_Validation_OK"));
+                await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Message_Validation_Information"),
+                    TranslationService.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Message_Validation_DescriptionIsMandatory"),
+                    TranslationService.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Message_Validation_OK"));
                 _loggerManager.End();
                 return false;
             }
@@ -468,8 +468,8 @@ namespace ZalreTia.ViewModel.Movement.ArticleOfMovementPage
                 await _standingMaterialDataService.ArticleExistsInStandingMaterial(_movementDataService.CurrentId, SelectedArticleByNumber.JobsiteUtilizedArticleId);
             if (!assignment)
             {
-                await _popupHelper.ShowMessageAsync(_span.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Warning"),
-                    _span.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Warning_ArticleCannotBeAssigned")!, "OK");
+                await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Warning"),
+                    TranslationService.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Warning_ArticleCannotBeAssigned")!, "OK");
                 _loggerManager.End();
                 return false;
             }
@@ -486,8 +486,8 @@ namespace ZalreTia.ViewModel.Movement.ArticleOfMovementPage
             // A null maximum means no limit is applied. An equal quantity is allowed.
             if (maxQuantity.HasValue && Quantity > maxQuantity.Value)
             {
-                await _popupHelper.ShowMessageAsync(_span.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Warning"),
-                    $"{_span.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Warning_QuantityCannotExceedStandingMaterial")}: {maxQuantity}", "OK");
+                await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Warning"),
+                    $"{TranslationService.GetText("group:Mobile_Movement;key:ArticleOfMovementPage_Warning_QuantityCannotExceedStandingMaterial")}: {maxQuantity}", "OK");
                 // Setting Quantity recalculates the weight and raises change notification. The
                 // caller's flag, or the flag set during this set, stops a second check.
                 Quantity = maxQuantity.Value;

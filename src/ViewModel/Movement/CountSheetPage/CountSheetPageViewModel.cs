@@ -1,6 +1,4 @@
-using ZalreTia.CommonInjectables;
 using ZalreTia.CommonNoninjectables.DTOs;
-using ZalreTia.CommonNoninjectables.InterfaceExtentions;
 using ZalreTia.CommonNoninjectables.Models;
 using ZalreTia.Interfaces;
 using ZalreTia.Interfaces.Consts;
@@ -161,7 +159,7 @@ namespace ZalreTia.ViewModel.Movement.CountSheetPage
         {
             // Runs the async checks through the operation helper because a PropertyChanged handler
             // cannot be awaited; a second edit may start before the first finishes.
-            _operation.ExecAsync(async () =>
+            Operation.ExecAsync(async () =>
             {
                 if (e.PropertyName == nameof(CountSheetItemViewModel.Quantity))
                 {
@@ -181,7 +179,7 @@ namespace ZalreTia.ViewModel.Movement.CountSheetPage
                                 // Detached so that resetting the quantity does not re-enter this
                                 // handler and repeat the checks and popup.
                                 item.PropertyChanged -= OnCountSheetItemPropertyChanged;
-                                await _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_Movement;key:CountSheetPage_Warning"), $"{_translationService.GetText("group:Mobile_Movement;key:CountSheetPage_Warning_QuantityCannotExceedStandingMaterial")}: {maxQuantity}", "OK");
+                                await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Movement;key:CountSheetPage_Warning"), $"{TranslationService.GetText("group:Mobile_Movement;key:CountSheetPage_Warning_QuantityCannotExceedStandingMaterial")}: {maxQuantity}", "OK");
                                 item.Quantity = maxQuantity.Value;
                                 item.PropertyChanged += OnCountSheetItemPropertyChanged;
                             }
@@ -193,7 +191,7 @@ namespace ZalreTia.ViewModel.Movement.CountSheetPage
                                 if (!exists)
                                 {
                                     item.PropertyChanged -= OnCountSheetItemPropertyChanged;
-                                    await _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_Movement;key:CountSheetPage_Warning"), _translationService.GetText("group:Mobile_Movement;key:CountSheetPage_Warning_ArticleCannotBeAssigned"), "OK");
+                                    await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Movement;key:CountSheetPage_Warning"), TranslationService.GetText("group:Mobile_Movement;key:CountSheetPage_Warning_ArticleCannotBeAssigned"), "OK");
                                     item.Quantity = 0;
                                     item.PropertyChanged += OnCountSheetItemPropertyChanged;
                                     // The rejected article is not recorded; any change already

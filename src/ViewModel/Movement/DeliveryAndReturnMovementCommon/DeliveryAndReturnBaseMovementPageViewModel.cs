@@ -2,19 +2,13 @@ using CommonServiceLocator;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Graphics;
 using ZalreTia.CommonNoninjectables.Enums;
-using ZalreTia.CommonNoninjectables.Models.Data.OfflineSync.LocalData.Movement;
-using ZalreTia.CommonNoninjectables.Tools;
-using ZalreTia.Enums;
+using ZalreTia.Interfaces;
 using ZalreTia.Interfaces.DataServices;
 using ZalreTia.Interfaces.Helpers;
 using ZalreTia.Interfaces.Managers;
-using ZalreTia.Interfaces.Resources;
 using ZalreTia.Interfaces.Services;
-using ZalreTia.Model.DataLogic.OfflineSync.LocalData.Movement;
-using ZalreTia.ViewModel.Base;
 using ZalreTia.ViewModel.BarcodeScan;
 using ZalreTia.ViewModel.Common;
-using ZalreTia.ViewModel.Common.Base;
 using ZalreTia.ViewModel.Enums;
 using ZalreTia.ViewModel.Interfaces;
 using ZalreTia.ViewModel.Interfaces.Movement;
@@ -527,11 +521,11 @@ namespace ZalreTia.ViewModel.Movement.DeliveryAndReturnMovementCommon
                         bool success = true;
                         if (movedOutBFS)
                         {
-                            success = await PopupHelper.ShowConfirmAsync(TranslationService.GetText(TextGroupKey.Mobile_Main + ";" + TextKey.Validation_Message_Confirmation), TranslationService.GetText(TextGroupKey.Mobile_Main + ";" + TextKey.Validation_Message_DateTooLate_Message), TranslationService.GetText(TextGroupKey.Mobile_Main + ";" + TextKey.Validation_Message_OK), TranslationService.GetText(TextGroupKey.Mobile_Main + ";" + TextKey.Validation_Message_Cancel));
+                            success = await PopupHelper.ShowConfirmAsync(TranslationService.GetText("group:Mobile_Main;key:Validation_Message_Confirmation"), TranslationService.GetText("group:Mobile_Main;key:Validation_Message_DateTooLate_Message"), TranslationService.GetText("group:Mobile_Main;key:Validation_Message_OK"), TranslationService.GetText("group:Mobile_Main;key:Validation_Message_Cancel"));
                         }
                         else if (movedOutOFS)
                         {
-                            success = await PopupHelper.ShowConfirmAsync(TranslationService.GetText(TextGroupKey.Mobile_Main + ";" + TextKey.Validation_Message_Confirmation), TranslationService.GetText(TextGroupKey.Mobile_Main + ";" + TextKey.Validation_Message_DateTooEarly_Message), TranslationService.GetText(TextGroupKey.Mobile_Main + ";" + TextKey.Validation_Message_OK), TranslationService.GetText(TextGroupKey.Mobile_Main + ";" + TextKey.Validation_Message_Cancel));
+                            success = await PopupHelper.ShowConfirmAsync(TranslationService.GetText("group:Mobile_Main;key:Validation_Message_Confirmation"), TranslationService.GetText("group:Mobile_Main;key:Validation_Message_DateTooEarly_Message"), TranslationService.GetText("group:Mobile_Main;key:Validation_Message_OK"), TranslationService.GetText("group:Mobile_Main;key:Validation_Message_Cancel"));
                         }
 
                         if (!success)
@@ -601,10 +595,10 @@ namespace ZalreTia.ViewModel.Movement.DeliveryAndReturnMovementCommon
                         if (PageMode == PageMode.Edit)
                         {
                             var result = await PopupHelper.ShowConfirmAsync(
-                                TranslationService.GetText($"{TextGroupKey.Mobile_Movement};{TextKey.MovementPage_Message_Delete_Confirmation}"),
-                                TranslationService.GetText($"{TextGroupKey.Mobile_Movement};{TextKey.MovementPage_Message_Delete_AreYouSureToDeleteMovementAndAllRelatedData}"),
-                                TranslationService.GetText($"{TextGroupKey.Mobile_Movement};{TextKey.MovementPage_Message_Delete_OK}"),
-                                TranslationService.GetText($"{TextGroupKey.Mobile_Movement};{TextKey.MovementPage_Message_Delete_Cancel}"));
+                                TranslationService.GetText("group:Mobile_Movement;key:MovementPage_Message_Delete_Confirmation"),
+                                TranslationService.GetText("group:Mobile_Movement;key:MovementPage_Message_Delete_AreYouSureToDeleteMovementAndAllRelatedData"),
+                                TranslationService.GetText("group:Mobile_Movement;key:MovementPage_Message_Delete_OK"),
+                                TranslationService.GetText("group:Mobile_Movement;key:MovementPage_Message_Delete_Cancel"));
 
                             if (result)
                             {
@@ -768,9 +762,9 @@ namespace ZalreTia.ViewModel.Movement.DeliveryAndReturnMovementCommon
                     else
                     {
                         await PopupHelper.ShowMessageAsync(
-                                TranslationService.GetText(TextGroupKey.Mobile_TimeRecording + ";" + TextKey.WorkPackagePage_Message_ScaffoldNotFound_InformationTitle),
-                                string.Format(TranslationService.GetText(TextGroupKey.Mobile_TimeRecording + ";" + TextKey.WorkPackagePage_Message_ScaffoldNotFound_Scaffold_0_NotFound), scaffoldLabel),
-                                TranslationService.GetText(TextGroupKey.Mobile_TimeRecording + ";" + TextKey.WorkPackagePage_Message_ScaffoldNotFound_OK));
+                                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_ScaffoldNotFound_InformationTitle"),
+                                string.Format(TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_ScaffoldNotFound_Scaffold{0}NotFound"), scaffoldLabel),
+                                TranslationService.GetText("group:Mobile_TimeRecording;key:WorkPackagePage_Message_ScaffoldNotFound_OK"));
                     }
                 }
 

@@ -36,14 +36,14 @@ namespace ZalreTia.ViewModel.Movement.DeliveryMovementPage
             get => _isReadyToSyncIsVisible;
             set => SetProperty(ref _isReadyToSyncIsVisible, value);
         }
-        public ICommand DoneCommand => _doneCommand ??= _commandFactory.CreateCommand(() =>
+        public ICommand DoneCommand => _doneCommand ??= CommandFactory.CreateCommand(() =>
         {
-            _operation.UserActionAsync(async () =>
+            Operation.UserActionAsync(async () =>
             {
                 // A read-only delivery is never validated or saved. Done just navigates back.
                 if (PageMode == PageMode.ReadOnly)
                 {
-                    await _navigationService.NavigateBackAsync(true);
+                    await NavigationService.NavigateBackAsync(true);
                     return;
                 }
 
@@ -74,7 +74,7 @@ namespace ZalreTia.ViewModel.Movement.DeliveryMovementPage
         {
             _loggerManager.Start();
 
-            _operation.Exec(() =>
+            Operation.Exec(() =>
             {
                 // Undoes the subscription made in LoadPage.
                 PropertyChanged -= OnChanged;
@@ -189,7 +189,7 @@ namespace ZalreTia.ViewModel.Movement.DeliveryMovementPage
             {
                 if (SelectedYard?.Id == null)
                 {
-                    await _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_Movement;key:DeliveryMovementPage_Message_Validation_Information"), _translationService.GetText("group:Mobile_Movement;key:DeliveryMovementPage_Message_Validation_FromYardIsMandatory"), _translationService.GetText("group:Mobile_Movement;key:DeliveryMovementPage_Message_Validation_OK"));
+                    await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Movement;key:DeliveryMovementPage_Message_Validation_Information"), TranslationService.GetText("group:Mobile_Movement;key:DeliveryMovementPage_Message_Validation_FromYardIsMandatory"), TranslationService.GetText("group:Mobile_Movement;key:DeliveryMovementPage_Message_Validation_OK"));
                     _loggerManager.End("6337638");
                     return false;
                 }
@@ -199,7 +199,7 @@ namespace ZalreTia.ViewModel.Movement.DeliveryMovementPage
             {
                 if (SelectedScaffold?.Id == null)
                 {
-                    await _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_Movement;key:DeliveryMovementPage_Message_Validation_Information"), _translationService.GetText("group:Mobile_Movement;key:DeliveryMovementPage_Message_Validation_ToScaffoldIsMandatory"), _translationService.GetText("group:Mobile_Movement;key:DeliveryMovementPage_Message_Validation_OK"));
+                    await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Movement;key:DeliveryMovementPage_Message_Validation_Information"), TranslationService.GetText("group:Mobile_Movement;key:DeliveryMovementPage_Message_Validation_ToScaffoldIsMandatory"), TranslationService.GetText("group:Mobile_Movement;key:DeliveryMovementPage_Message_Validation_OK"));
                     _loggerManager.End("2807997");
                     return false;
                 }
@@ -209,7 +209,7 @@ namespace ZalreTia.ViewModel.Movement.DeliveryMovementPage
             {
                 if (SelectedRequisition?.Id == null)
                 {
-                    await _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_Main;key:DeliveryMovementPage_Message_Validation_Information"), _translationService.GetText("group:Mobile_Main;key:DeliveryMovementPage_Message_Validation_RequisitionIsMandatory"), _translationService.GetText("group:Mobile_Main;key:DeliveryMovementPage_Message_Validation_OK"));
+                    await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Main;key:DeliveryMovementPage_Message_Validation_Information"), TranslationService.GetText("group:Mobile_Main;key:DeliveryMovementPage_Message_Validation_RequisitionIsMandatory"), TranslationService.GetText("group:Mobile_Main;key:DeliveryMovementPage_Message_Validation_OK"));
                     _loggerManager.End("0249235");
                     return false;
                 }

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows.Input;
-using ZalreTia.Entities;
 using ZalreTia.Interfaces;
 using ZalreTia.Interfaces.DataServices;
 using ZalreTia.Interfaces.Helpers;
@@ -11,12 +10,7 @@ using ZalreTia.ViewModel.Enums;
 using ZalreTia.ViewModel.Interfaces;
 using ZalreTia.ViewModel.Interfaces.Movement;
 using ZalreTia.ViewModel.Interfaces.Movement.Logic.Inflow;
-using ZalreTia.ViewModel.Models.GridComponents;
-using ZalreTia.Models.ServerModels;
-using ZalreTia.ViewModel.Models;
 using Telerik.Maui;
-using Mapple.DtoFramework.Helpers;
-using ZalreTia.Models.Enums;
 using ZalreTia.Interfaces.Consts;
 using System.Runtime;
 
@@ -479,11 +473,11 @@ namespace ZalreTia.ViewModel.Movement.InflowMovementPage
         /// mandatory flags are recomputed from the current values, so that Validate checks the
         /// rules that apply right now.
         /// </summary>
-        public ICommand DoneCommand => _doneCommand ?? (_doneCommand = _commandFactory.CreateCommand(() => _operation.UserActionAsync(async () =>
+        public ICommand DoneCommand => _doneCommand ?? (_doneCommand = CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
             if (PageMode == PageMode.ReadOnly)
             {
-                await _navigationService.NavigateBackAsync();
+                await NavigationService.NavigateBackAsync();
             }
             else
             {
@@ -498,7 +492,7 @@ namespace ZalreTia.ViewModel.Movement.InflowMovementPage
         /// save is skipped but the refresh still runs. The refresh is a no-op when the toggle
         /// matches the stored state.
         /// </summary>
-        public ICommand SwitchedReadyToSyncCommand => _switchedReadyToSyncCommand ?? (_switchedReadyToSyncCommand = _commandFactory.CreateCommand(() => _operation.UserActionAsync(async () =>
+        public ICommand SwitchedReadyToSyncCommand => _switchedReadyToSyncCommand ?? (_switchedReadyToSyncCommand = CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
             if (PageMode == PageMode.ReadOnly)
             {
@@ -512,10 +506,10 @@ namespace ZalreTia.ViewModel.Movement.InflowMovementPage
 
         #region Commands
 
-        public ICommand UnfocusedSupplierFromCommand => _unfocusedSupplierFromCommand ?? (_unfocusedSupplierFromCommand = _commandFactory.CreateCommand(() => _operation.UserAction(() => UpdateAllProperties(MovementChangeSource.SelectedSupplierFrom))));
+        public ICommand UnfocusedSupplierFromCommand => _unfocusedSupplierFromCommand ?? (_unfocusedSupplierFromCommand = CommandFactory.CreateCommand(() => Operation.UserAction(() => UpdateAllProperties(MovementChangeSource.SelectedSupplierFrom))));
         private ICommand _unfocusedSupplierFromCommand;
 
-        public ICommand UnfocusedYardToCommand => _unfocusedYardToCommand ?? (_unfocusedYardToCommand = _commandFactory.CreateCommand(() => _operation.UserAction(() => UpdateAllProperties(MovementChangeSource.SelectedYardTo))));
+        public ICommand UnfocusedYardToCommand => _unfocusedYardToCommand ?? (_unfocusedYardToCommand = CommandFactory.CreateCommand(() => Operation.UserAction(() => UpdateAllProperties(MovementChangeSource.SelectedYardTo))));
         private ICommand _unfocusedYardToCommand;
 
         /// <summary>
@@ -524,16 +518,16 @@ namespace ZalreTia.ViewModel.Movement.InflowMovementPage
         /// the last accepted date. Either way the accepted date becomes the new fallback before the
         /// dependent properties are refreshed.
         /// </summary>
-        public ICommand UnfocusedDateCommand => _unfocusedDateCommand ?? (_unfocusedDateCommand = _commandFactory.CreateCommand(() => _operation.UserActionAsync(async () =>
+        public ICommand UnfocusedDateCommand => _unfocusedDateCommand ?? (_unfocusedDateCommand = CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
             bool res = true;
             if (Date > DateTime.Today)
             {
-                res = await _popupHelper.ShowConfirmAsync(_translationService.GetText("group:Mobile_Main;key:Validation_Message_Confirmation"), _translationService.GetText("group:Mobile_Main;key:Validation_Message_DateTooLate_Message"), _translationService.GetText("group:Mobile_Main;key:Validation_Message_OK"), _translationService.GetText("group:Mobile_Main;key:Validation_Message_Cancel"));
+                res = await PopupHelper.ShowConfirmAsync(TranslationService.GetText("group:Mobile_Main;key:Validation_Message_Confirmation"), TranslationService.GetText("group:Mobile_Main;key:Validation_Message_DateTooLate_Message"), TranslationService.GetText("group:Mobile_Main;key:Validation_Message_OK"), TranslationService.GetText("group:Mobile_Main;key:Validation_Message_Cancel"));
             }
             else if (Date < DateTime.Today.AddDays(-7))
             {
-                res = await _popupHelper.ShowConfirmAsync(_translationService.GetText("group:Mobile_Main;key:Validation_Message_Confirmation"), _translationService.GetText("group:Mobile_Main;key:Validation_Message_DateTooEarly_Message"), _translationService.GetText("group:Mobile_Main;key:Validation_Message_OK"), _translationService.GetText("group:Mobile_Main;key:Validation_Message_Cancel"));
+                res = await PopupHelper.ShowConfirmAsync(TranslationService.GetText("group:Mobile_Main;key:Validation_Message_Confirmation"), TranslationService.GetText("group:Mobile_Main;key:Validation_Message_DateTooEarly_Message"), TranslationService.GetText("group:Mobile_Main;key:Validation_Message_OK"), TranslationService.GetText("group:Mobile_Main;key:Validation_Message_Cancel"));
             }
             if (!res)
             {
@@ -549,11 +543,11 @@ namespace ZalreTia.ViewModel.Movement.InflowMovementPage
         /// Deleting is offered only for an existing movement in edit mode. Navigation back happens
         /// only after the user confirms and the current movement has been removed.
         /// </summary>
-        public ICommand DeleteCommand => _deleteCommand ?? (_deleteCommand = _commandFactory.CreateCommand(() => _operation.UserActionAsync(async () =>
+        public ICommand DeleteCommand => _deleteCommand ?? (_deleteCommand = CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
             if (PageMode == PageMode.Edit)
             {
-                var response = await _popupHelper.ShowConfirmAsync(_translationService.GetText("group:Mobile_Movement;key:MovementPage_Message_Delete_Confirmation"), _translationService.GetText("group:Mobile_Movement;key:MovementPage_Message_Delete_AreYouSureToDeleteMovementAndAllRelatedData"), _translationService.GetText("group:Mobile_Movement;key:MovementPage_Message_Delete_OK"), _translationService.GetText("group:Mobile_Movement;key:MovementPage_Message_Delete_Cancel"));
+                var response = await PopupHelper.ShowConfirmAsync(TranslationService.GetText("group:Mobile_Movement;key:MovementPage_Message_Delete_Confirmation"), TranslationService.GetText("group:Mobile_Movement;key:MovementPage_Message_Delete_AreYouSureToDeleteMovementAndAllRelatedData"), TranslationService.GetText("group:Mobile_Movement;key:MovementPage_Message_Delete_OK"), TranslationService.GetText("group:Mobile_Movement;key:MovementPage_Message_Delete_Cancel"));
 
                 if (response)
                 {
@@ -582,7 +576,7 @@ namespace ZalreTia.ViewModel.Movement.InflowMovementPage
         public override void OnDisappearing()
         {
             _loggerManager.Start();
-            _operation.Exec(() =>
+            Operation.Exec(() =>
             {
                 PropertyChanged -= OnChanged;
                 base.OnDisappearing();
@@ -759,7 +753,7 @@ namespace ZalreTia.ViewModel.Movement.InflowMovementPage
             {
                 if (SelectedSupplierFrom?.Id == null)
                 {
-                    await _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_Main;key:InflowMovementPage_Message_Validation_Information"), _translationService.GetText("group:Mobile_Main;key:InflowMovementPage_Message_Validation_SupplierFromIsMandatory"), _translationService.GetText("group:Mobile_Main;key:InflowMovementPage_Message_Validation_OK"));
+                    await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Main;key:InflowMovementPage_Message_Validation_Information"), TranslationService.GetText("group:Mobile_Main;key:InflowMovementPage_Message_Validation_SupplierFromIsMandatory"), TranslationService.GetText("group:Mobile_Main;key:InflowMovementPage_Message_Validation_OK"));
                     _loggerManager.End();
                     return false;
                 }
@@ -768,7 +762,7 @@ namespace ZalreTia.ViewModel.Movement.InflowMovementPage
             {
                 if (SelectedYardTo?.Id == null)
                 {
-                    await _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_Main;key:InflowMovementPage_Message_Validation_Information"), _translationService.GetText("group:Mobile_Main;key:InflowMovementPage_Message_Validation_YardToIsMandatory"), _translationService.GetText("group:Mobile_Main;key:InflowMovementPage_Message_Validation_OK"));
+                    await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Main;key:InflowMovementPage_Message_Validation_Information"), TranslationService.GetText("group:Mobile_Main;key:InflowMovementPage_Message_Validation_YardToIsMandatory"), TranslationService.GetText("group:Mobile_Main;key:InflowMovementPage_Message_Validation_OK"));
                     _loggerManager.End();
                     return false;
                 }

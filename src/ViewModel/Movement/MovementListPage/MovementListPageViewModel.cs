@@ -125,7 +125,7 @@ public class MovementListPageViewModel : PageViewModel
 
     #region Commands
 
-    public ICommand ShowUploadedCommand => _showUploadedCommand ??= CreateCommand(() => UserActionAsync(async () =>
+    public ICommand ShowUploadedCommand => _showUploadedCommand ??= CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
     {
         // Read-only movements are excluded unless ShowUploaded is on, so flipping the flag changes
         // which rows the store returns. That is why the whole list is rebuilt here and not
@@ -136,48 +136,48 @@ public class MovementListPageViewModel : PageViewModel
         IsLoadingData = false;
     }));
 
-    public ICommand MovementAddCommand => _movementAddCommand ??= CreateCommand(() => UserAction(() =>
+    public ICommand MovementAddCommand => _movementAddCommand ??= CommandFactory.CreateCommand(() => Operation.UserAction(() =>
     {
         AddMovementFABMenuIsExpanded = !AddMovementFABMenuIsExpanded;
     }));
 
-    public ICommand DeliveryMovementAddCommand => _deliveryMovementAddCommand ??= CreateCommand(() =>
-        UserActionAsync(async () =>
+    public ICommand DeliveryMovementAddCommand => _deliveryMovementAddCommand ??= CommandFactory.CreateCommand(() =>
+        Operation.UserActionAsync(async () =>
         {
             AddMovementFABMenuIsExpanded = false;
             await NavigationService.PushViewAsync(typeof(DeliveryMovementPageViewModel).ToString());
         }));
 
-    public ICommand ReturnMovementAddCommand => _returnMovementAddCommand ??= CreateCommand(() =>
-        UserActionAsync(async () =>
+    public ICommand ReturnMovementAddCommand => _returnMovementAddCommand ??= CommandFactory.CreateCommand(() =>
+        Operation.UserActionAsync(async () =>
         {
             AddMovementFABMenuIsExpanded = false;
             await NavigationService.PushViewAsync(typeof(ReturnMovementPageViewModel).ToString());
         }));
 
-    public ICommand TransferMovementAddCommand => _transferMovementAddCommand ??= CreateCommand(() =>
-        UserActionAsync(async () =>
+    public ICommand TransferMovementAddCommand => _transferMovementAddCommand ??= CommandFactory.CreateCommand(() =>
+        Operation.UserActionAsync(async () =>
         {
             AddMovementFABMenuIsExpanded = false;
             await NavigationService.PushViewAsync(typeof(TransferMovementPageViewModel).ToString());
         }));
 
-    public ICommand InflowMovementAddCommand => _inflowMovementAddCommand ??= CreateCommand(() =>
-        UserActionAsync(async () =>
+    public ICommand InflowMovementAddCommand => _inflowMovementAddCommand ??= CommandFactory.CreateCommand(() =>
+        Operation.UserActionAsync(async () =>
         {
             AddMovementFABMenuIsExpanded = false;
             await NavigationService.PushViewAsync(typeof(InflowMovementPageViewModel));
         }));
 
-    public ICommand OutflowMovementAddCommand => _outflowMovementAddCommand ??= CreateCommand(() =>
-        UserActionAsync(async () =>
+    public ICommand OutflowMovementAddCommand => _outflowMovementAddCommand ??= CommandFactory.CreateCommand(() =>
+        Operation.UserActionAsync(async () =>
         {
             AddMovementFABMenuIsExpanded = false;
             await NavigationService.PushViewAsync(typeof(OutflowMovementPageViewModel));
         }));
 
-    public ICommand MovementEditCommand => _movementEditCommand ??= CreateCommand<MovementViewModel>(
-        movement => UserActionAsync(async () =>
+    public ICommand MovementEditCommand => _movementEditCommand ??= CommandFactory.CreateCommand<MovementViewModel>(
+        movement => Operation.UserActionAsync(async () =>
         {
             if (movement != null)
             {
@@ -216,8 +216,8 @@ public class MovementListPageViewModel : PageViewModel
             }
         }));
 
-    public ICommand MovementDeleteCommand => _movementDeleteCommand ??= CreateCommand<MovementViewModel>(movement =>
-        UserActionAsync(async () =>
+    public ICommand MovementDeleteCommand => _movementDeleteCommand ??= CommandFactory.CreateCommand<MovementViewModel>(movement =>
+        Operation.UserActionAsync(async () =>
         {
             if (await PopupHelper.ShowConfirmAsync(
                     TranslationService.GetText("group:Mobile_Movement;key:MovementListPage_Message_Delete_Confirmation"),
@@ -233,12 +233,12 @@ public class MovementListPageViewModel : PageViewModel
             }
         }));
 
-    public ICommand MovementLockedCommand => _movementLockedCommand ??= CreateCommand(() => UserActionAsync(() =>
+    public ICommand MovementLockedCommand => _movementLockedCommand ??= CommandFactory.CreateCommand(() => Operation.UserActionAsync(() =>
         PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Movement;key:MovementListPage_Message_ReadOnly_Information"),
             TranslationService.GetText("group:Mobile_Movement;key:MovementListPage_Message_ReadOnly_MovementIsReadOnlyAfterSynchronization"), "OK")));
 
-    public ICommand AddPicturesCommand => _addPicturesCommand ??= CreateCommand<MovementViewModel>(movement =>
-        UserActionAsync(async () =>
+    public ICommand AddPicturesCommand => _addPicturesCommand ??= CommandFactory.CreateCommand<MovementViewModel>(movement =>
+        Operation.UserActionAsync(async () =>
         {
             if (movement == null)
             {
@@ -395,7 +395,7 @@ public class MovementListPageViewModel : PageViewModel
     {
         _loggerManager.Start();
         var movementModelList =
-            await _movementDataService.GetAll(notUploaded: !ShowUploaded);
+            await _movementDataService.GetAll(localOnly: !ShowUploaded);
 
         var movementList = new List<MovementViewModel>();
 

@@ -7,7 +7,6 @@ using ZalreTia.Interfaces.Managers;
 using ZalreTia.Interfaces.Services;
 using ZalreTia.ViewModel.Common;
 using ZalreTia.ViewModel.Enums;
-using ZalreTia.ViewModel.Extensions;
 using ZalreTia.ViewModel.Interfaces;
 using ZalreTia.ViewModel.Interfaces.Movement;
 using ZalreTia.ViewModel.Interfaces.Movement.Logic.Outflow;
@@ -459,11 +458,11 @@ public class OutflowMovementPageViewModel : BaseMovementPageViewModel
     public IMovementTabComponent MovementTabComponent { get; }
 
     public ICommand DoneCommand =>
-        _doneCommand ??= _commandFactory.CreateCommand(() => _operation.UserActionAsync(async () =>
+        _doneCommand ??= CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
             if (PageMode == PageMode.ReadOnly)
             {
-                await _navigationService.NavigateBackAsync();
+                await NavigationService.NavigateBackAsync();
             }
             else
             {
@@ -479,8 +478,8 @@ public class OutflowMovementPageViewModel : BaseMovementPageViewModel
         }));
 
     public ICommand SwitchedReadyToSyncCommand =>
-        _switchedReadyToSyncCommand ??= _commandFactory.CreateCommand(() =>
-            _operation.UserActionAsync(async () =>
+        _switchedReadyToSyncCommand ??= CommandFactory.CreateCommand(() =>
+            Operation.UserActionAsync(async () =>
             {
                 // In read-only mode the toggle neither saves nor recomputes.
                 if (PageMode == PageMode.ReadOnly)
@@ -493,15 +492,15 @@ public class OutflowMovementPageViewModel : BaseMovementPageViewModel
                 UpdateAllProperties(MovementChangeSource.IsReadyToSync);
             }));
 
-    public ICommand UnfocusedYardFromCommand => _unfocusedYardFromCommand ??= _commandFactory.CreateCommand(() =>
-        _operation.UserAction(() => UpdateAllProperties(MovementChangeSource.SelectedYardFrom)));
+    public ICommand UnfocusedYardFromCommand => _unfocusedYardFromCommand ??= CommandFactory.CreateCommand(() =>
+        Operation.UserAction(() => UpdateAllProperties(MovementChangeSource.SelectedYardFrom)));
 
     public ICommand UnfocusedSupplierToCommand => _unfocusedSupplierToCommand ??=
-        _commandFactory.CreateCommand(() =>
-            _operation.UserAction(() => UpdateAllProperties(MovementChangeSource.SelectedSupplierTo)));
+        CommandFactory.CreateCommand(() =>
+            Operation.UserAction(() => UpdateAllProperties(MovementChangeSource.SelectedSupplierTo)));
 
-    public ICommand UnfocusedDateCommand => _unfocusedDateCommand ??= _commandFactory.CreateCommand(
-        () => _operation.UserActionAsync(async () =>
+    public ICommand UnfocusedDateCommand => _unfocusedDateCommand ??= CommandFactory.CreateCommand(
+        () => Operation.UserActionAsync(async () =>
         {
             var proceed = true;
 
@@ -509,19 +508,19 @@ public class OutflowMovementPageViewModel : BaseMovementPageViewModel
             // For example, if today is the 15th, the 7th prompts and the 8th does not.
             if (Date > DateTime.Today)
             {
-                proceed = await _popupHelper.ShowConfirmAsync(
-                    _translationService.GetText("group:Mobile_Main;key:Validation_Message_Confirmation"),
-                    _translationService.GetText("group:Mobile_Main;key:Validation_Message_DateTooLate_Message"),
-                    _translationService.GetText("group:Mobile_Main;key:Validation_Message_OK"),
-                    _translationService.GetText("group:Mobile_Main;key:Validation_Message_Cancel"));
+                proceed = await PopupHelper.ShowConfirmAsync(
+                    TranslationService.GetText("group:Mobile_Main;key:Validation_Message_Confirmation"),
+                    TranslationService.GetText("group:Mobile_Main;key:Validation_Message_DateTooLate_Message"),
+                    TranslationService.GetText("group:Mobile_Main;key:Validation_Message_OK"),
+                    TranslationService.GetText("group:Mobile_Main;key:Validation_Message_Cancel"));
             }
             else if (Date < DateTime.Today.AddDays(-7))
             {
-                proceed = await _popupHelper.ShowConfirmAsync(
-                    _translationService.GetText("group:Mobile_Main;key:Validation_Message_Confirmation"),
-                    _translationService.GetText("group:Mobile_Main;key:Validation_Message_DateTooEarly_Message"),
-                    _translationService.GetText("group:Mobile_Main;key:Validation_Message_OK"),
-                    _translationService.GetText("group:Mobile_Main;key:Validation_Message_Cancel"));
+                proceed = await PopupHelper.ShowConfirmAsync(
+                    TranslationService.GetText("group:Mobile_Main;key:Validation_Message_Confirmation"),
+                    TranslationService.GetText("group:Mobile_Main;key:Validation_Message_DateTooEarly_Message"),
+                    TranslationService.GetText("group:Mobile_Main;key:Validation_Message_OK"),
+                    TranslationService.GetText("group:Mobile_Main;key:Validation_Message_Cancel"));
             }
 
             if (!proceed)
@@ -540,18 +539,18 @@ public class OutflowMovementPageViewModel : BaseMovementPageViewModel
         }));
 
     public ICommand DeleteCommand =>
-        _deleteCommand ??= _commandFactory.CreateCommand(() => _operation.UserActionAsync(async () =>
+        _deleteCommand ??= CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
             // Deleting is only possible for an existing editable movement. In other modes the
             // command does nothing.
             if (PageMode == PageMode.Edit)
             {
-                var answer = await _popupHelper.ShowConfirmAsync(
-                    _translationService.GetText("group:Mobile_Movement;key:MovementPage_Message_Delete_Confirmation"),
-                    _translationService.GetText(
+                var answer = await PopupHelper.ShowConfirmAsync(
+                    TranslationService.GetText("group:Mobile_Movement;key:MovementPage_Message_Delete_Confirmation"),
+                    TranslationService.GetText(
                         "group:Mobile_Movement;key:MovementPage_Message_Delete_AreYouSureToDeleteMovementAndAllRelatedData"),
-                    _translationService.GetText("group:Mobile_Movement;key:MovementPage_Message_Delete_OK"),
-                    _translationService.GetText("group:Mobile_Movement;key:MovementPage_Message_Delete_Cancel"));
+                    TranslationService.GetText("group:Mobile_Movement;key:MovementPage_Message_Delete_OK"),
+                    TranslationService.GetText("group:Mobile_Movement;key:MovementPage_Message_Delete_Cancel"));
                 if (answer)
                 {
                     await _movementDataService.DeleteCurrent();
@@ -573,7 +572,7 @@ public class OutflowMovementPageViewModel : BaseMovementPageViewModel
     public override void OnDisappearing()
     {
         _loggerManager.Start();
-        _operation.Exec(() =>
+        Operation.Exec(() =>
         {
             // This pairs with the subscription made in LoadPage. Without it, each return to the
             // page would attach the handler again.
@@ -781,10 +780,10 @@ public class OutflowMovementPageViewModel : BaseMovementPageViewModel
             // A selected item whose Id is null counts as no selection.
             if (SelectedYardFrom?.Id == null)
             {
-                await _popupHelper.ShowMessageAsync(
-                    _translationService.GetText("group:Mobile_Main;key:OutflowMovementPage_Message_Validation_Information"),
-                    _translationService.GetText("group:Mobile_Main;key:OutflowMovementPage_Message_Validation_YardFromIsMandatory"), 
-                    _translationService.GetText("group:Mobile_Main;key:OutflowMovementPage_Message_Validation_OK"));
+                await PopupHelper.ShowMessageAsync(
+                    TranslationService.GetText("group:Mobile_Main;key:OutflowMovementPage_Message_Validation_Information"),
+                    TranslationService.GetText("group:Mobile_Main;key:OutflowMovementPage_Message_Validation_YardFromIsMandatory"), 
+                    TranslationService.GetText("group:Mobile_Main;key:OutflowMovementPage_Message_Validation_OK"));
 
                 _loggerManager.End();
                 return false;
@@ -796,10 +795,10 @@ public class OutflowMovementPageViewModel : BaseMovementPageViewModel
             if (SelectedSupplierTo?.Id == null)
 
             {
-                await _popupHelper.ShowMessageAsync(
-                    _translationService.GetText("group:Mobile_Main;key:OutflowMovementPage_Message_Validation_Information"),
-                    _translationService.GetText("group:Mobile_Main;key:OutflowMovementPage_Message_Validation_SupplierToIsMandatory"),
-                    _translationService.GetText("group:Mobile_Main;key:OutflowMovementPage_Message_Validation_OK"));
+                await PopupHelper.ShowMessageAsync(
+                    TranslationService.GetText("group:Mobile_Main;key:OutflowMovementPage_Message_Validation_Information"),
+                    TranslationService.GetText("group:Mobile_Main;key:OutflowMovementPage_Message_Validation_SupplierToIsMandatory"),
+                    TranslationService.GetText("group:Mobile_Main;key:OutflowMovementPage_Message_Validation_OK"));
                 _loggerManager.End();
                 return false;
             }

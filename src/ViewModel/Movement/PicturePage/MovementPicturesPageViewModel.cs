@@ -5,13 +5,13 @@ using ZalreTia.CommonNoninjectables.Classes;
 using ZalreTia.CommonNoninjectables.Enums;
 using ZalreTia.CommonNoninjectables.Extensions;
 using ZalreTia.CommonNoninjectables.Models;
+using ZalreTia.Interfaces;
 using ZalreTia.Interfaces.Consts;
 using ZalreTia.Interfaces.DataServices;
 using ZalreTia.Interfaces.Helpers;
 using ZalreTia.Interfaces.Managers;
 using ZalreTia.Interfaces.Services;
 using ZalreTia.ViewModel.Common;
-using ZalreTia.ViewModel.Extensions;
 using ZalreTia.ViewModel.Interfaces;
 using ZalreTia.ViewModel.Interfaces.Movement.Logic;
 using ZalreTia.ViewModel.Pictures;
@@ -90,7 +90,7 @@ namespace ZalreTia.ViewModel.Movement.PicturePage
             // SetProperty, then reloads the list so uploaded photos appear or disappear at once.
             set =>
                 //MPEX-2900 is done with Exec in order to avoid the recursive SetProperty and then call on the OnPropertyChanged again
-                Exec(() =>
+                Operation.Exec(() =>
                      {
                          _appSettings.SaveAppSetting(_consts.AppSettings.SHOW_UPLOADED_IMAGES, value ? "1" : "0");
                          OnPropertyChanged();
@@ -102,19 +102,19 @@ namespace ZalreTia.ViewModel.Movement.PicturePage
         }
 
         public ICommand AddCommand =>
-            _addCommand ?? (_addCommand = CreateCommand(() => UserAction(() =>
+            _addCommand ?? (_addCommand = CommandFactory.CreateCommand(() => Operation.UserAction(() =>
                                                                          {
                                                                              AddMenuIsExpanded = !AddMenuIsExpanded;
                                                                          })));
 
         public ICommand ShowUploadedCommand =>
-            _showUploadedCommand ?? (_showUploadedCommand = CreateCommand(() => UserAction(() =>
+            _showUploadedCommand ?? (_showUploadedCommand = CommandFactory.CreateCommand(() => Operation.UserAction(() =>
                                                                                            {
                                                                                                ShowUploaded = !ShowUploaded;
                                                                                            })));
 
         public ICommand UseCameraCommand =>
-            _useCameraCommand ?? (_useCameraCommand = CreateCommand(() => UserActionAsync(async () =>
+            _useCameraCommand ?? (_useCameraCommand = CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
                                                                                           {
                                                                                               // Close the add menu before the picker opens so it
                                                                                               // is not left expanded behind the camera or gallery
@@ -124,20 +124,20 @@ namespace ZalreTia.ViewModel.Movement.PicturePage
                                                                                           })));
 
         public ICommand UseGalleryCommand =>
-            _useGalleryCommand ?? (_useGalleryCommand = CreateCommand(() => UserActionAsync(async () =>
+            _useGalleryCommand ?? (_useGalleryCommand = CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
                                                                                             {
                                                                                                 AddMenuIsExpanded = false;
                                                                                                 await GetPictureFormGallery();
                                                                                             })));
 
         public ICommand OpenPictureCommand =>
-            _openPictureCommand ?? (_openPictureCommand = CreateCommand<ImageInfo>(imageInfo => UserActionAsync(async () =>
+            _openPictureCommand ?? (_openPictureCommand = CommandFactory.CreateCommand<ImageInfo>(imageInfo => Operation.UserActionAsync(async () =>
                                                                                                  {
                                                                                                      await OpenPicture(imageInfo);
                                                                                                  })));
 
         public ICommand DeletePictureCommand =>
-            _deletePictureCommand ?? (_deletePictureCommand = CreateCommand<ImageInfo>(imageInfo => UserActionAsync(async () =>
+            _deletePictureCommand ?? (_deletePictureCommand = CommandFactory.CreateCommand<ImageInfo>(imageInfo => Operation.UserActionAsync(async () =>
                                                                                                     {
                                                                                                         await DeletePictureAsync(imageInfo);
                                                                                                     })));
@@ -147,10 +147,10 @@ namespace ZalreTia.ViewModel.Movement.PicturePage
             _loggerManager.Start();
 
             // Deletion happens only after the user confirms; on cancel the list is still reloaded.
-            var confirmResult = await _popupHelper.ShowConfirmAsync(this.GetText(LanguageGroup.Mobile_Picture, "PicturesPage_Message_Delete_Confirmation"),
-                                                                    this.GetText(LanguageGroup.Mobile_Picture, "PicturesPage_Message_Delete_AllYouSureToDeletePhoto"),
-                                                                    this.GetText(LanguageGroup.Mobile_Picture, "PicturesPage_Message_Delete_OK"),
-                                                                    this.GetText(LanguageGroup.Mobile_Picture, "PicturesPage_Message_Delete_Cancel"));
+            var confirmResult = await PopupHelper.ShowConfirmAsync(TranslationService.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_Confirmation"),
+                                                                    TranslationService.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_AllYouSureToDeletePhoto"),
+                                                                    TranslationService.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_OK"),
+                                                                    TranslationService.GetText("group:Mobile_Picture;key:PicturesPage_Message_Delete_Cancel"));
 
             if (confirmResult)
             {
@@ -314,10 +314,10 @@ namespace ZalreTia.ViewModel.Movement.PicturePage
         {
             _loggerManager.Start();
 
-            await _navigationService.PushViewAsync(typeof(PicturePageViewModel));
+            await NavigationService.PushViewAsync(typeof(PicturePageViewModel));
             // Sent after the push completes, so the picture page receives the selected image only
             // after it has been created.
-            _messagingHelper.SendMessage(this, MessagesTypes.PictureSelected, imageInfo);
+            MessagingHelper.SendMessage(this, MessagesTypes.PictureSelected, imageInfo);
 
             _loggerManager.End();
         }

@@ -70,16 +70,16 @@ namespace ZalreTia.ViewModel.Movement.ReturnMovementPage
         {
             get
             {
-                return _doneCommand ??= _cmdFactory.CreateCommand(() =>
+                return _doneCommand ??= CommandFactory.CreateCommand(() =>
                 {
                     // The result of UserActionAsync is discarded, so the command returns at once
                     // and any failure is left to the operation helper.
-                    _ = _operation.UserActionAsync(async () =>
+                    _ = Operation.UserActionAsync(async () =>
                     {
                         // A read-only return has nothing to save; Done only pops one page.
                         if (PageMode == Enums.PageMode.ReadOnly)
                         {
-                            await _navigationService.NavigateBackAsync(true, popNumber: 1);
+                            await NavigationService.NavigateBackAsync(true, noOfPages: 1);
                         }
                         else
                         {
@@ -118,7 +118,7 @@ namespace ZalreTia.ViewModel.Movement.ReturnMovementPage
         {
             _loggerManager.Start();
 
-            _operation.Exec(() =>
+            Operation.Exec(() =>
             {
                 PropertyChanged -= OnChanged;
                 base.OnDisappearing();
@@ -230,9 +230,9 @@ namespace ZalreTia.ViewModel.Movement.ReturnMovementPage
             // chosen.
             if (ScaffoldIsMandatory && SelectedScaffold?.Id == null)
             {
-                await _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_Movement;key:ReturnMovementPage_Message_Validation_Information"),
-                                                         _translationService.GetText("group:Mobile_Movement;key:ReturnMovementPage_Message_Validation_FromScaffoldIsMandatory"),
-                                                         _translationService.GetText("group:Mobile_Movement;key:ReturnMovementPage_Message_Validation_OK"));
+                await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Movement;key:ReturnMovementPage_Message_Validation_Information"),
+                                                         TranslationService.GetText("group:Mobile_Movement;key:ReturnMovementPage_Message_Validation_FromScaffoldIsMandatory"),
+                                                         TranslationService.GetText("group:Mobile_Movement;key:ReturnMovementPage_Message_Validation_OK"));
                 _loggerManager.End("5669811");
                 return false;
             }
@@ -241,18 +241,18 @@ namespace ZalreTia.ViewModel.Movement.ReturnMovementPage
             {
                 // This message uses the Mobile_Main translation group, while the scaffold and yard
                 // messages use Mobile_Movement.
-                await _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_Main;key:ReturnMovementPage_Message_Validation_Information"),
-                                                         _translationService.GetText("group:Mobile_Main;key:ReturnMovementPage_Message_Validation_RequisitionIsMandatory"),
-                                                         _translationService.GetText("group:Mobile_Main;key:ReturnMovementPage_Message_Validation_OK"));
+                await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Main;key:ReturnMovementPage_Message_Validation_Information"),
+                                                         TranslationService.GetText("group:Mobile_Main;key:ReturnMovementPage_Message_Validation_RequisitionIsMandatory"),
+                                                         TranslationService.GetText("group:Mobile_Main;key:ReturnMovementPage_Message_Validation_OK"));
                 _loggerManager.End("0038172");
                 return false;
             }
 
             if (YardIsMandatory && SelectedYard?.Id == null)
             {
-                await _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_Movement;key:ReturnMovementPage_Message_Validation_Information"),
-                                                         _translationService.GetText("group:Mobile_Movement;key:ReturnMovementPage_Message_Validation_ToYardIsMandatory"),
-                                                         _translationService.GetText("group:Mobile_Movement;key:ReturnMovementPage_Message_Validation_OK"));
+                await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Movement;key:ReturnMovementPage_Message_Validation_Information"),
+                                                         TranslationService.GetText("group:Mobile_Movement;key:ReturnMovementPage_Message_Validation_ToYardIsMandatory"),
+                                                         TranslationService.GetText("group:Mobile_Movement;key:ReturnMovementPage_Message_Validation_OK"));
                 _loggerManager.End("6610203");
                 return false;
             }

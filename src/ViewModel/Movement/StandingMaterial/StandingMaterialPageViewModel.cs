@@ -66,12 +66,12 @@ public class StandingMaterialPageViewModel : PageViewModel
         _loggerManager.End("2321486");
     }
     public ICommand ApplyCommand =>
-        _applyCommand ?? (_applyCommand = _commandFactory.CreateCommand(() => _operation.UserActionAsync(async () =>
+        _applyCommand ?? (_applyCommand = CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
             // Copies the standing material into the current delivery, then navigates back; an
             // exception skips the navigation.
             await _standingMaterialDataService.ApplyStandingMaterialForDelivery(_movementDataService.CurrentId);
-            await _navigationService.NavigateBackAsync();
+            await NavigationService.NavigateBackAsync();
         })));
 }
 

@@ -66,12 +66,12 @@ public class TakeOffPageViewModel : PageViewModel
     }
 
     public ICommand ApplyCommand =>
-        _applyCommand ?? (_applyCommand = _commandFactory.CreateCommand(() => _operation.UserActionAsync(async () =>
+        _applyCommand ?? (_applyCommand = CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
             // Applies the take-off list to the current delivery in the data layer, then returns;
             // navigation happens only if applying did not throw.
             await _takeOffDataService.ApplyTakeOffForDelivery(_movementDataService.CurrentId);
-            await _navigationService.NavigateBackAsync();
+            await NavigationService.NavigateBackAsync();
         })));
 }
 

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using ZalreTia.Dto.WorkPackageService;
-using ZalreTia.Helpers;
 using ZalreTia.Interfaces;
 using ZalreTia.Interfaces.Consts;
 using ZalreTia.Interfaces.DataServices;
-using ZalreTia.Interfaces.Enums;
 using ZalreTia.Interfaces.Helpers;
 using ZalreTia.Interfaces.Managers;
 using ZalreTia.Interfaces.Services;

@@ -52,9 +52,9 @@ public class RequestPageViewModel : FormPageViewModel
         IsLoadingData = true;
         // The busy flag raised above is cleared only when the form controls report they are
         // loaded, not when data arrives.
-        npb.Subscribe<NotifyBase>(this, MessagesTypes.RequestPageControlsLoaded, _ => { IsLoadingData = false; });
+        MessagingHelper.Subscribe<NotifyBase>(this, MessagesTypes.RequestPageControlsLoaded, _ => { IsLoadingData = false; });
 
-        npb.Subscribe<RequestTemplateListPageViewModel, string>(
+        MessagingHelper.Subscribe<RequestTemplateListPageViewModel, string>(
             this,
             MessagesTypes.RequestTemplateIdSet,
             (_, templateId) =>
@@ -67,12 +67,12 @@ public class RequestPageViewModel : FormPageViewModel
                 // only through this explicit refresh.
                 RefreshFABContent();
             });
-        npb.Subscribe<RequestListPageViewModel, string>(
+        MessagingHelper.Subscribe<RequestListPageViewModel, string>(
             this,
             MessagesTypes.ListItemSelected,
             (_, requestId) =>
             {
-                npf.ExecAsync(async () =>
+                Operation.ExecAsync(async () =>
                 {
                     var requestModel = await _requestDataService.GetRequest(requestId);
                     // The returned model replaces the loaded one, but validation below still
@@ -160,9 +160,9 @@ public class RequestPageViewModel : FormPageViewModel
     private bool IsForApproval => RequestModel?.IsTemplateDeleted == false &&
                                   RequestModel?.RequestStatusId == _const.RequestStatus.ForApproval;
 
-    public ICommand DoneCommand => _doneCommand ??= npa.CreateCommand(() =>
+    public ICommand DoneCommand => _doneCommand ??= CommandFactory.CreateCommand(() =>
     {
-        npf.UserAction(() =>
+        Operation.UserAction(() =>
         {
             GetDtoForSaveFunc(async saveRequestDto =>
             {
@@ -179,15 +179,15 @@ public class RequestPageViewModel : FormPageViewModel
                         return;
                     }
 
-                    await npc.NavigateBackAsync();
+                    await NavigationService.NavigateBackAsync();
                 }
             });
         });
     });
 
-    public ICommand FABCommand => _fabCommand ??= npa.CreateCommand(() =>
+    public ICommand FABCommand => _fabCommand ??= CommandFactory.CreateCommand(() =>
     {
-        npf.UserActionAsync(async () =>
+        Operation.UserActionAsync(async () =>
         {
             // Opening the menu requires a valid form, but closing it never does, so the user can
             // always collapse it.
@@ -205,9 +205,9 @@ public class RequestPageViewModel : FormPageViewModel
         });
     });
 
-    public ICommand SendCommand => _sendCommand ??= npa.CreateCommand(() =>
+    public ICommand SendCommand => _sendCommand ??= CommandFactory.CreateCommand(() =>
     {
-        npf.UserActionAsync(async () =>
+        Operation.UserActionAsync(async () =>
         {
             var requestFormTemplateModel = await _requestDataService.GetRequestFormTemplateModel(TemplateId);
             // If the template cannot be found, nothing happens and no message is shown.
@@ -226,17 +226,17 @@ public class RequestPageViewModel : FormPageViewModel
         });
     });
 
-    public ICommand ReworkCommand => _reworkCommand ??= npa.CreateCommand(() =>
+    public ICommand ReworkCommand => _reworkCommand ??= CommandFactory.CreateCommand(() =>
     {
-        npf.UserAction(() =>
+        Operation.UserAction(() =>
         {
             ApplyStatusChanging(_const.RequestStatus.ForRework, _const.RequestWorkflowOperation.Rework);
         });
     });
 
-    public ICommand ApproveCommand => _approveCommand ??= npa.CreateCommand(() =>
+    public ICommand ApproveCommand => _approveCommand ??= CommandFactory.CreateCommand(() =>
     {
-        npf.UserActionAsync(async () =>
+        Operation.UserActionAsync(async () =>
         {
             var requestFormTemplateModel = await _requestDataService.GetRequestFormTemplateModel(TemplateId);
             if (requestFormTemplateModel != null)
@@ -255,7 +255,7 @@ public class RequestPageViewModel : FormPageViewModel
     });
 
     public ICommand RejectCommand => _rejectCommand ??=
-        npa.CreateCommand(() => { npf.UserActionAsync(async () =>
+        CommandFactory.CreateCommand(() => { Operation.UserActionAsync(async () =>
         {
             // Reject, like rework, never asks for a signature, whatever the template says.
             ApplyStatusChanging(_const.RequestStatus.Rejected, _const.RequestWorkflowOperation.Reject);
@@ -274,9 +274,9 @@ public class RequestPageViewModel : FormPageViewModel
     {
         // Each subscription made in the constructor must be removed here, or a closed page keeps
         // reacting to list and template messages.
-        npb.Unsubscribe<NotifyBase>(this, MessagesTypes.RequestPageControlsLoaded);
-        npb.Unsubscribe<RequestTemplateListPageViewModel, string>(this, MessagesTypes.RequestTemplateIdSet);
-        npb.Unsubscribe<RequestListPageViewModel, string>(this, MessagesTypes.ListItemSelected);
+        MessagingHelper.Unsubscribe<NotifyBase>(this, MessagesTypes.RequestPageControlsLoaded);
+        MessagingHelper.Unsubscribe<RequestTemplateListPageViewModel, string>(this, MessagesTypes.RequestTemplateIdSet);
+        MessagingHelper.Unsubscribe<RequestListPageViewModel, string>(this, MessagesTypes.ListItemSelected);
         FABMenuIsExpanded = false;
         return base.OnUnLoading();
     }
@@ -286,10 +286,10 @@ public class RequestPageViewModel : FormPageViewModel
         var result = _requestFormControllerService.ValidateControlList();
         if (!result.IsValid)
         {
-            await npd.ShowMessageAsync(
-                npe.GetText("group:Mobile_Main;key:RequestPage_Message_Validation_Information"),
-                result.Message + " " + npe.GetText("group:Mobile_Main;key:RequestPage_Message_Validation_IsMandatory"),
-                npe.GetText("group:Mobile_Main;key:RequestPage_Message_Validation_OK"));
+            await PopupHelper.ShowMessageAsync(
+                TranslationService.GetText("group:Mobile_Main;key:RequestPage_Message_Validation_Information"),
+                result.Message + " " + TranslationService.GetText("group:Mobile_Main;key:RequestPage_Message_Validation_IsMandatory"),
+                TranslationService.GetText("group:Mobile_Main;key:RequestPage_Message_Validation_OK"));
             return false;
         }
 
@@ -313,15 +313,15 @@ public class RequestPageViewModel : FormPageViewModel
     private void GetDtoForSaveFunc(Func<SaveRequestDto, Task> func)
     {
         var subscriber = new NotifyBase();
-        npb.Subscribe<NotifyBase, SaveRequestDto>(subscriber, MessagesTypes.SaveRequestDtoUpdated,
+        MessagingHelper.Subscribe<NotifyBase, SaveRequestDto>(subscriber, MessagesTypes.SaveRequestDtoUpdated,
             (_, saveRequestDto) =>
             {
-                npb.Unsubscribe<NotifyBase, SaveRequestDto>(subscriber, MessagesTypes.SaveRequestDtoUpdated);
-                npf.Exec(() => { func(saveRequestDto); });
+                MessagingHelper.Unsubscribe<NotifyBase, SaveRequestDto>(subscriber, MessagesTypes.SaveRequestDtoUpdated);
+                Operation.Exec(() => { func(saveRequestDto); });
             });
         // The reply is expected to come back after this send; if no control answers, func is never
         // called.
-        npb.SendMessage(this, MessagesTypes.UpdateSaveRequestDto, new SaveRequestDto(RequestModel));
+        MessagingHelper.SendMessage(this, MessagesTypes.UpdateSaveRequestDto, new SaveRequestDto(RequestModel));
     }
 
     private void ApplyStatusChanging(string status, int workflowOperation)
@@ -340,7 +340,7 @@ public class RequestPageViewModel : FormPageViewModel
                 return;
             }
 
-            await npc.NavigateBackAsync();
+            await NavigationService.NavigateBackAsync();
         });
     }
 
@@ -363,9 +363,9 @@ public class RequestPageViewModel : FormPageViewModel
                     return;
                 }
 
-                npc.PutToBucketBeforePushTo<RequestSignaturePageViewModel>(saveRequestDto,
+                NavigationService.PutToBucketBeforePushTo<RequestSignaturePageViewModel>(saveRequestDto,
                     BucketItem.RequestFormSaveData, this);
-                npc.PutToBucketBeforePushTo<RequestSignaturePageViewModel>(
+                NavigationService.PutToBucketBeforePushTo<RequestSignaturePageViewModel>(
                     new RequestSignatureDto(RequestModel.Id, workflowOperation, status),
                     BucketItem.RequestSignatureDto, this);
 
@@ -374,10 +374,10 @@ public class RequestPageViewModel : FormPageViewModel
                 switch (DeviceInfo.Platform.ToString())
                 {
                     case "iOS":
-                        await npc.PushModalAsync(typeof(RequestSignaturePageViewModel));
+                        await NavigationService.PushModalAsync(typeof(RequestSignaturePageViewModel));
                         break;
                     case "Android":
-                        await npc.PushViewAsync(typeof(RequestSignaturePageViewModel));
+                        await NavigationService.PushViewAsync(typeof(RequestSignaturePageViewModel));
                         break;
                 }
             }
@@ -433,9 +433,9 @@ public class RequestPageViewModel : FormPageViewModel
 
     private async Task ShowRequestedDateMessage()
     {
-        await npd.ShowMessageAsync(
-            npe.GetText("group:Mobile_Main;key:RequestPage_Message_Validation_Information"),
-            npe.GetText("group:Mobile_Main;key:RequestPage_Message_Validation_OnlyTodayDateOrDateInTheFutureIsAllowed"),
-            npe.GetText("group:Mobile_Main;key:RequestPage_Message_Validation_OK"));
+        await PopupHelper.ShowMessageAsync(
+            TranslationService.GetText("group:Mobile_Main;key:RequestPage_Message_Validation_Information"),
+            TranslationService.GetText("group:Mobile_Main;key:RequestPage_Message_Validation_OnlyTodayDateOrDateInTheFutureIsAllowed"),
+            TranslationService.GetText("group:Mobile_Main;key:RequestPage_Message_Validation_OK"));
     }
 }

@@ -58,14 +58,14 @@ public class RequestSignaturePageViewModel : PageViewModel
         set => SetProperty(ref _isLoadingData, value);
     }
 
-    public ICommand SaveSignCommand => _saveSignCommand ??= npa.CreateCommand(() =>
+    public ICommand SaveSignCommand => _saveSignCommand ??= CommandFactory.CreateCommand(() =>
     {
-        npf.UserActionAsync(SaveSignAndBack);
+        Operation.UserActionAsync(SaveSignAndBack);
     });
 
-    public ICommand BackCommand => _backCommand ??= npa.CreateCommand(() =>
+    public ICommand BackCommand => _backCommand ??= CommandFactory.CreateCommand(() =>
     {
-        npf.UserActionAsync(Back);
+        Operation.UserActionAsync(Back);
     });
 
     public override async Task OnLoading()
@@ -94,8 +94,8 @@ public class RequestSignaturePageViewModel : PageViewModel
             IsLoadingData = true;
             // Both bucket items are placed by the request page right before it opens this page;
             // taking them means a second save would find the bucket empty.
-            var saveRequestDto = npc.TakeFromBucket<SaveRequestDto>(BucketItem.RequestFormSaveData, this);
-            var requestSignatureDto = npc.TakeFromBucket<RequestSignatureDto>(BucketItem.RequestSignatureDto, this);
+            var saveRequestDto = NavigationService.TakeFromBucket<SaveRequestDto>(BucketItem.RequestFormSaveData, this);
+            var requestSignatureDto = NavigationService.TakeFromBucket<RequestSignatureDto>(BucketItem.RequestSignatureDto, this);
 
             saveRequestDto.RequestModel.RequestStatusId = requestSignatureDto.Status;
             saveRequestDto.RequestModel.WorkflowOperation = requestSignatureDto.WorkflowOperation;
@@ -114,7 +114,7 @@ public class RequestSignaturePageViewModel : PageViewModel
                 SignBitmapData);
             // Goes back two pages, past the request page as well, straight to where the request
             // was opened.
-            await npc.NavigateBackAsync(true, 2);
+            await NavigationService.NavigateBackAsync(true, 2);
             IsLoadingData = false;
         }
 
@@ -127,18 +127,18 @@ public class RequestSignaturePageViewModel : PageViewModel
         // Asks to confirm only when something was drawn, since leaving discards the signature.
         if (SignBitmapData != null)
         {
-            if (await npd.ShowConfirmAsync(
-                    npe.GetText("group:Mobile_Main;key:RequestSignaturePage_Message_Back_Confirmation"),
-                    npe.GetText("group:Mobile_Main;key:RequestSignaturePage_Message_Back_GoBackAndLooseChanges"),
-                    npe.GetText("group:Mobile_Main;key:RequestSignaturePage_Message_Back_OK"),
-                    npe.GetText("group:Mobile_Main;key:RequestSignaturePage_Message_Back_Cancel")))
+            if (await PopupHelper.ShowConfirmAsync(
+                    TranslationService.GetText("group:Mobile_Main;key:RequestSignaturePage_Message_Back_Confirmation"),
+                    TranslationService.GetText("group:Mobile_Main;key:RequestSignaturePage_Message_Back_GoBackAndLooseChanges"),
+                    TranslationService.GetText("group:Mobile_Main;key:RequestSignaturePage_Message_Back_OK"),
+                    TranslationService.GetText("group:Mobile_Main;key:RequestSignaturePage_Message_Back_Cancel")))
             {
-                await npc.NavigateBackAsync();
+                await NavigationService.NavigateBackAsync();
             }
         }
         else
         {
-            await npc.NavigateBackAsync();
+            await NavigationService.NavigateBackAsync();
         }
 
         _loggerManager.End("4844560");

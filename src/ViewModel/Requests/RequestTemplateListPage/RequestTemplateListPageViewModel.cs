@@ -56,15 +56,15 @@ public class RequestTemplateListPageViewModel : PageViewModel
     {
         get
         {
-            return _createRequestFromTemplateCommand ??= CreateCommand<PairViewModel>(requestTemplate =>
+            return _createRequestFromTemplateCommand ??= CommandFactory.CreateCommand<PairViewModel>(requestTemplate =>
             {
-                Exec.UserActionAsync(async () =>
+                Operation.UserActionAsync(async () =>
                 {
                     // The template list is replaced instead of pushed, so going back skips it. The
                     // id is sent after navigation so the new request page is ready to receive
                     // RequestTemplateIdSet.
                     await NavigationService.ReplaceViewAsync(typeof(RequestPage.RequestPageViewModel));
-                    Messenger.SendMessage<RequestTemplateListPageViewModel, string>(this, MessagesTypes.RequestTemplateIdSet, requestTemplate.Id);
+                    MessagingHelper.SendMessage<RequestTemplateListPageViewModel, string>(this, MessagesTypes.RequestTemplateIdSet, requestTemplate.Id);
                 });
             });
         }

@@ -7,18 +7,12 @@ using ZalreTia.Interfaces.Helpers;
 using ZalreTia.Interfaces.Managers;
 using ZalreTia.ViewModel.Common;
 using ZalreTia.ViewModel.Interfaces;
-using ZalreTia.ViewModel.Request;
-using ZalreTia.ViewModel.Request.RequestSendList;
 using ZalreTia.ViewModel.Scaffold.ScaffoldDetailPage;
 using ZalreTia.ViewModel.Scaffold.ScaffoldSearchPage;
 using ZalreTia.Interfaces.Services;
-using ZalreTia.ViewModel.Request.RequestCreatePage;
 using ZalreTia.CommonNoninjectables.Models;
-using ZalreTia.Exceptions;
 using Microsoft.Maui.Controls;
 using CommunityToolkit.Maui.Views;
-using ZalreTia.ViewModel.Modal;
-using ZalreTia.CommonNoninjectables.DTOs.Description;
 
 namespace ZalreTia.ViewModel.Scaffold.EstimationListPage
 {

@@ -47,13 +47,13 @@ namespace ZalreTia.ViewModel.Scaffold.EstimationListPage
 
             // Waits for the scaffold id sent by the detail page; the list stays empty until this
             // message arrives.
-            MessagingCenter.Subscribe<ScaffoldDetailPageViewModel, string>(
+            MessagingHelper.Subscribe<ScaffoldDetailPageViewModel, string>(
                 this,
                 MessagesTypes.ScaffoldSelected,
                 (sender, scaffoldId) =>
                 {
                     _loggerManager.Start(".ctor");
-                    _operation.ExecAsync(async () =>
+                    Operation.ExecAsync(async () =>
                     {
                         // Requisitions must be loaded before ConstructGroupedList, because group
                         // labels are looked up from them.
@@ -62,7 +62,7 @@ namespace ZalreTia.ViewModel.Scaffold.EstimationListPage
 
                         // Unsubscribes after the first successful build, so later ScaffoldSelected
                         // messages no longer rebuild this page.
-                        MessagingCenter.Unsubscribe<ScaffoldDetailPageViewModel, string>(
+                        MessagingHelper.Unsubscribe<ScaffoldDetailPageViewModel, string>(
                             this,
                             MessagesTypes.ScaffoldSelected);
                     });
@@ -89,10 +89,10 @@ namespace ZalreTia.ViewModel.Scaffold.EstimationListPage
             get
             {
                 // Created once and cached; later reads return the same command instance.
-                return _estimationTappedCommand ??= _commandFactory.CreateCommand(
+                return _estimationTappedCommand ??= CommandFactory.CreateCommand(
                         (EstimationViewModel estimation) =>
                         {
-                            _operation.UserActionAsync(async () =>
+                            Operation.UserActionAsync(async () =>
                             {
                                 // A null parameter is ignored without launching anything or
                                 // showing a message.
@@ -104,7 +104,7 @@ namespace ZalreTia.ViewModel.Scaffold.EstimationListPage
                                     }
                                     catch (Exception)
                                     {
-                                        await _popupHelper.ShowMessageAsync(TextProvider.GetText("group:Mobile_Main;key:ScaffoldDetailPage_Message_Information"), TextProvider.GetText("group:Mobile_Main;key:ScaffoldDetailPage_Message_ExtendedExperienceAppIsNotPossibleToRunCheckIfInstalled"), TextProvider.GetText("group:Mobile_Main;key:ScaffoldDetailPage_Message_OK"));
+                                        await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Main;key:ScaffoldDetailPage_Message_Information"), TranslationService.GetText("group:Mobile_Main;key:ScaffoldDetailPage_Message_ExtendedExperienceAppIsNotPossibleToRunCheckIfInstalled"), TranslationService.GetText("group:Mobile_Main;key:ScaffoldDetailPage_Message_OK"));
                                     }
                                 }
                             });
@@ -182,7 +182,7 @@ namespace ZalreTia.ViewModel.Scaffold.EstimationListPage
 
             if (estimationListWithEmptyRequisition.Any())
             {
-                var emptyRequisitionLabelValue = TextProvider.GetText("group:Mobile_Main;key:EstimationListPage_NotAssigned");
+                var emptyRequisitionLabelValue = TranslationService.GetText("group:Mobile_Main;key:EstimationListPage_NotAssigned");
                 var anotherRequisitionGroup = new EstimationGroupViewModel { RequisitionLabel = emptyRequisitionLabelValue };
 
                 foreach (var item in estimationListWithEmptyRequisition)

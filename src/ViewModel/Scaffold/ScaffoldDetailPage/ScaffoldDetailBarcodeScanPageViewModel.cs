@@ -25,7 +25,7 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldDetailPage
         public override async Task OnBackButton()
         {
             _loggerManager.Start(nameof(OnBackButton));
-            await npc.GoBackToRootAsync(true);
+            await NavigationService.GoBackToRootAsync(true);
             _loggerManager.End("9921868", nameof(OnBackButton));
         }
     }

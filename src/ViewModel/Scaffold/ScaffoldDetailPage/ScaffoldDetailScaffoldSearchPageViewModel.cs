@@ -4,7 +4,6 @@ using ZalreTia.Interfaces.Managers;
 using ZalreTia.Interfaces.Services;
 using ZalreTia.ViewModel.Interfaces;
 using ZalreTia.ViewModel.Scaffold.ScaffoldSearchPage;
-using ZalreTia.CommonNoninjectables.Common;
 
 namespace ZalreTia.ViewModel.Scaffold.ScaffoldDetailPage
 {
@@ -41,7 +40,7 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldDetailPage
         {
             _loggerManager.Start();
 
-            await _navigationService.GoBackToRootAsync(true);
+            await NavigationService.GoBackToRootAsync(true);
 
             _loggerManager.End();
         }

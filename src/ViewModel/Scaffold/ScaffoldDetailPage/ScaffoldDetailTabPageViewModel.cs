@@ -1,26 +1,16 @@
 using ZalreTia.CommonNoninjectables.DTOs;
 using ZalreTia.CommonNoninjectables.Enums;
-using ZalreTia.CommonNoninjectables.Enums.Common;
-using ZalreTia.CommonNoninjectables.Events;
 using ZalreTia.CommonNoninjectables.Models;
 using ZalreTia.Interfaces;
 using ZalreTia.Interfaces.DataServices;
-using ZalreTia.Interfaces.Examples;
 using ZalreTia.Interfaces.Helpers;
 using ZalreTia.Interfaces.Managers;
 using ZalreTia.Interfaces.Services;
-using ZalreTia.Service.ApiClients;
 using ZalreTia.ViewModel.BarcodeScan;
-using ZalreTia.ViewModel.Check;
 using ZalreTia.ViewModel.Common;
 using ZalreTia.ViewModel.Interfaces;
-using ZalreTia.ViewModel.Modal;
 using ZalreTia.ViewModel.Movement.StandingMaterial;
-using ZalreTia.ViewModel.Picture;
-using ZalreTia.ViewModel.Request;
-using ZalreTia.ViewModel.Request.RequestSendList;
 using ZalreTia.ViewModel.Scaffold.ScaffoldSearchPage;
-using ZalreTia.ViewModel.Scaffold.SingleScaffoldSearchPage;
 using System.Windows.Input;
 
 namespace ZalreTia.ViewModel.Scaffold.ScaffoldDetailPage
@@ -108,26 +98,26 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldDetailPage
             set => this.SetProperty(ref _isLoading, value);
         }
 
-        public ICommand TabChangedCommand => _tabChangedCommand ?? (_tabChangedCommand = this.CreateCommand(() =>
+        public ICommand TabChangedCommand => _tabChangedCommand ?? (_tabChangedCommand = CommandFactory.CreateCommand(() =>
         {
             // The tab is loaded before the title is set, so the title reflects the scaffold once
             // loading has finished.
-            this.UserActionAsync(async () =>
+            Operation.UserActionAsync(async () =>
             {
                 await OnTabChange();
                 SetTitle();
             }, nameof(TabChangedCommand));
         }));
 
-        public ICommand ScaffoldWorkLogCommand => _scaffoldWorkLogCommand ?? (_scaffoldWorkLogCommand = CreateCommand(() =>
+        public ICommand ScaffoldWorkLogCommand => _scaffoldWorkLogCommand ?? (_scaffoldWorkLogCommand = CommandFactory.CreateCommand(() =>
         {
-            ExecAsync(async () =>
+            Operation.ExecAsync(async () =>
             {
                 // One log per day and page instance: a second tap on the same day only shows a
                 // notice. After midnight Today differs and logging is allowed again.
                 if (_workLogRegistration == DateTime.Today)
                 {
-                    await ShowMessageAsync(Translate("ScaffoldDetailPage_Message_WorkLog_Information"), Translate("ScaffoldDetailPage_Message_WorkLog_DailyScaffoldUseIsAlreadyLogged"), Translate("ScaffoldDetailPage_Message_WorkLog_OK"));
+                    await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Main;key:ScaffoldDetailPage_Message_WorkLog_Information"), TranslationService.GetText("group:Mobile_Main;key:ScaffoldDetailPage_Message_WorkLog_DailyScaffoldUseIsAlreadyLogged"), TranslationService.GetText("group:Mobile_Main;key:ScaffoldDetailPage_Message_WorkLog_OK"));
                     return;
                 }
 
@@ -135,7 +125,7 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldDetailPage
                 // nothing.
                 if (ScaffoldModel != null)
                 {
-                    if (await ShowConfirmAsync(Translate("ScaffoldDetailPage_Message_WorkLog_Confirmation"), Translate("ScaffoldDetailPage_Message_WorkLog_DoYouWantToLogDailyScaffoldUse"), Translate("ScaffoldDetailPage_Message_WorkLog_Yes"), Translate("ScaffoldDetailPage_Message_WorkLog_No")))
+                    if (await PopupHelper.ShowConfirmAsync(TranslationService.GetText("group:Mobile_Main;key:ScaffoldDetailPage_Message_WorkLog_Confirmation"), TranslationService.GetText("group:Mobile_Main;key:ScaffoldDetailPage_Message_WorkLog_DoYouWantToLogDailyScaffoldUse"), TranslationService.GetText("group:Mobile_Main;key:ScaffoldDetailPage_Message_WorkLog_Yes"), TranslationService.GetText("group:Mobile_Main;key:ScaffoldDetailPage_Message_WorkLog_No")))
                     {
                         await _scaffoldWorkLogDataService.Save(ScaffoldModel.Id);
                         // The date is recorded only after Save returns; if Save throws, the user
@@ -156,8 +146,8 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldDetailPage
 
             // Search and barcode both send ListItemSelected; either one can decide which scaffold
             // this page shows.
-            Subscribe<ScaffoldSearchPageViewModel, ScaffoldViewModel>(MessagesTypes.ListItemSelected, FindScaffoldDetails);
-            Subscribe<BarcodeScanPageViewModel, string>(MessagesTypes.ListItemSelected, FindScaffoldDetails);
+            MessagingHelper.Subscribe<ScaffoldSearchPageViewModel, ScaffoldViewModel>(this, MessagesTypes.ListItemSelected, FindScaffoldDetails);
+            MessagingHelper.Subscribe<BarcodeScanPageViewModel, string>(this, MessagesTypes.ListItemSelected, FindScaffoldDetails);
 
             await Task.CompletedTask;
 
@@ -188,11 +178,11 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldDetailPage
             // mid-way.
             if (!ScaffoldDetailPageViewModel.Downloading)
             {
-                await _navigationService.GoBackToRootAsync(true);
+                await NavigationService.GoBackToRootAsync(true);
             }
             else
             {
-                await ShowMessageAsync(Translate("ScaffoldDetailPage_Message_Information"), Translate("ScaffoldDetailPage_Message_WaitForDownloadComplete"), "OK");
+                await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Main;key:ScaffoldDetailPage_Message_Information"), TranslationService.GetText("group:Mobile_Main;key:ScaffoldDetailPage_Message_WaitForDownloadComplete"), "OK");
             }
 
             _loggerManager.End();
@@ -211,8 +201,8 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldDetailPage
         {
             // The first selection wins: both subscriptions are dropped, so later messages cannot
             // switch the scaffold under the open page.
-            Unsubscribe<ScaffoldSearchPageViewModel, ScaffoldViewModel>(MessagesTypes.ListItemSelected);
-            Unsubscribe<BarcodeScanPageViewModel, string>(MessagesTypes.ListItemSelected);
+            MessagingHelper.Unsubscribe<ScaffoldSearchPageViewModel, ScaffoldViewModel>(this, MessagesTypes.ListItemSelected);
+            MessagingHelper.Unsubscribe<BarcodeScanPageViewModel, string>(this, MessagesTypes.ListItemSelected);
 
             ScaffoldLabel = scaffoldLabel;
 
@@ -222,7 +212,7 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldDetailPage
             // ScaffoldModel and skip their data loads.
             if (ScaffoldModel == null)
             {
-                ExecAsync(() => ShowMessageNotFoundAndBack(scaffoldLabel));
+                Operation.ExecAsync(() => ShowMessageNotFoundAndBack(scaffoldLabel));
             }
         }
 
@@ -230,7 +220,7 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldDetailPage
         {
             _loggerManager.Start();
 
-            await ShowMessageAsync(Translate("BarcodeScanPage_Message_InformationTitle"), string.Format(Translate("BarcodeScanPage_Message_Scaffold{0}NotFound"), scaffoldLabel), Translate("BarcodeScanPage_Message_OK"));
+            await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Picture;key:BarcodeScanPage_Message_InformationTitle"), string.Format(TranslationService.GetText("group:Mobile_Picture;key:BarcodeScanPage_Message_Scaffold{0}NotFound"), scaffoldLabel), TranslationService.GetText("group:Mobile_Picture;key:BarcodeScanPage_Message_OK"));
             // Back navigation is dispatched to the main thread because this runs from a message
             // handler, not from a UI event.
             await _threadManager.BeginInvokeOnMainThreadAsync(OnBackButton);
@@ -278,7 +268,7 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldDetailPage
             {
                 case ScaffoldDetailTab.Details:
 
-                    var title = Translate("ScaffoldDetailPage_ScaffoldDetail");
+                    var title = TranslationService.GetText("group:Mobile_Main;key:ScaffoldDetailPage_ScaffoldDetail");
 
                     if (ScaffoldModel != null)
                     {
@@ -290,7 +280,7 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldDetailPage
                     break;
                 case ScaffoldDetailTab.StandingMaterial:
 
-                    var title2 = Translate("StandingMaterialPage_StandingMaterial");
+                    var title2 = TranslationService.GetText("group:Mobile_Main;key:StandingMaterialPage_StandingMaterial");
 
                     if (ScaffoldModel != null)
                     {

@@ -132,7 +132,7 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldGalleryPage
 
             // Saves the setting, notifies the binding, then reloads the groups, because the filter
             // changes which images are shown.
-            set => ExecAsync(async () =>
+            set => Operation.ExecAsync(async () =>
             {
                 _appSettings.SaveAppSetting(_consts.AppSettings.SHOW_UPLOADED_IMAGES, value ? "1" : "0");
                 OnPropertyChanged(nameof(ShowUploaded));
@@ -141,71 +141,71 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldGalleryPage
         }
 
         public ICommand AddCommand => _addCommand
-                                         ?? (_addCommand = CreateCommand(
-                                             () => UserAction(() => { AddMenuIsExpanded = !AddMenuIsExpanded; })));
+                                         ?? (_addCommand = CommandFactory.CreateCommand(
+                                             () => Operation.UserAction(() => { AddMenuIsExpanded = !AddMenuIsExpanded; })));
 
         public ICommand ShowUploadedCommand => _showUploadedCommand
-                                                  ?? (_showUploadedCommand = CreateCommand(
-                                                      () => UserAction(() =>
+                                                  ?? (_showUploadedCommand = CommandFactory.CreateCommand(
+                                                      () => Operation.UserAction(() =>
                                                       {
                                                           ShowUploaded = !ShowUploaded;
                                                       })));
 
-        public ICommand AddScaffoldCommand => _addScaffoldCommand ?? (_addScaffoldCommand = CreateCommand(
-                                                  () => UserActionAsync(async () =>
+        public ICommand AddScaffoldCommand => _addScaffoldCommand ?? (_addScaffoldCommand = CommandFactory.CreateCommand(
+                                                  () => Operation.UserActionAsync(async () =>
                                                   {
                                                       // Subscribes just before navigating. The handler
                                                       // unsubscribes on its first call, so each search
                                                       // adds at most one scaffold.
                                                       AddMenuIsExpanded = false;
-                                                      _messagingHelper
+                                                      MessagingHelper
                                                           .Subscribe<ScaffoldSearchPageViewModel, ScaffoldViewModel>(
                                                               this,
                                                               MessagesTypes.ListItemSelected,
                                                               AddScaffold);
-                                                      await _navigationService.PushViewAsync<ScaffoldSearchPageViewModel>();
+                                                      await NavigationService.PushViewAsync<ScaffoldSearchPageViewModel>();
                                                   })));
 
-        public ICommand UseCameraCommand => _useCameraCommand ?? (_useCameraCommand = CreateCommand<ScaffoldGroupViewModel>(scaffold => UserActionAsync(async () =>
+        public ICommand UseCameraCommand => _useCameraCommand ?? (_useCameraCommand = CommandFactory.CreateCommand<ScaffoldGroupViewModel>(scaffold => Operation.UserActionAsync(async () =>
         {
             await GetPictureFromCamera(scaffold);
         })));
 
-        public ICommand UseGalleryCommand => _useGalleryCommand ?? (_useGalleryCommand = CreateCommand<ScaffoldGroupViewModel>(scaffold => UserActionAsync(async () =>
+        public ICommand UseGalleryCommand => _useGalleryCommand ?? (_useGalleryCommand = CommandFactory.CreateCommand<ScaffoldGroupViewModel>(scaffold => Operation.UserActionAsync(async () =>
         {
             await GetPictureFormGallery(scaffold);
         })));
 
-        public ICommand RemoveAllScaffoldPicturesCommand => _removeAllScaffoldPicturesCommand ?? (_removeAllScaffoldPicturesCommand = CreateCommand<ScaffoldGroupViewModel>(scaffold => UserActionAsync(async () =>
+        public ICommand RemoveAllScaffoldPicturesCommand => _removeAllScaffoldPicturesCommand ?? (_removeAllScaffoldPicturesCommand = CommandFactory.CreateCommand<ScaffoldGroupViewModel>(scaffold => Operation.UserActionAsync(async () =>
         {
             await RemoveAllScaffoldPictures(scaffold);
         })));
 
         public ICommand OpenPictureCommand => _openPictureCommand
-            ?? (_openPictureCommand = CreateCommand<ImageInfo>(
-                imageInfo => UserActionAsync(async () => { await OpenPicture(imageInfo); })));
+            ?? (_openPictureCommand = CommandFactory.CreateCommand<ImageInfo>(
+                imageInfo => Operation.UserActionAsync(async () => { await OpenPicture(imageInfo); })));
 
         public ICommand DeletePictureCommand => _deletePictureCommand ?? (_deletePictureCommand =
-                                                    CreateCommand<ImageInfo>(imageInfo =>
-                                                        UserActionAsync(async () =>
+                                                    CommandFactory.CreateCommand<ImageInfo>(imageInfo =>
+                                                        Operation.UserActionAsync(async () =>
                                                         {
                                                             await ShowConfirmBeforeDeletingPictureAsync(imageInfo);
                                                         })));
 
         public ICommand HeaderTappedCommand => _headerTappedCommand
-                                               ?? (_headerTappedCommand = CreateCommand<string>(scaffoldId =>
-                                                   UserAction(() => { OnHeaderTapped(scaffoldId); })));
+                                               ?? (_headerTappedCommand = CommandFactory.CreateCommand<string>(scaffoldId =>
+                                                   Operation.UserAction(() => { OnHeaderTapped(scaffoldId); })));
 
         public ICommand CollapseAllCommand => _collapseAllCommand
-                                              ?? (_collapseAllCommand = CreateCommand(() =>
-                                                  UserAction(CollapseAll)));
+                                              ?? (_collapseAllCommand = CommandFactory.CreateCommand(() =>
+                                                  Operation.UserAction(CollapseAll)));
 
         public ICommand ExpandAllCommand => _expandAllCommand
-                                            ?? (_expandAllCommand = CreateCommand(() =>
-                                                UserAction(ExpandAll)));
+                                            ?? (_expandAllCommand = CommandFactory.CreateCommand(() =>
+                                                Operation.UserAction(ExpandAll)));
 
         public ICommand BarcodeScanCommand => _barcodeScanCommand ?? (_barcodeScanCommand =
-                                                  CreateCommand(() => UserActionAsync(async () =>
+                                                  CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
                                                   {
                                                       var isPermissionGranted =
                                                           await _permissionService.CheckCameraPermissionGrantedAsync();
@@ -222,12 +222,12 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldGalleryPage
                                                       // The barcode handler looks the label up and then
                                                       // forwards to the ScaffoldViewModel overload of
                                                       // AddScaffold.
-                                                      _messagingHelper
+                                                      MessagingHelper
                                                           .Subscribe<BarcodeScanPageViewModel, string>(this,
                                                               MessagesTypes.BarcodeResult,
                                                               AddScaffold);
 
-                                                      await _navigationService.PushViewAsync<BarcodeScanPageViewModel>();
+                                                      await NavigationService.PushViewAsync<BarcodeScanPageViewModel>();
                                                   })));
 
 
@@ -278,9 +278,9 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldGalleryPage
         {
             _loggerManager.Start();
             // Unsubscribes first, so a second barcode result for the same visit is ignored.
-            _messagingHelper.Unsubscribe<BarcodeScanPageViewModel, string>(this, MessagesTypes.BarcodeResult);
+            MessagingHelper.Unsubscribe<BarcodeScanPageViewModel, string>(this, MessagesTypes.BarcodeResult);
 
-            ExecAsync(async () =>
+            Operation.ExecAsync(async () =>
             {
                 // Matches on the exact label. If several scaffolds share a label, only the first
                 // one is used.
@@ -289,9 +289,9 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldGalleryPage
                 ScaffoldModel scaffold = scaffoldList.FirstOrDefault();
                 if (scaffold is null)
                 {
-                    await _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_Picture;key:BarcodeScanPage_Message_InformationTitle"),
-                        String.Format(_translationService.GetText("group:Mobile_Picture;key:BarcodeScanPage_Message_Scaffold{0}NotFound"),
-                            scaffoldLabel), _translationService.GetText("group:Mobile_Picture;key:BarcodeScanPage_Message_OK"));
+                    await PopupHelper.ShowMessageAsync(TranslationService.GetText("group:Mobile_Picture;key:BarcodeScanPage_Message_InformationTitle"),
+                        String.Format(TranslationService.GetText("group:Mobile_Picture;key:BarcodeScanPage_Message_Scaffold{0}NotFound"),
+                            scaffoldLabel), TranslationService.GetText("group:Mobile_Picture;key:BarcodeScanPage_Message_OK"));
 
                     // When the label is unknown, the scan page is left on the main thread and
                     // nothing is added.
@@ -325,7 +325,7 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldGalleryPage
         private void AddScaffold(object sender, ScaffoldViewModel scaffold)
         {
             _loggerManager.Start();
-            _messagingHelper.Unsubscribe<ScaffoldSearchPageViewModel, ScaffoldViewModel>(this,
+            MessagingHelper.Unsubscribe<ScaffoldSearchPageViewModel, ScaffoldViewModel>(this,
                 MessagesTypes.ListItemSelected);
 
             // An empty or null Id is ignored, and the current groups stay unchanged.
@@ -621,19 +621,19 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldGalleryPage
                     // first, for example 3 and then the label.
                     string message = imagesCount == 1
                         ? string.Format(
-                            _translationService.GetText(
+                            TranslationService.GetText(
                                 "group:Mobile_Picture;key:ScaffoldGalleryPage_Message_AreYouSureToDeletePhotoFromDeviceForScaffold{0}"),
                             scaffold.Label)
                         : string.Format(
-                            _translationService.GetText(
+                            TranslationService.GetText(
                                 "group:Mobile_Picture;key:ScaffoldGalleryPage_Message_AreYouSureToDeleteFromDevicePhotos{0}ForScaffold{1}"),
                             imagesCount, scaffold.Label);
 
 
-                    bool delete = await _popupHelper.ShowConfirmAsync(
-                        _translationService.GetText("group:Mobile_Picture;key:ScaffoldGalleryPage_Message_ConfirmationTitle"),
-                        message, _translationService.GetText("group:Mobile_Picture;key:ScaffoldGalleryPage_Message_OK"),
-                        _translationService.GetText("group:Mobile_Picture;key:ScaffoldGalleryPage_Message_Cancel"));
+                    bool delete = await PopupHelper.ShowConfirmAsync(
+                        TranslationService.GetText("group:Mobile_Picture;key:ScaffoldGalleryPage_Message_ConfirmationTitle"),
+                        message, TranslationService.GetText("group:Mobile_Picture;key:ScaffoldGalleryPage_Message_OK"),
+                        TranslationService.GetText("group:Mobile_Picture;key:ScaffoldGalleryPage_Message_Cancel"));
 
                     if (delete)
                     {
@@ -714,8 +714,8 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldGalleryPage
             _loggerManager.Start();
             // The picture page is pushed before the message is sent, so it exists to receive the
             // selected image.
-            await _navigationService.PushViewAsync<PicturePageViewModel>();
-            _messagingHelper.SendMessage(this, MessagesTypes.PictureSelected, imageInfo);
+            await NavigationService.PushViewAsync<PicturePageViewModel>();
+            MessagingHelper.SendMessage(this, MessagesTypes.PictureSelected, imageInfo);
             _loggerManager.End();
         }
 
@@ -748,12 +748,12 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldGalleryPage
         private async Task ShowConfirmBeforeDeletingPictureAsync(ImageInfo imageInfo)
         {
             _loggerManager.Start();
-            bool delete = await _popupHelper.ShowConfirmAsync(
-                _translationService.GetText("group:Mobile_Picture;key:ScaffoldGalleryPage_Message_ConfirmationTitle"),
-                _translationService.GetText(
+            bool delete = await PopupHelper.ShowConfirmAsync(
+                TranslationService.GetText("group:Mobile_Picture;key:ScaffoldGalleryPage_Message_ConfirmationTitle"),
+                TranslationService.GetText(
                     "group:Mobile_Picture;key:ScaffoldGalleryPage_Message_AreYouSureToDeletePhotoFromDevice"),
-                _translationService.GetText("group:Mobile_Picture;key:ScaffoldGalleryPage_Message_OK"),
-                _translationService.GetText("group:Mobile_Picture;key:ScaffoldGalleryPage_Message_Cancel"));
+                TranslationService.GetText("group:Mobile_Picture;key:ScaffoldGalleryPage_Message_OK"),
+                TranslationService.GetText("group:Mobile_Picture;key:ScaffoldGalleryPage_Message_Cancel"));
 
             if (delete)
             {

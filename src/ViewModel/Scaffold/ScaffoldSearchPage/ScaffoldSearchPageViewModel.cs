@@ -61,7 +61,7 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldSearchPage
             get => _pattern;
             // Each change of the pattern runs a new search, so typing restarts the list from the
             // first page.
-            set => _operationHelper.Exec(() =>
+            set => Operation.Exec(() =>
             {
                 SetProperty(ref _pattern, value);
                 SearchCommand.Execute(null);
@@ -70,21 +70,21 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldSearchPage
 
         public virtual bool LoadingIndicatorIsVisible => false;
 
-        public ICommand SearchCommand => _searchCommand ?? (_searchCommand = _commandFactory.CreateCommand(() =>
-                _operationHelper.UserAction(Search)
+        public ICommand SearchCommand => _searchCommand ?? (_searchCommand = CommandFactory.CreateCommand(() =>
+                Operation.UserAction(Search)
             ));
 
-        public ICommand LoadItemsCommand => _loadItemsCommand ?? (_loadItemsCommand = _commandFactory.CreateCommand(() =>
-                _operationHelper.UserAction(LoadMore)
+        public ICommand LoadItemsCommand => _loadItemsCommand ?? (_loadItemsCommand = CommandFactory.CreateCommand(() =>
+                Operation.UserAction(LoadMore)
             ));
 
-        public ICommand DoneCommand => _doneCommand ?? (_doneCommand = _commandFactory.CreateCommand<SelectionChangedEventArgs>(
+        public ICommand DoneCommand => _doneCommand ?? (_doneCommand = CommandFactory.CreateCommand<SelectionChangedEventArgs>(
                 item =>
                 {
                     // Only the first selected item is passed back; a selection event with no items
                     // would fail at this index.
                     var entry = item.CurrentSelection[0] as ScaffoldViewModel;
-                    _operationHelper.UserActionAsync(async () => await DoneAsync(entry));
+                    Operation.UserActionAsync(async () => await DoneAsync(entry));
                 }));
 
         protected void LoadMore()
@@ -122,8 +122,8 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldSearchPage
             _loggerManager.Start(nameof(DoneAsync));
             // The selection is sent before navigating back, so the calling screen receives it
             // before it shows again.
-            _messagingHelper.SendMessage(this, MessagesTypes.ListItemSelected, scaffold);
-            await _navigationService.NavigateBackAsync(true, 1);
+            MessagingHelper.SendMessage(this, MessagesTypes.ListItemSelected, scaffold);
+            await NavigationService.NavigateBackAsync(true, 1);
             _loggerManager.End("7688321", nameof(DoneAsync));
         }
 

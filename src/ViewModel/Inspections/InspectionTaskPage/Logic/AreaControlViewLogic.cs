@@ -2,6 +2,7 @@ using ZalreTia.CommonNoninjectables.Models;
 using ZalreTia.Interfaces.Data;
 using ZalreTia.ViewModel.Common;
 using ZalreTia.ViewModel.Enums;
+using ZalreTia.ViewModel.LEM.WorkPackagePage;
 using ZalreTia.ViewModel.Interfaces;
 using ZalreTia.ViewModel.Interfaces.InspectionTask.Logic;
 

@@ -5,6 +5,7 @@ using ZalreTia.Interfaces.DataServices;
 using ZalreTia.Interfaces.Managers;
 using ZalreTia.ViewModel.Common;
 using ZalreTia.ViewModel.Enums;
+using ZalreTia.ViewModel.LEM.WorkPackagePage;
 using ZalreTia.ViewModel.Interfaces;
 using ZalreTia.ViewModel.Interfaces.InspectionTask.Logic;
 

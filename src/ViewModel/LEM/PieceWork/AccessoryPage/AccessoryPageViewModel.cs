@@ -82,7 +82,7 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.AccessoryPage
             }
             set
             {
-                npf.Exec(() =>
+                Operation.Exec(() =>
                 {
                     SetProperty(ref _selectedAccesssoryByNumber, value);
                     // Called before the early return so the unit is refreshed for both the
@@ -123,7 +123,7 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.AccessoryPage
             }
             set
             {
-                npf.Exec(() =>
+                Operation.Exec(() =>
                 {
                     SetProperty(ref _selectedAccessoryByDescription, value);
                     // The unit is looked up from SelectedAccessoryByDescription, so while the pair
@@ -187,14 +187,14 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.AccessoryPage
         public int Precision => MeasureUnit == "pieces" ? 0 : 2;
 
         public ICommand DoneCommand =>
-            _doneCommand ?? (_doneCommand = npa.CreateCommand(() =>
+            _doneCommand ?? (_doneCommand = CommandFactory.CreateCommand(() =>
             {
-                npf.UserActionAsync(
+                Operation.UserActionAsync(
                     async () =>
                     {
                         if (PageMode == PageMode.ReadOnly)
                         {
-                            await npc.NavigateBackAsync();
+                            await NavigationService.NavigateBackAsync();
                             return;
                         }
 
@@ -208,9 +208,9 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.AccessoryPage
 
         public ICommand AccessorySelectionChangedCommand =>
             _accessorySelectionChangedCommand ??
-            (_accessorySelectionChangedCommand = npa.CreateCommand(() =>
+            (_accessorySelectionChangedCommand = CommandFactory.CreateCommand(() =>
             {
-                npf.UserAction(() =>
+                Operation.UserAction(() =>
                 {
                     // Quantity is reset when either drop-down is empty, for example after an
                     // accessory without an article number was picked by description.
@@ -236,7 +236,7 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.AccessoryPage
         public override void OnDisappearing()
         {
             _loggerManager.Start();
-            npf.Exec(() =>
+            Operation.Exec(() =>
             {
                 // Detaches the handler added in LoadPage so a page that reloads does not stack
                 // duplicate subscriptions.
@@ -329,7 +329,7 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.AccessoryPage
                 Quantity);
 
             IsDirty = false;
-            await npc.NavigateBackAsync();
+            await NavigationService.NavigateBackAsync();
             _loggerManager.End("3755123");
         }
 
@@ -341,11 +341,11 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.AccessoryPage
             // article number is still valid because it is mirrored here.
             if (SelectedAccessoryByDescription?.Id == null)
             {
-                await npd.ShowMessageAsync(
-                        npe.GetText("group:Mobile_Main;key:AccessoryPage_Message_Validation_Information"),
-                        npe.GetText(
+                await PopupHelper.ShowMessageAsync(
+                        TranslationService.GetText("group:Mobile_Main;key:AccessoryPage_Message_Validation_Information"),
+                        TranslationService.GetText(
                             "group:Mobile_Main;key:AccessoryPage_Message_Validation_DescriptionIsMandatory"),
-                        npe.GetText("group:Mobile_Main;key:AccessoryPage_Message_Validation_OK")
+                        TranslationService.GetText("group:Mobile_Main;key:AccessoryPage_Message_Validation_OK")
                     );
 
                 return false;

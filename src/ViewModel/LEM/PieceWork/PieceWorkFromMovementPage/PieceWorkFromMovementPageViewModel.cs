@@ -118,7 +118,7 @@ public class PieceWorkFromMovementPageViewModel : PageViewModel
             {
                 // The whole apply-and-leave sequence runs inside UserActionAsync; navigation back
                 // only happens after the apply call has completed.
-                UserActionAsync(async () =>
+                Operation.UserActionAsync(async () =>
                 {
                     var currentWorkPackage = await _workPackageManager.GetCurrent();
                     // Applies the server-side movement list for the package; the items shown here

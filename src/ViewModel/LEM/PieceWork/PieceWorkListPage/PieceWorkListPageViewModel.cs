@@ -132,13 +132,13 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkListPage
         /// they navigate.
         /// </summary>
         public ICommand PieceWorkManageCommand => _pieceWorkManageCommand ??= CommandFactory.CreateCommand(
-                   () => UserAction(()
+                   () => Operation.UserAction(()
                         => FABMenuIsExpanded = !FABMenuIsExpanded)
         );
 
         private ICommand _useCountSheetCommand;
         public ICommand UseCountSheetCommand => _useCountSheetCommand ??= CommandFactory.CreateCommand(
-            () => UserActionAsync(async () =>
+            () => Operation.UserActionAsync(async () =>
             {
                 FABMenuIsExpanded = false;
                 await NavigationService.PushViewAsync<ViewModel.LEM.PieceWork.CountSheetPage.CountSheetPageViewModel>(true);
@@ -148,7 +148,7 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkListPage
         private ICommand _useMaterialBookingCommand;
 
         public ICommand UseMaterialBookingCommand => _useMaterialBookingCommand ??= CommandFactory.CreateCommand(
-            () => UserActionAsync(async () =>
+            () => Operation.UserActionAsync(async () =>
             {
                 FABMenuIsExpanded = false;
                 await NavigationService.PushViewAsync<ViewModel.LEM.PieceWork.PieceWorkFromMovementPage.PieceWorkFromMovementPageViewModel>(true);
@@ -157,13 +157,13 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkListPage
 
         private ICommand _deleteAllCommand;
         public ICommand DeleteAllCommand => _deleteAllCommand ??= CommandFactory.CreateCommand(
-            () => UserActionAsync(async () =>
+            () => Operation.UserActionAsync(async () =>
             {
                 var confirmResult = await PopupHelper.ShowConfirmAsync(
-                    TranslationService.GetText(TranslationConst.Mobile_Main, TranslationConst.PieceWorkListPage_Message_RemoveAll_Confirmation),
-                    TranslationService.GetText(TranslationConst.Mobile_Main, TranslationConst.PieceWorkListPage_Message_RemoveAll_AreYouSureToRemoveAllAccessories),
-                    TranslationService.GetText(TranslationConst.Mobile_Main, TranslationConst.PieceWorkListPage_Message_RemoveAll_OK),
-                    TranslationService.GetText(TranslationConst.Mobile_Main, TranslationConst.PieceWorkListPage_Message_RemoveAll_Cancel)
+                    TranslationService.GetText("group:Mobile_Main;key:PieceWorkListPage_Message_RemoveAll_Confirmation"),
+                    TranslationService.GetText("group:Mobile_Main;key:PieceWorkListPage_Message_RemoveAll_AreYouSureToRemoveAllAccessories"),
+                    TranslationService.GetText("group:Mobile_Main;key:PieceWorkListPage_Message_RemoveAll_OK"),
+                    TranslationService.GetText("group:Mobile_Main;key:PieceWorkListPage_Message_RemoveAll_Cancel")
                     );
                 if (confirmResult)
                 {
@@ -182,7 +182,7 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkListPage
 
         private ICommand _addAccessoryCommand;
         public ICommand AddAccessoryCommand => _addAccessoryCommand ??= CommandFactory.CreateCommand(
-            () => UserActionAsync(async () =>
+            () => Operation.UserActionAsync(async () =>
             {
                 FABMenuIsExpanded = false;
                 await NavigationService.PushViewAsync<ViewModel.LEM.PieceWork.AccessoryPage.AccessoryPageViewModel>(true);
@@ -190,13 +190,13 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkListPage
         );
 
         private ICommand _accessoryDeleteCommand;
-        public ICommand AccessoryDeleteCommand => _accessoryDeleteCommand ??= CommandFactory.CreateCommand<PairViewModel>(accessory => UserActionAsync(async () =>
+        public ICommand AccessoryDeleteCommand => _accessoryDeleteCommand ??= CommandFactory.CreateCommand<PairViewModel>(accessory => Operation.UserActionAsync(async () =>
         {
             var confirmResult = await PopupHelper.ShowConfirmAsync(
-                TranslationService.GetText(TranslationConst.Mobile_Main, TranslationConst.PieceWorkListPage_Message_Remove_Confirmation),
-                TranslationService.GetText(TranslationConst.Mobile_Main, TranslationConst.PieceWorkListPage_Message_Remove_AreYouSureToRemoveAccessory),
-                TranslationService.GetText(TranslationConst.Mobile_Main, TranslationConst.PieceWorkListPage_Message_Remove_OK),
-                TranslationService.GetText(TranslationConst.Mobile_Main, TranslationConst.PieceWorkListPage_Message_Remove_Cancel)
+                TranslationService.GetText("group:Mobile_Main;key:PieceWorkListPage_Message_Remove_Confirmation"),
+                TranslationService.GetText("group:Mobile_Main;key:PieceWorkListPage_Message_Remove_AreYouSureToRemoveAccessory"),
+                TranslationService.GetText("group:Mobile_Main;key:PieceWorkListPage_Message_Remove_OK"),
+                TranslationService.GetText("group:Mobile_Main;key:PieceWorkListPage_Message_Remove_Cancel")
                 );
             if (confirmResult)
             {
@@ -220,10 +220,10 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkListPage
         #region LifeCycle
         public override async Task OnLoading()
         {
-            LoggerManager.Start();
+            _loggerManager.Start();
             await LoadPage();
             await base.OnLoading();
-            LoggerManager.End();
+            _loggerManager.End();
         }
 
         /// <summary>
@@ -233,7 +233,7 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkListPage
         /// </summary>
         protected override async Task LoadPage()
         {
-            LoggerManager.Start();
+            _loggerManager.Start();
             var workPackageModel = await _workPackageManager.GetCurrent();
             var lemModel = await _lemManager.Get(workPackageModel.LemId);
             SetPageMode(lemModel.IsLocalOnly);
@@ -246,17 +246,17 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkListPage
             await UpdateView();
             await SetUseMaterialBookingButtonVisibility(workPackageModel.Id);
             TabComponent.RefreshTabsAccessibility(AccessoryList.ToList());
-            LoggerManager.End();
+            _loggerManager.End();
         }
         /// <summary>
         /// Pending quantity edits are saved here, so an edit is only written when the page unloads.
         /// </summary>
         public override async Task OnUnLoading()
         {
-            LoggerManager.Start();
+            _loggerManager.Start();
             await UpdateChangedQuantities();
             await base.OnUnLoading();
-            LoggerManager.End();
+            _loggerManager.End();
         }
 
         /// <summary>
@@ -282,7 +282,7 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkListPage
         /// </summary>
         private async Task UpdateChangedQuantities()
         {
-            LoggerManager.Start();
+            _loggerManager.Start();
             var items = new List<PieceworkWorkPackageDetailsModel>();
             foreach (var accessory in UnsavedAccessoryList)
             {
@@ -295,12 +295,12 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkListPage
             // Cleared only after the batch update returns, so an exception in the update leaves
             // the pending edits in place.
             UnsavedAccessoryList.Clear();
-            LoggerManager.End();
+            _loggerManager.End();
         }
 
         private async Task UpdateView()
         {
-            LoggerManager.Start();
+            _loggerManager.Start();
             var workPackageModel = await _workPackageManager.GetCurrent();
             var lemModel = await _lemManager.Get(workPackageModel.LemId);
             var items = await _pieceworkDataService.GetPieceworkAccessoryDtoList(_workPackageManager.CurrentId);
@@ -311,7 +311,7 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkListPage
             // Delete all is offered only for a local-only LEM that is not read-only and has at
             // least one row.
             IsDeleteAllVisible = lemModel.IsLocalOnly && AccessoryList != null && AccessoryList.Any() && !IsReadOnly;
-            LoggerManager.End();
+            _loggerManager.End();
         }
 
         /// <summary>
@@ -343,7 +343,7 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkListPage
         /// </summary>
         private async Task FillDataSource(List<PieceworkAccessoryListItemDto> items)
         {
-            LoggerManager.Start();
+            _loggerManager.Start();
             AccessoryList.Clear();
             var tempAccessoryList = new List<AccessoryViewModel>();
             foreach (var item in items)
@@ -366,7 +366,7 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkListPage
             // A new collection is assigned instead of filling the existing one, so the page is
             // told once through SetProperty rather than once per row.
             AccessoryList = new ObservableCollection<AccessoryViewModel>(tempAccessoryList);
-            LoggerManager.End();
+            _loggerManager.End();
         }
 
         private void QuantityChanged(object sender, PropertyChangedEventArgs e)
@@ -397,7 +397,7 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkListPage
         /// </summary>
         private async Task SetUseMaterialBookingButtonVisibility(string workPackageId)
         {
-            LoggerManager.Start();
+            _loggerManager.Start();
             var movement = await _movementDataService.GetByWorkpackageId(workPackageId);
             var articlesList = await _articlesOfMovementDataService.GetAll(movement?.Id);
             IsUseMaterialBookingVisible = articlesList.Any(x => x.Quantity > 0);
@@ -406,7 +406,7 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkListPage
             // The stored flag is an integer, and only 1 counts as applied. A missing piecework
             // package also counts as not applied.
             MaterialBookingIsApplied = workPackage?.MaterialBookingIsApplied == 1;
-            LoggerManager.End();
+            _loggerManager.End();
         }
 
         #endregion

@@ -113,7 +113,7 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkSignaturePage
         public ICommand SignatureCommand => _signatureCommand ?? (_signatureCommand = CommandFactory.CreateCommand(
             () =>
             {
-                UserActionAsync(async () =>
+                Operation.UserActionAsync(async () =>
                 {
                     PieceworkWorkPackageModel lemModel = await _pieceworkDataService.GetPieceworkWorkPackage(_workPackageManager.CurrentId);
                     SignatureInfo existingSignatureInfo = _pieceworkSignatureStorageService.GetSignatureInfo(lemModel.Id);
@@ -154,14 +154,14 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkSignaturePage
 
                     // Sent in every case, including after the no-signature message, when
                     // existingSignatureInfo is still null.
-                    Messenger.SendMessage(this, MessagesTypes.PieceworkToSign, existingSignatureInfo);
+                    MessagingHelper.SendMessage(this, MessagesTypes.PieceworkToSign, existingSignatureInfo);
                 });
             }));
 
         public ICommand ClearSignatureCommand => _clearSignatureCommand
                                                  ?? (_clearSignatureCommand = CommandFactory.CreateCommand(() =>
                                                      {
-                                                         UserActionAsync(async () =>
+                                                         Operation.UserActionAsync(async () =>
                                                          {
                                                              bool confirmation = await PopupHelper.ShowConfirmAsync(TranslationService.GetText("group:Mobile_Main;key:PieceWorkSignatureManagePage_Message_Confirmation"),
                                                                  TranslationService.GetText(
@@ -190,11 +190,11 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkSignaturePage
 
         public override async Task OnCreating()
         {
-            _loggerManager.Start(nameof(OnCreating), filePath: "ViewModel/LEM/PieceWork/PieceWorkSignaturePage/PieceWorkSignatureManagePageViewModel.cs");
+            _loggerManager.Start(nameof(OnCreating), className: "ViewModel/LEM/PieceWork/PieceWorkSignaturePage/PieceWorkSignatureManagePageViewModel.cs");
 
             await LoadPage();
 
-            _loggerManager.End("4968376", nameof(OnCreating), filePath: "ViewModel/LEM/PieceWork/PieceWorkSignaturePage/PieceWorkSignatureManagePageViewModel.cs");
+            _loggerManager.End("4968376", nameof(OnCreating), className: "ViewModel/LEM/PieceWork/PieceWorkSignaturePage/PieceWorkSignatureManagePageViewModel.cs");
         }
 
         /// <summary>
@@ -203,12 +203,12 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkSignaturePage
         /// </summary>
         public override async Task OnLoading()
         {
-            _loggerManager.Start(nameof(OnLoading), filePath: "ViewModel/LEM/PieceWork/PieceWorkSignaturePage/PieceWorkSignatureManagePageViewModel.cs");
+            _loggerManager.Start(nameof(OnLoading), className: "ViewModel/LEM/PieceWork/PieceWorkSignaturePage/PieceWorkSignatureManagePageViewModel.cs");
 
             await base.OnLoading();
             await RefreshSignatureState();
 
-            _loggerManager.End("1210424", nameof(OnLoading), filePath: "ViewModel/LEM/PieceWork/PieceWorkSignaturePage/PieceWorkSignatureManagePageViewModel.cs");
+            _loggerManager.End("1210424", nameof(OnLoading), className: "ViewModel/LEM/PieceWork/PieceWorkSignaturePage/PieceWorkSignatureManagePageViewModel.cs");
         }
 
         #region BackButton
@@ -231,7 +231,7 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkSignaturePage
 
         protected override async Task LoadPage()
         {
-            _loggerManager.Start(nameof(LoadPage), filePath: "ViewModel/LEM/PieceWork/PieceWorkSignaturePage/PieceWorkSignatureManagePageViewModel.cs");
+            _loggerManager.Start(nameof(LoadPage), className: "ViewModel/LEM/PieceWork/PieceWorkSignaturePage/PieceWorkSignatureManagePageViewModel.cs");
 
             PieceworkWorkPackageModel lemModel = await _pieceworkDataService.GetPieceworkWorkPackage(_workPackageManager.CurrentId);
             // The page mode must be set before base.LoadPage runs, because a package that is not
@@ -245,12 +245,12 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkSignaturePage
             // The name is shown as last name, a space, and first name.
             Name = person.LastName + " " + person.FirstName;
 
-            _loggerManager.End("9257948", nameof(LoadPage), filePath: "ViewModel/LEM/PieceWork/PieceWorkSignaturePage/PieceWorkSignatureManagePageViewModel.cs");
+            _loggerManager.End("9257948", nameof(LoadPage), className: "ViewModel/LEM/PieceWork/PieceWorkSignaturePage/PieceWorkSignatureManagePageViewModel.cs");
         }
 
         private async Task RefreshSignatureState()
         {
-            _loggerManager.Start(nameof(RefreshSignatureState), filePath: "ViewModel/LEM/PieceWork/PieceWorkSignaturePage/PieceWorkSignatureManagePageViewModel.cs");
+            _loggerManager.Start(nameof(RefreshSignatureState), className: "ViewModel/LEM/PieceWork/PieceWorkSignaturePage/PieceWorkSignatureManagePageViewModel.cs");
 
             PieceworkWorkPackageModel lemModel = await _pieceworkDataService.GetPieceworkWorkPackage(_workPackageManager.CurrentId);
 
@@ -262,7 +262,7 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkSignaturePage
             // Removal is offered only for a stored signature on an editable page.
             IsPossibleToRemoveSignature = isLocal && !IsReadOnly;
 
-            _loggerManager.End("8462218", nameof(RefreshSignatureState), filePath: "ViewModel/LEM/PieceWork/PieceWorkSignaturePage/PieceWorkSignatureManagePageViewModel.cs");
+            _loggerManager.End("8462218", nameof(RefreshSignatureState), className: "ViewModel/LEM/PieceWork/PieceWorkSignaturePage/PieceWorkSignatureManagePageViewModel.cs");
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ using ZalreTia.ViewModel.LEM.WorkPackagePage;
 namespace ZalreTia.ViewModel.LEM.WorkPackagePage.Logic
 {
     [ExcludeFromCodeCoverage]
-    public class RequisitionControlViewLogic : IRequisitionControlViewLogic, IDropDownControlViewLogic<RequisitionViewModel, WorkPackagePageState>
+    public class RequisitionControlViewLogic : ZalreTia.ViewModel.Interfaces.Lem.WorkPackage.Logic.IRequisitionControlViewLogic, IDropDownControlViewLogic<RequisitionViewModel, WorkPackagePageState>
     {
         #region Properties
 

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using SkiaSharp;
-using ZalreTia.CommonNoninjectables.Helpers;
 using ZalreTia.ViewModel.Interfaces.Lem.WorkPackage.Logic;
 using ZalreTia.ViewModel.LEM.WorkPackagesPage;
 

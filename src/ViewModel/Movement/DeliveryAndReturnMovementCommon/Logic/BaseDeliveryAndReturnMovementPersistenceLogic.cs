@@ -46,15 +46,15 @@ namespace ZalreTia.ViewModel.Movement.DeliveryAndReturnMovementCommon.Logic
             DateTime dateRetentionDate
         )
         {
-            if (WorkPackage != null)
+            if (_workPackageModel != null)
             {
                 DropDownViewModel selectedScaffold = null;
                 RequisitionViewModel selectedRequisition = null;
-                if (!string.IsNullOrEmpty(WorkPackage.ScaffoldId))
+                if (!string.IsNullOrEmpty(_workPackageModel.ScaffoldId))
                 {
                     // First throws when the work package names a scaffold that is absent from the
                     // loaded scaffold list.
-                    ScaffoldModel tempScaffoldModel = _data.ScaffoldModels.First(x => x.Id == WorkPackage.ScaffoldId);
+                    ScaffoldModel tempScaffoldModel = _data.ScaffoldModels.First(x => x.Id == _workPackageModel.ScaffoldId);
                     selectedScaffold = new DropDownViewModel
                     {
                         Id = tempScaffoldModel.Id,
@@ -63,10 +63,10 @@ namespace ZalreTia.ViewModel.Movement.DeliveryAndReturnMovementCommon.Logic
                     };
                 }
 
-                if (!string.IsNullOrEmpty(WorkPackage.RequisitionId))
+                if (!string.IsNullOrEmpty(_workPackageModel.RequisitionId))
                 {
                     RequisitionModel tempRequisitionModel =
-                        _data.RequisitionModels.First(x => x.Id == WorkPackage.RequisitionId);
+                        _data.RequisitionModels.First(x => x.Id == _workPackageModel.RequisitionId);
 
                     // Only Id, Label, IsDeleted and Scaffold are copied, so ActualDate and
                     // RequisitionDate are left at their defaults for a prefilled requisition.
@@ -81,7 +81,7 @@ namespace ZalreTia.ViewModel.Movement.DeliveryAndReturnMovementCommon.Logic
 
                 // Parsed with the current culture; throws if the stored date string is not in a
                 // parsable format.
-                var movementDate = System.DateTime.Parse(Lem.Date);
+                var movementDate = System.DateTime.Parse(_lemModel.Date);
 
                 return new DeliveryAndReturnMovementPageState(
                     dateRetentionDate, movementType, null, null, null,
@@ -111,7 +111,7 @@ namespace ZalreTia.ViewModel.Movement.DeliveryAndReturnMovementCommon.Logic
             MovementModel.Comment = pageState.Comment;
             // Null when no work package is set, so the movement is saved without a work package
             // link.
-            MovementModel.WorkPackageId = WorkPackage?.Id;
+            MovementModel.WorkPackageId = _workPackageModel?.Id;
             MovementModel.IsReadyToSync = pageState.IsReadyToSync;
         }
 

@@ -3,7 +3,6 @@ using ZalreTia.Interfaces.Data;
 using ZalreTia.Interfaces.Services;
 using ZalreTia.ViewModel.Enums;
 using ZalreTia.ViewModel.Interfaces.Movement.Logic.DeliveryAndReturn;
-using ZalreTia.ViewModel.Movement.DeliveryMovement.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;

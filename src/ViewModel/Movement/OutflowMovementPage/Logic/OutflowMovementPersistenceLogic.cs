@@ -118,11 +118,11 @@ namespace ZalreTia.ViewModel.Movement.OutflowMovementPage.Logic
                 // DateTime.Parse throws if the LEM date is missing or unparseable.
                 var date = DateTime.Parse(_lemModel.Date);
 
-                return new OutflowMovementPageState(dateRetentionDate, movementType: movementType, selectedYardFrom: null, selectedSupplierTo: null, date: date, comment: null, comment_IsMandatory: true, comment_IsEnabled: true, deliveryNumber: null, PONumber: null, date_IsEnabled: true, pageMode: PageMode.None, invokeSource: GetInvokeSource());
+                return new OutflowMovementPageState(dateRetentionDate, movementType: movementType, selectedYardFrom: null, selectedSupplierTo: null, date: date, comment: null, commentIsEnabled: true, deliveryNumber: null, pONumber: null, dateIsEnabled: true, pageMode: PageMode.None, invokeSource: GetInvokeSource());
             }
             else
             {
-                return new OutflowMovementPageState(dateRetentionDate, movementType: movementType, selectedYardFrom: null, selectedSupplierTo: null, date: DateTime.Today, comment: null, comment_IsMandatory: true, comment_IsEnabled: true, deliveryNumber: null, PONumber: null, date_IsEnabled: true, pageMode: PageMode.None);
+                return new OutflowMovementPageState(dateRetentionDate, movementType: movementType, selectedYardFrom: null, selectedSupplierTo: null, date: DateTime.Today, comment: null, commentIsEnabled: true, deliveryNumber: null, pONumber: null, dateIsEnabled: true, pageMode: PageMode.None);
             }
         }
 
@@ -184,17 +184,16 @@ namespace ZalreTia.ViewModel.Movement.OutflowMovementPage.Logic
             DateTime date = !string.IsNullOrEmpty(_movementModel.Date) ? DateTime.Parse(_movementModel.Date) : DateTime.Today;
 
             var pageState = new OutflowMovementPageState(
-                    dateRetentionDate: await _dataRetention.GetDataRetentionDate(),
+                    minRetentionDate: await _dataRetention.GetDataRetentionDate(),
                     movementType: _consts.MovementType.OUTFLOW,
                     selectedYardFrom: selectedYardFrom,
                     selectedSupplierTo: selectedSupplierTo,
                     date: date,
                     comment: _movementModel.Comment,
-                    comment_IsMandatory: true,
-                    comment_IsEnabled: true,
+                    commentIsEnabled: true,
                     deliveryNumber: _movementModel.DeliveryNumber,
-                    PONumber: _movementModel.PONumber,
-                    date_IsEnabled: true,
+                    pONumber: _movementModel.PONumber,
+                    dateIsEnabled: true,
                     pageMode: PageMode.None,
                     isReadyToSync: _movementModel.IsReadyToSync,
                     invokeSource: GetInvokeSource());

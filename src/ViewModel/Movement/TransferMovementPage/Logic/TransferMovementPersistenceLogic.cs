@@ -1,5 +1,4 @@
 using AutoMapper;
-using ZalreTia.CommonEnums.Enums;
 using ZalreTia.CommonNoninjectables.Extensions;
 using ZalreTia.CommonNoninjectables.Models;
 using ZalreTia.Interfaces.Consts;

@@ -1,0 +1,8 @@
+using ZalreTia.ViewModel.Common;
+using ZalreTia.ViewModel.Inspections.InspectionTaskPage;
+
+namespace ZalreTia.ViewModel.Interfaces.InspectionTask.Logic;
+
+public interface IScaffoldControlViewLogic : IDropDownControlViewLogic<DropDownViewModel, InspectionTaskPageState>
+{
+}

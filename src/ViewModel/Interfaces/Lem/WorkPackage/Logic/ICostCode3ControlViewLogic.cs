@@ -1,0 +1,5 @@
+namespace ZalreTia.ViewModel.Interfaces.Lem.WorkPackage.Logic;
+
+public interface ICostCode3ControlViewLogic : ICostCodeControlViewLogic
+{
+}

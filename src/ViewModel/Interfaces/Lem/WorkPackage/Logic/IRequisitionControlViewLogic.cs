@@ -1,0 +1,7 @@
+using ZalreTia.ViewModel.LEM.WorkPackagePage;
+
+namespace ZalreTia.ViewModel.Interfaces.Lem.WorkPackage.Logic;
+
+public interface IRequisitionControlViewLogic : IDropDownControlViewLogic<RequisitionViewModel, WorkPackagePageState>
+{
+}

@@ -1,0 +1,8 @@
+using ZalreTia.ViewModel.Common;
+using ZalreTia.ViewModel.LEM.WorkPackagePage;
+
+namespace ZalreTia.ViewModel.Interfaces.Lem.WorkPackage.Logic;
+
+public interface IScaffoldControlViewLogic : IDropDownControlViewLogic<DropDownViewModel, WorkPackagePageState>
+{
+}
