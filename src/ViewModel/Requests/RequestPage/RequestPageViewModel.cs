@@ -90,7 +90,7 @@ public class RequestPageViewModel : FormPageViewModel
                         {
                             switch (error)
                             {
-                                case RequestError.RequestedDateBackward:
+                                case RequestError.RequestedDateIsBeforeMinimumDate:
                                     await ShowRequestedDateMessage();
                                     break;
                                 default:
@@ -170,7 +170,7 @@ public class RequestPageViewModel : FormPageViewModel
                 // through the save DTO round trip.
                 if (await Validate())
                 {
-                    var requestErrors = await _requestService.Save(saveRequestDto);
+                    var requestErrors = await _requestService.Save(saveRequestDto, false);
                     // A null result means the save succeeded; a list, even an empty one, keeps the
                     // user on the page.
                     if (requestErrors != null)
@@ -420,7 +420,7 @@ public class RequestPageViewModel : FormPageViewModel
         {
             switch (error)
             {
-                case RequestError.RequestedDateBackward:
+                case RequestError.RequestedDateIsBeforeMinimumDate:
                     await ShowRequestedDateMessage();
                     break;
                 default:
