@@ -237,7 +237,7 @@ namespace ZalreTia.ViewModel.Common
                 page.OnTranslationsChanged();
             }
 
-            _loggerManager.Start("ChangeCurrentLanguage", "/Users/builduser/JenkinsServerJobs/Builds/Maple_9.58.6/BuildProcess/Sources/ZalreTia/ViewModel/Common/PageViewModel.cs");
+            _loggerManager.End(methodName: "ChangeCurrentLanguage", className: "/Users/builduser/JenkinsServerJobs/Builds/Maple_9.58.6/BuildProcess/Sources/ZalreTia/ViewModel/Common/PageViewModel.cs");
         }
 
         /// <summary>
