@@ -1,0 +1,15 @@
+using ZalreTia.Forms.Pages.Custom;
+using ZalreTia.ViewModel.Common;
+
+namespace ZalreTia.Forms.Pages.LEM.PieceWork;
+
+public partial class PieceWorkSignatureReadOnlyPage : TelvavikPathContentPage
+{
+    /// <summary>
+    /// The view model is handed to the base page, which sets it as the binding context.
+    /// </summary>
+    public PieceWorkSignatureReadOnlyPage(PageViewModel pageViewModel) : base(pageViewModel)
+    {
+        InitializeComponent();
+    }
+}
