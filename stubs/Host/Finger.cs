@@ -67,11 +67,33 @@ partial class Phone
 
     /// <summary>
     /// The thing on screen named <paramref name="target"/>: by AutomationId, else by its text, else (for a
-    /// field) by the label just before it; the first in reading order.
+    /// field) by the label just before it; the first in reading order. "A > B" looks for B in the list
+    /// item that shows A.
     /// </summary>
     Node Find(string target, Func<Node, bool> accepts)
     {
         var nodes = Look();
+        var scopeAt = target.IndexOf(" > ", StringComparison.Ordinal);
+        if (scopeAt > 0)
+        {
+            var scope = Find(nodes, target[..scopeAt], _ => true);
+            var item = scope?.ItemLine ?? scope;
+            nodes = nodes.Where(n => Within(n, item)).ToList();
+            target = target[(scopeAt + 3)..];
+        }
+        return Find(nodes, target, accepts);
+    }
+
+    static bool Within(Node node, Node item)
+    {
+        for (var n = node; n != null; n = n.ItemLine)
+            if (n == item)
+                return true;
+        return false;
+    }
+
+    static Node Find(List<Node> nodes, string target, Func<Node, bool> accepts)
+    {
         var found = nodes.FirstOrDefault(n => n.Id == target && accepts(n))
             ?? nodes.FirstOrDefault(n => n.Texts.Contains(target) && accepts(n))
             ?? nodes.FirstOrDefault(n => n.Texts.Contains(target, StringComparer.OrdinalIgnoreCase) && accepts(n));

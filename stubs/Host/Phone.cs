@@ -87,7 +87,8 @@ sealed partial class Phone(UiLoop loop, TimeSpan timeout)
             if (command.Length == 0 || command.StartsWith("#"))
                 continue;
             Console.WriteLine("> " + command);
-            var said = Do(command);
+            string said = null;
+            UiLoop.Invoke(() => said = Do(command));
             if (said != null)
                 Console.WriteLine("  (" + said + ")");
             if (_quit)

@@ -23,6 +23,7 @@ sealed class Node
     public bool Hidden;
     public Element Owner;
     public object Item;
+    public Node ItemLine;
 }
 
 partial class Phone
@@ -253,10 +254,11 @@ partial class Phone
         var line = Add(nodes, kind, view, depth, "", null);
         line.Owner = owner;
         line.Item = item;
-        if (inner.All(n => n.Kind == "label"))
+        foreach (var n in inner)
+            n.ItemLine ??= line;
+        if (inner.All(n => n.Kind is "label" or "button" or "swipe" or "area"))
         {
-            line.Shown = string.Join(" | ", inner.Select(n => n.Shown)) + selected;
-            line.Texts.AddRange(inner.SelectMany(n => n.Texts));
+            line.Shown = string.Join(" | ", inner.Select(n => (n.Kind is "swipe" or "area" ? n.Kind + " " : "") + n.Shown + Id(n))) + selected;
             inner.ForEach(n => n.Hidden = true);
         }
         else

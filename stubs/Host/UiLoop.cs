@@ -26,17 +26,23 @@ sealed class UiLoop : SynchronizationContext, IDispatcher, IDispatcherProvider
     {
         if (!_queue.TryTake(out var action, wait))
             return false;
+        Invoke(action);
+        return true;
+    }
+
+    /// <summary>Runs <paramref name="action"/> here; an exception that reaches Android's looper ends the app.</summary>
+    public static void Invoke(Action action)
+    {
         try
         {
             action();
         }
         catch (Exception ex)
         {
-            // An exception that reaches Android's looper ends the app.
             Console.WriteLine($"*** the app crashed: {ex.GetType().FullName}: {ex.Message}");
+            Console.Out.Flush();
             ExceptionDispatchInfo.Throw(ex);
         }
-        return true;
     }
 
     // SynchronizationContext of the UI thread (await continues here; async void is counted).
