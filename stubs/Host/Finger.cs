@@ -19,7 +19,7 @@ namespace ZalreTia.Host;
 
 partial class Phone
 {
-    const string Commands = "tap, type, pick, toggle, enter, answer, scan, photo, draw, back, wait, quit";
+    const string Commands = "tap, type, pick, toggle, enter, pull, answer, scan, photo, draw, back, wait, quit";
     static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
 
     /// <summary>Does one command; returns what the person should be told, or null.</summary>
@@ -38,6 +38,7 @@ partial class Phone
             case "pick": { var (target, text) = Word(rest); return Pick(target, Unquote(text)); }
             case "toggle": return Toggle(Unquote(rest));
             case "enter": return Enter(Unquote(rest));
+            case "pull": return Pull(Unquote(rest));
             case "answer": return Answer(Unquote(rest));
             case "scan": return Scan(rest);
             case "photo": return Photo(Unquote(rest));
@@ -290,6 +291,18 @@ partial class Phone
             case Editor editor: editor.SendCompleted(); return null;
         }
         return $"no field called {target} on the screen";
+    }
+
+    /// <summary>Pulls a list down: the RefreshView (named, else the first on screen) starts refreshing.</summary>
+    string Pull(string target)
+    {
+        var node = target.Length > 0 ? Find(target, Kinds("refresh")) : Look().FirstOrDefault(n => n.Kind == "refresh");
+        if (node?.Element is not RefreshView refresh)
+            return "nothing to pull on the screen";
+        if (!refresh.IsEnabled)
+            return "the refresh is disabled";
+        refresh.IsRefreshing = true;
+        return null;
     }
 
     string Answer(string text)

@@ -168,11 +168,12 @@ sealed partial class Phone(UiLoop loop, TimeSpan timeout)
         return result.Task;
     }
 
-    /// <summary>The picture as the phone hands it over: a copy in the app's cache folder.</summary>
+    /// <summary>The picture as the phone hands it over: a copy in a new folder of the app's cache folder.</summary>
     static FileResult Picture(string file)
     {
-        var copy = Path.Combine(FileSystem.CacheDirectory, Path.GetFileName(file));
-        File.Copy(file, copy, true);
+        var folder = Directory.CreateDirectory(Path.Combine(FileSystem.CacheDirectory, Guid.NewGuid().ToString("N"))).FullName;
+        var copy = Path.Combine(folder, Path.GetFileName(file));
+        File.Copy(file, copy);
         return new FileResult(copy);
     }
 }

@@ -178,6 +178,8 @@ partial class Phone
                 return;
         }
 
+        if (e is RefreshView refresh)
+            Add(nodes, "refresh", refresh, depth, refresh.IsRefreshing ? "(refreshing)" : "(pull to refresh)", null, disabled);
         if (e is View { AutomationId: not null } tappable && Tappable(tappable))
             Add(nodes, "area", tappable, depth, "(tap)");
         foreach (var child in Children(e))
