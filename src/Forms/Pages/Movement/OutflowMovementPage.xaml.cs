@@ -1,0 +1,29 @@
+using ZalreTia.Forms.Controls;
+using ZalreTia.Forms.Pages.Custom;
+using ZalreTia.ViewModel.Common;
+using ZalreTia.ViewModel.Movement.OutflowMovementPage;
+using ToolbarItem = ZalreTia.Forms.UiHelpers.ToolbarItem;
+
+namespace ZalreTia.Forms.Pages.Movement
+{
+    public partial class OutflowMovementPage : TelvavikPathContentPage
+    {
+        public OutflowMovementPage(PageViewModel pageViewModel) : base(pageViewModel)
+        {
+            InitializeComponent();
+
+            // Each toolbar button's visibility follows the view model property named here.
+            var viewModel = (OutflowMovementPageViewModel)pageViewModel;
+            new ToolbarItem(this, viewModel, nameof(OutflowMovementPageViewModel.DeleteButtonIsVisible),
+                new CustomToolBarItem { Command = viewModel.DeleteCommand, AutomationId = "DeleteTick", Priority = 0, Glyph = Icon.FA_trash_alt });
+            new ToolbarItem(this, viewModel, nameof(OutflowMovementPageViewModel.SaveButtonIsVisible),
+                new CustomToolBarItem { Command = viewModel.DoneCommand, AutomationId = "DoneTick", Priority = 1, Glyph = Icon.FA_check });
+
+            // The comment editor grows as text is typed; the ScrollView scrolls once it outgrows
+            // the screen.
+            CommentEntry.AutoSize = EditorAutoSizeOption.TextChanges;
+            CommentEntry.HorizontalOptions = LayoutOptions.FillAndExpand;
+            CommentEntry.VerticalOptions = LayoutOptions.StartAndExpand;
+        }
+    }
+}
