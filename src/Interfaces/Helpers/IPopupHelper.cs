@@ -17,6 +17,11 @@ public interface IPopupHelper
     /// Adds a second extra option to the action sheet, with its own callback.
     /// </summary>
     Task ShowActionSheetAsync(string message, string okText, string cancelText, string optionText, string option2Text, Func<Task> onOkCallback = null, Func<Task> onCancelCallback = null, Func<Task> onOptionCallback = null, Func<Task> onOption2Callback = null);
+    /// <summary>
+    /// Action sheet with any number of options; returns the text of the tapped one, the cancel
+    /// text, or null when dismissed.
+    /// </summary>
+    Task<string> ShowActionSheetAsync(string title, string cancelText, List<string> options);
     Task ShowInvalidVersionMessageAsync();
     Task ShowNewVersionDetectedMessageAsync();
 }

@@ -131,6 +131,18 @@ namespace ZalreTia.Services.Helpers
         }
 
         /// <summary>
+        /// Marshalled to the main thread like ShowMessageAsync; the caller matches the returned
+        /// text against its options.
+        /// </summary>
+        public async Task<string> ShowActionSheetAsync(string title, string cancelText, List<string> options)
+        {
+            return await _threadManager.BeginInvokeOnMainThreadAsync(() =>
+            {
+                return Microsoft.Maui.Controls.Application.Current.MainPage.DisplayActionSheet(title, cancelText, null, options.ToArray());
+            });
+        }
+
+        /// <summary>
         /// The texts are looked up at call time, so they follow the current translation.
         /// </summary>
         public async Task ShowInvalidVersionMessageAsync()
