@@ -84,7 +84,7 @@ namespace ZalreTia.Forms.Pages.Inspections {
             mainGrid.RowDefinitions.Add(new RowDefinition(GridLength.Star));
 
             FilterPanel.SetValue(Grid.RowProperty, 0);
-            FilterPanel.SetValue(Layout.PaddingProperty, new Thickness(20));
+            FilterPanel.SetValue(Microsoft.Maui.Controls.Layout.PaddingProperty, new Thickness(20));
             FilterPanel.SetBinding(VisualElement.IsVisibleProperty, new Binding("FilterPanelIsVisible"));
             FilterPanel.PropertyChanged += BindableObject_OnPropertyChanged;
             FilterPanel.SetValue(VisualElement.BackgroundColorProperty, Colors.Beige);
@@ -123,14 +123,14 @@ namespace ZalreTia.Forms.Pages.Inspections {
             showTaggedPanel.SetBinding(VisualElement.BackgroundColorProperty, new Binding("ShowTaggedAndUploaded", converter: primaryColorConverter));
             showTaggedPanel.SetValue(VisualElement.OpacityProperty, 0.6);
             showTaggedPanel.SetValue(View.HorizontalOptionsProperty, LayoutOptions.FillAndExpand);
-            showTaggedPanel.SetValue(Layout.IsClippedToBoundsProperty, false);
+            showTaggedPanel.SetValue(Microsoft.Maui.Controls.Layout.IsClippedToBoundsProperty, false);
             showTaggedPanel.SetValue(Element.AutomationIdProperty, "ShowTaggedAndUploadedInspectionsButton");
             var showTaggedTap = new TapGestureRecognizer();
             showTaggedTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("ShowTaggedAndUploadedCommand", BindingMode.OneWay));
             showTaggedPanel.GestureRecognizers.Add(showTaggedTap);
 
             var showTaggedGrid = new Grid();
-            showTaggedGrid.SetValue(Layout.PaddingProperty, new Thickness(20));
+            showTaggedGrid.SetValue(Microsoft.Maui.Controls.Layout.PaddingProperty, new Thickness(20));
             showTaggedGrid.SetValue(View.HorizontalOptionsProperty, LayoutOptions.CenterAndExpand);
             showTaggedGrid.ColumnDefinitions.Add(new ColumnDefinition(GridLength.Auto));
             showTaggedGrid.ColumnDefinitions.Add(new ColumnDefinition(GridLength.Star));
@@ -184,7 +184,7 @@ namespace ZalreTia.Forms.Pages.Inspections {
             emptyPanel.SetBinding(VisualElement.IsVisibleProperty, new Binding("ListIsEmpty"));
             emptyPanel.SetValue(View.VerticalOptionsProperty, LayoutOptions.Center);
             emptyPanel.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Center);
-            emptyPanel.SetValue(Layout.PaddingProperty, new Thickness(4));
+            emptyPanel.SetValue(Microsoft.Maui.Controls.Layout.PaddingProperty, new Thickness(4));
 
             var emptyLabel = new Label();
             emptyLabel.SetValue(Element.AutomationIdProperty, "EmptyListIndicator");
