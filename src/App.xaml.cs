@@ -1,8 +1,6 @@
 using CommonServiceLocator;
 using ZalreTia.CommonNoninjectables.Classes;
 using ZalreTia.CommonNoninjectables.Enums;
-using ZalreTia.CommonNoninjectables.Exceptions;
-using ZalreTia.DTO.Model;
 using ZalreTia.Forms;
 using ZalreTia.Interfaces;
 using ZalreTia.Interfaces.Consts;
