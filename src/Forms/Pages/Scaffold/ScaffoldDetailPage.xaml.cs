@@ -1,5 +1,4 @@
 using Microsoft.Maui.Controls.Xaml;
-using ZalreTia.Forms.ViewModels.Scaffold;
 
 namespace ZalreTia.Forms.Pages.Scaffold;
 
