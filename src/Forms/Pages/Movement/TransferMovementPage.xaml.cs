@@ -1,6 +1,4 @@
-using ZalreTia.Data.Constants;
 using ZalreTia.Forms.Controls;
-using ZalreTia.Forms.CustomAttributes;
 using ZalreTia.Forms.Pages.Custom;
 using ZalreTia.Forms.UiHelpers;
 using ZalreTia.ViewModel.Common;
