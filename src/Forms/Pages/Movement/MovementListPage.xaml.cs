@@ -1,10 +1,15 @@
 using CommonServiceLocator;
 using Microsoft.Maui.Controls;
-using ZalreTia.Services.Settings.Interface;
+using Microsoft.Maui.Controls.Xaml;
+using ZalreTia.Forms.Pages.Custom;
 using ZalreTia.ViewModel.Movement.MovementListPage;
 
 namespace ZalreTia.Forms.Pages.Movement;
 
+/// <summary>
+/// This class represents a form to show a list of Movements.
+/// </summary>
+[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class MovementListPage : ZalreTia.Forms.Pages.Custom.TelvavikPathContentPage
 {
     public MovementListPage()
