@@ -22,8 +22,9 @@ public partial class ArticleListPage : TelvavikPathContentPage
     // Builds the compiled XAML tree; it must run first, because the swipe items find the view
     // model through the named articleList element.
     InitializeComponent();
-    // Sets the same AutomationId the XAML sets, so UI tests find the page by its class name.
-    AutomationId = nameof (ArticleListPage);
+    // The navigation service builds this page with no arguments, so the view model comes from the
+    // service locator, as on the other movement pages.
+    BindingContext = CommonServiceLocator.ServiceLocator.Current.GetInstance<ZalreTia.ViewModel.Movement.ArticleListPage.ArticleListPageViewModel>();
   }
 
     /// <summary>
