@@ -25,6 +25,8 @@ public partial class ArticleListPage : TelvavikPathContentPage
     // The navigation service builds this page with no arguments, so the view model comes from the
     // service locator, as on the other movement pages.
     BindingContext = CommonServiceLocator.ServiceLocator.Current.GetInstance<ZalreTia.ViewModel.Movement.ArticleListPage.ArticleListPageViewModel>();
+    // Rows are built by LoadDataTemplate, which binds the members of ArticleOfMovementViewModel.
+    articleList.ItemTemplate = new DataTemplate(LoadDataTemplate);
   }
 
     /// <summary>

@@ -15,6 +15,9 @@ namespace ZalreTia.Forms.Pages.Requests
         public RequestListPage(PageViewModel pageViewModel) : base(pageViewModel)
         {
             InitializeComponent();
+            // Rows are built by CreateRequestItemTemplate, which binds the members of
+            // RequestListItemViewModel.
+            RequestList.ItemTemplate = CreateRequestItemTemplate();
         }
 
         private DataTemplate CreateRequestItemTemplate()
