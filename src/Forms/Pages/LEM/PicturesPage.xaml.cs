@@ -2,8 +2,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using ZalreTia.Forms.Converters;
 using ZalreTia.ViewModel.Common;
-using ZalreTia.ViewModel.Common.LEM;
-using ZalreTia.Forms.Actions;
 using ZalreTia.Forms.Controls;
 using ZalreTia.Forms.Pages.Custom;
 using ZalreTia.Forms.Interfaces;

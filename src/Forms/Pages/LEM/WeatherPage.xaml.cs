@@ -1,10 +1,6 @@
 using ZalreTia.CommonNoninjectables.Enums;
-using ZalreTia.Forms.Behaviors;
 using ZalreTia.Forms.Controls;
-using ZalreTia.Forms.Pages.Common;
 using ZalreTia.ViewModel.Common;
-using ZalreTia.ViewModel.LEM.WeatherViewModels;
-using ZalreTia.ViewModel.LEM.WorkerViewModels;
 
 
 namespace ZalreTia.Forms.Pages.LEM;
