@@ -4,11 +4,6 @@ namespace ZalreTia.Forms.Pages.LEM;
 
 public partial class LemListPage
 {
-    public LemListPage()
-    {
-        InitializeComponent();
-    }
-
     private void OnToggleSelectMode(object? sender, EventArgs e)
     {
         ((LemListPageViewModel)BindingContext).ToggleSelectMode();
