@@ -2,13 +2,32 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Graphics;
+using ZalreTia.Interfaces.Services;
 using ZalreTia.ViewModel.Common;
 
 namespace ZalreTia.Forms.Pages.Synchronization;
 
 public partial class SynchronizationPage : ZalreTia.Forms.Pages.Custom.TelvavikPathContentPage, ZalreTia.Interfaces.IPageReset
 {
+	private StackLayout slMain;
+	private Label screenInfoLabel;
+	private Label syncLabel;
+	private Label errorMessage;
+
+	public SynchronizationPage(PageViewModel pageViewModel) : base(pageViewModel)
+	{
+		InitializeComponent();
+	}
+
 	#region methods
+	/// <summary>
+	/// Leaving the page starts the next synchronization with an empty step summary.
+	/// </summary>
+	public void Reset()
+	{
+		Locator.SetNewSingleton(typeof(ISyncOperationInfoService));
+	}
+
 	/// <summary>
 	/// Builds the page layout
 	/// </summary>
@@ -174,6 +193,59 @@ public partial class SynchronizationPage : ZalreTia.Forms.Pages.Custom.TelvavikP
 		ScrollView scrollview = new ScrollView();
 		scrollview.Content = mainLayout;
 		this.Content = scrollview;
+	}
+
+	/// <summary>
+	/// Builds the header of one summary group: a tick or a warning sign, the group's label and,
+	/// when the group failed, its error message.
+	/// </summary>
+	private object LoadGroupHeaderTemplate()
+	{
+		Grid grid = new Grid() { Padding = new Thickness(10), BackgroundColor = (Color)App.Current.Resources["lighterGray"] };
+		grid.ColumnDefinitions = new ColumnDefinitionCollection(new ColumnDefinition(GridLength.Auto), new ColumnDefinition(GridLength.Star));
+		grid.RowDefinitions = new RowDefinitionCollection(new RowDefinition(GridLength.Auto), new RowDefinition(GridLength.Auto));
+
+		Controls.FontAwesomeLabel successIcon = new Controls.FontAwesomeLabel() { FontSize = 20, Margin = new Thickness(0, 0, 10, 0), VerticalTextAlignment = TextAlignment.Center, TextColor = (Color)App.Current.Resources["darkGreen"] };
+		successIcon.SetValue(Controls.FontAwesomeLabel.IconAwesomeTagProperty, Icon.FA_check);
+		successIcon.SetBinding(Label.IsVisibleProperty, new Binding() { Mode = BindingMode.OneWay, Path = "Success" });
+		grid.Children.Add(successIcon);
+
+		Controls.FontAwesomeLabel errorIcon = new Controls.FontAwesomeLabel() { FontSize = 20, Margin = new Thickness(0, 0, 10, 0), VerticalTextAlignment = TextAlignment.Center, TextColor = (Color)App.Current.Resources["darkRed"] };
+		errorIcon.SetValue(Controls.FontAwesomeLabel.IconAwesomeTagProperty, Icon.FA_exclamation_circle);
+		errorIcon.SetBinding(Label.IsVisibleProperty, new Binding() { Mode = BindingMode.OneWay, Converter = (IValueConverter)this.Resources["cnvInverseBoolean"], Path = "Success" });
+		grid.Children.Add(errorIcon);
+
+		Label groupLabel = new Label() { FontAttributes = FontAttributes.Bold, VerticalTextAlignment = TextAlignment.Center, TextColor = (Color)App.Current.Resources["primary"] };
+		Grid.SetColumn(groupLabel, 1);
+		groupLabel.SetBinding(Label.TextProperty, new Binding() { Mode = BindingMode.OneWay, Path = "Label" });
+		grid.Children.Add(groupLabel);
+
+		Label groupError = new Label() { FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), TextColor = (Color)App.Current.Resources["darkRed"] };
+		Grid.SetColumn(groupError, 1);
+		Grid.SetRow(groupError, 1);
+		groupError.SetBinding(Label.TextProperty, new Binding() { Mode = BindingMode.OneWay, Path = "ErrorMessage" });
+		groupError.SetBinding(Label.IsVisibleProperty, new Binding() { Mode = BindingMode.OneWay, Converter = (IValueConverter)this.Resources["cnvInverseBoolean"], Path = "Success" });
+		grid.Children.Add(groupError);
+
+		return grid;
+	}
+
+	/// <summary>
+	/// Builds one summary line: its label and the error message it carries, if any.
+	/// </summary>
+	private object LoadItemTemplate()
+	{
+		StackLayout item = new StackLayout() { Padding = new Thickness(40, 5, 10, 5) };
+
+		Label itemLabel = new Label();
+		itemLabel.SetBinding(Label.TextProperty, new Binding() { Mode = BindingMode.OneWay, Path = "Label" });
+		item.Children.Add(itemLabel);
+
+		Label itemError = new Label() { FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), TextColor = (Color)App.Current.Resources["darkRed"] };
+		itemError.SetBinding(Label.TextProperty, new Binding() { Mode = BindingMode.OneWay, Path = "ErrorMessage" });
+		item.Children.Add(itemError);
+
+		return item;
 	}
 	#endregion
 }
