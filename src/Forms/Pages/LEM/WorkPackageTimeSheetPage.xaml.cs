@@ -170,8 +170,9 @@ public partial class WorkPackageTimeSheetPage : TelvavikPathContentPage
 
     /// <summary>
     /// Builds one worker row: name (tap opens the worker's hours), a warning when the hours are
-    /// not valid (tap explains why), the standard time and its slider. Page-level values are
-    /// read through List's BindingContext.
+    /// not valid (tap explains why), the standard time, pickers for time from/to, standard, over
+    /// and double time, and the standard time slider. Page-level values are read through List's
+    /// BindingContext.
     /// </summary>
     private object LoadItemTemplate()
     {
@@ -190,6 +191,7 @@ public partial class WorkPackageTimeSheetPage : TelvavikPathContentPage
             },
             RowDefinitions =
             {
+                new RowDefinition(GridLength.Auto),
                 new RowDefinition(GridLength.Auto),
                 new RowDefinition(GridLength.Auto)
             }
@@ -245,12 +247,34 @@ public partial class WorkPackageTimeSheetPage : TelvavikPathContentPage
         standardTime.SetBinding(Label.TextProperty, new Binding("StandardTime", converter: (IValueConverter)GetStaticResource("TimeConverter")));
         grid.Children.Add(standardTime);
 
+        var pickers = new Grid
+        {
+            Margin = new Thickness(10d, 0d),
+            ColumnDefinitions =
+            {
+                new ColumnDefinition(GridLength.Star),
+                new ColumnDefinition(GridLength.Star),
+                new ColumnDefinition(GridLength.Star),
+                new ColumnDefinition(GridLength.Star),
+                new ColumnDefinition(GridLength.Star)
+            }
+        };
+        Grid.SetRow(pickers, 1);
+        Grid.SetColumnSpan(pickers, 4);
+        pickers.SetBinding(VisualElement.IsEnabledProperty, new Binding("BindingContext.HoursAreNotEditable", BindingMode.OneWay, inverseBooleanConverter, source: List));
+        pickers.Children.Add(CreateTimePicker("WorkerTimeFrom", "TimeFrom", "TimeFromUpdatedCommand", 0));
+        pickers.Children.Add(CreateTimePicker("WorkerTimeTo", "TimeTo", "TimeToUpdatedCommand", 1));
+        pickers.Children.Add(CreateTimePicker("WorkerStandardTimePicker", "StandardTime", "StandardTimePickerOkCommand", 2));
+        pickers.Children.Add(CreateTimePicker("WorkerOverTime", "OverTime", "OverTimeUpdatedCommand", 3));
+        pickers.Children.Add(CreateTimePicker("WorkerDoubleTime", "DoubleTime", "DoubleTimeUpdatedCommand", 4));
+        grid.Children.Add(pickers);
+
         var slider = new TimeSlider
         {
             AutomationId = "WorkerHourSlider",
             Margin = new Thickness(10d, 0d)
         };
-        Grid.SetRow(slider, 1);
+        Grid.SetRow(slider, 2);
         Grid.SetColumnSpan(slider, 4);
         slider.SetBinding(TimeSlider.TimeProperty, new Binding("StandardTime", BindingMode.TwoWay));
         slider.SetBinding(VisualElement.IsVisibleProperty, new Binding("BindingContext.SliderIsVisibleAndPageEditable", BindingMode.OneWay, source: List));
@@ -260,6 +284,21 @@ public partial class WorkPackageTimeSheetPage : TelvavikPathContentPage
         grid.Children.Add(slider);
 
         return grid;
+    }
+
+    /// <summary>
+    /// A time picker on one of the worker's times; OK in its popup runs the page command that
+    /// saves that time.
+    /// </summary>
+    private CustomRadTimePicker CreateTimePicker(string automationId, string timePath, string acceptCommandName, int column)
+    {
+        var picker = new CustomRadTimePicker { AutomationId = automationId };
+        Grid.SetColumn(picker, column);
+        picker.SetBinding(RadTimePicker.TimeProperty, new Binding(timePath, BindingMode.TwoWay));
+        var popupSettings = new PickerPopupSettings();
+        popupSettings.SetBinding(PickerPopupSettings.AcceptCommandProperty, new Binding("BindingContext." + acceptCommandName, BindingMode.OneWay, source: List));
+        picker.PopupSettings = popupSettings;
+        return picker;
     }
 
     private sealed partial class but {
