@@ -17,6 +17,14 @@ namespace ZalreTia.Forms.Pages.LEM
     {
         private ExtendedCollectionView lemsList;
 
+        /// <summary>
+        /// Declared first: PushViewAsync(Type) calls the first constructor with the view model.
+        /// </summary>
+        public LemListPage(PageViewModel pageViewModel) : base(pageViewModel)
+        {
+            InitializeComponent();
+        }
+
         public LemListPage()
         {
             InitializeComponent();
