@@ -709,7 +709,7 @@ public class Locator
         // Written in full because the scaffold detail namespace also has a
         // StandingMaterialPageViewModel. That one is bound to IStandingMaterialPageViewModel under
         // RegisterComponents.
-        RegisterViewModelWithView<ZalreTia.ViewModel.Movement.StandingMaterial.StandingMaterialPageViewModel, StandingMaterialPage>(container);
+        RegisterViewModelWithView<ZalreTia.ViewModel.Movement.StandingMaterial.StandingMaterialPageViewModel, ZalreTia.Forms.Pages.Movement.StandingMaterialPage>(container);
         RegisterViewModelWithView<MovementPicturesPageViewModel, MovementPicturesPage>(container);
 
         RegisterViewModelWithView<InspectionListPageViewModel, InspectionListPage>(container);
