@@ -40,6 +40,7 @@ sealed class UiLoop : SynchronizationContext, IDispatcher, IDispatcherProvider
         catch (Exception ex)
         {
             Console.WriteLine($"*** the app crashed: {ex.GetType().FullName}: {ex.Message}");
+            if (Environment.GetEnvironmentVariable("ZALRETIA_HOST_TRACE") == "1") Console.WriteLine(ex);
             Console.Out.Flush();
             ExceptionDispatchInfo.Throw(ex);
         }
