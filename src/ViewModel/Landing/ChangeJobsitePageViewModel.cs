@@ -158,7 +158,7 @@ public class ChangeJobsitePageViewModel : PageViewModel
         // falls back to the locally saved jobsite list.
         OperationResult syncCheckConnectionResult = await _continuationHelper.ContinueOnErrorAsync(async () =>
         {
-            await _syncWebClient.Get<CommunicationDto<bool>>(_consts.ApiEndpoints.IsServerConnectionAvailable);
+            await _syncWebClient.GetWithoutCancellation<CommunicationDto<bool>>(_consts.ApiEndpoints.IsServerConnectionAvailable);
         });
 
         if (syncCheckConnectionResult.Success)
