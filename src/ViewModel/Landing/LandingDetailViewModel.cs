@@ -239,7 +239,8 @@ namespace ZalreTia.ViewModel.Landing
         }
 
         /// <summary>
-        /// After a restart the jobsite data is read into memory once before any job uses it.
+        /// Once registered, the jobsite data is read into memory before any job uses it (the first
+        /// download compares against it, so an empty database is read too).
         /// </summary>
         private async Task RefreshMenu()
         {
@@ -250,7 +251,7 @@ namespace ZalreTia.ViewModel.Landing
             _user = _userManager.CurrentUser;
             _jobsite = _persistedMemoryService.CurrentJobsiteModel;
 
-            if (_isRegistered && _isDataDownloaded && !_appDataContainerService.IsDataFilled)
+            if (_isRegistered && !_appDataContainerService.IsDataFilled)
             {
                 IsLoadingData = true;
                 await _appDataContainerService.FillAsync();
