@@ -1,0 +1,79 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+
+namespace ZalreTia.Tests;
+
+/// <summary>
+/// The server stand-in on a free loopback port, with a certificate for 127.0.0.1 that this process
+/// and the hosts it starts trust; and the host stand-in run on typed commands.
+/// </summary>
+public sealed class StandIns : IDisposable
+{
+    private readonly Process _server;
+
+    public StandIns()
+    {
+        Folder = Directory.CreateTempSubdirectory("zalretia-standins-").FullName;
+        var cert = Path.Combine(Folder, "cert");
+        Directory.CreateDirectory(cert);
+        Run("openssl", $"req -x509 -newkey rsa:2048 -nodes -keyout {cert}/key.pem -out {cert}/cert.pem -days 2 -subj /CN=127.0.0.1 -addext subjectAltName=IP:127.0.0.1");
+        Run("openssl", $"pkcs12 -export -in {cert}/cert.pem -inkey {cert}/key.pem -out {cert}/cert.pfx -passout pass:");
+        Environment.SetEnvironmentVariable("SSL_CERT_FILE", $"{cert}/cert.pem");
+
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        var server = Path.Combine(RepositoryRoot, "stubs", "Server", "bin", Configuration, "net10.0", "ZalreTia.Server.dll");
+        _server = Process.Start(new ProcessStartInfo("dotnet", $"{server} --urls https://127.0.0.1:{Port} --data {Folder}/server --cert {cert}/cert.pfx") { RedirectStandardOutput = true });
+        SpinWait.SpinUntil(() => { try { using var c = new TcpClient("127.0.0.1", Port); return true; } catch (SocketException) { return false; } }, 30000);
+        Environment.SetEnvironmentVariable("ZALRETIA_SERVER_URL_TEMPLATE", ServerUrlTemplate);
+    }
+
+    public string Folder { get; }
+    public int Port { get; }
+    public string ServerUrlTemplate => $"https://127.0.0.1:{Port}/jobsite-{{}}/api/";
+
+    /// <summary>Runs the host on the data folder with the commands, one a line, and returns what it printed.</summary>
+    public string Host(string data, params string[] commands)
+    {
+        var host = new ProcessStartInfo("dotnet", $"{Path.Combine(AppContext.BaseDirectory, "ZalreTia.Host.dll")} --data {Path.Combine(Folder, data)}")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true
+        };
+        using var process = Process.Start(host);
+        var output = process.StandardOutput.ReadToEndAsync();
+        foreach (var command in commands)
+            process.StandardInput.WriteLine(command);
+        process.StandardInput.Close();
+        process.WaitForExit(180000);
+        return output.Result;
+    }
+
+    public void Dispose()
+    {
+        _server.Kill();
+        _server.Dispose();
+    }
+
+    private static string Configuration => new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Name;
+
+    private static string RepositoryRoot
+    {
+        get
+        {
+            var folder = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(folder.FullName, "ZalreTia.sln")))
+                folder = folder.Parent;
+            return folder.FullName;
+        }
+    }
+
+    private static void Run(string file, string arguments)
+    {
+        using var process = Process.Start(new ProcessStartInfo(file, arguments) { RedirectStandardError = true });
+        process.WaitForExit();
+    }
+}
