@@ -115,7 +115,7 @@ sealed partial class Phone(UiLoop loop, TimeSpan timeout)
             }
             ThreadPool.GetMaxThreads(out var maxThreads, out _);
             ThreadPool.GetAvailableThreads(out var freeThreads, out _);
-            var idle = loop.Pending == 0 && maxThreads == freeThreads && ThreadPool.PendingWorkItemCount == 0;
+            var idle = loop.Pending == 0 && maxThreads == freeThreads && ThreadPool.PendingWorkItemCount == 0 && Network.Open == 0;
             var now = DateTime.UtcNow;
             if (!idle && _prompts.Count == 0 && _fileRequest == null)
                 quietSince = now;

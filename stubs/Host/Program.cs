@@ -33,6 +33,7 @@ public static class Program
         Environment.SetEnvironmentVariable("HOME", data);
         Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", files);
 
+        Network.Watch();
         var loop = new UiLoop();
         SynchronizationContext.SetSynchronizationContext(loop);
         DispatcherProvider.SetCurrent(loop);

@@ -11,6 +11,8 @@ namespace ZalreTia.Tests;
 public sealed class StandIns : IDisposable
 {
     private readonly Process _server;
+    private string _registered;
+    private int _devices;
 
     public StandIns()
     {
@@ -35,6 +37,28 @@ public sealed class StandIns : IDisposable
     public int Port { get; }
     public string ServerUrlTemplate => $"https://127.0.0.1:{Port}/jobsite-{{}}/api/";
 
+    /// <summary>
+    /// A new copy of a device that registered with the seed's site code, chose the HEX jobsite,
+    /// accepted the privacy policy and downloaded its data, as a person does through the host.
+    /// </summary>
+    public string Registered()
+    {
+        lock (this)
+        {
+            if (_registered == null)
+            {
+                var screen = Host("registered",
+                    "tap RegisterButton", "type RegisterIdEntry hex", "type RegisterPasswordEntry hex-2024", "tap RegisterButton",
+                    "tap \"HEX jobsite > Choose\"", "tap DownloadButton", "tap AcceptButton", "back");
+                Assert.Contains("#LemListButton", screen);
+                _registered = Path.Combine(Folder, "registered");
+            }
+        }
+        var copy = "device-" + Interlocked.Increment(ref _devices);
+        CopyFolder(_registered, Path.Combine(Folder, copy));
+        return copy;
+    }
+
     /// <summary>Runs the host on the data folder with the commands, one a line, and returns what it printed.</summary>
     public string Host(string data, params string[] commands)
     {
@@ -58,7 +82,7 @@ public sealed class StandIns : IDisposable
         _server.Dispose();
     }
 
-    private static string Configuration => new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Name;
+    private static string Configuration => new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
 
     private static string RepositoryRoot
     {
@@ -69,6 +93,15 @@ public sealed class StandIns : IDisposable
                 folder = folder.Parent;
             return folder.FullName;
         }
+    }
+
+    private static void CopyFolder(string from, string to)
+    {
+        foreach (var folder in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
+            Directory.CreateDirectory(folder.Replace(from, to));
+        Directory.CreateDirectory(to);
+        foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            File.Copy(file, file.Replace(from, to));
     }
 
     private static void Run(string file, string arguments)

@@ -15,4 +15,14 @@ public class StartTests : IClassFixture<StandIns>
         Assert.Contains("#RegisterButton", screen);
         Assert.DoesNotContain("crashed", screen);
     }
+
+    [Fact]
+    public void RegisteredDeviceOpensTheJobsItsRightsAllow()
+    {
+        var screen = _standIns.Host(_standIns.Registered());
+
+        Assert.Contains("\"HEX jobsite\" LandingDetailPage", screen);
+        Assert.Contains("#SynchronizationButton", screen);
+        Assert.DoesNotContain("#RegisterButton", screen);
+    }
 }
