@@ -40,7 +40,12 @@ namespace ZalreTia.Platforms.Android.Helpers
                     // save the file into local storage
                     string localFilePath = Path.Combine(FileSystem.CacheDirectory, photo.FileName);
 
+#if ANDROID
                     Stream sourceStream = await photo.OpenReadAsync();
+#else
+                    // Plain net10.0 cannot open a FileResult; the picture is a file on this machine.
+                    Stream sourceStream = File.OpenRead(photo.FullPath);
+#endif
 
                     using (FileStream localFileStream = File.OpenWrite(localFilePath))
                     {
@@ -76,7 +81,10 @@ namespace ZalreTia.Platforms.Android.Helpers
 
             var pickOptions = new PickOptions
             {
+#if ANDROID
+                // Plain net10.0 has no file types: FilePickerFileType throws there.
                 FileTypes = FilePickerFileType.Images
+#endif
             };
 
             FileResult result = await Microsoft.Maui.Storage.FilePicker.PickAsync(pickOptions);
@@ -88,7 +96,11 @@ namespace ZalreTia.Platforms.Android.Helpers
                 return null;
             }
 
+#if ANDROID
             Stream returnStream = await result.OpenReadAsync();
+#else
+            Stream returnStream = File.OpenRead(result.FullPath);
+#endif
 
             _loggerManager.End("7200510");
             return returnStream;

@@ -350,6 +350,11 @@ public class MovementListPageViewModel : PageViewModel
         {
             RemoveMovementFromView(movementId);
         }
+        else if (!GroupedMovements.Any(group => group.Any(x => x.Id == movementId)))
+        {
+            // A new movement edited again through the tabs comes back as edited, not as new.
+            await AddMovement(movementId);
+        }
         else
             foreach (MovementGroupViewModel group in GroupedMovements)
                 for (var index = 0; index < group.Count; index++)
