@@ -1,12 +1,14 @@
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
 
 namespace ZalreTia.Tests;
 
 /// <summary>
 /// The server stand-in on a free loopback port, with a certificate for 127.0.0.1 that this process
-/// and the hosts it starts trust; and the host stand-in run on typed commands.
+/// (its user trust store) and the hosts it starts (SSL_CERT_FILE) trust; and the host stand-in run on
+/// typed commands.
 /// </summary>
 public sealed class StandIns : IDisposable
 {
@@ -22,6 +24,11 @@ public sealed class StandIns : IDisposable
         Run("openssl", $"req -x509 -newkey rsa:2048 -nodes -keyout {cert}/key.pem -out {cert}/cert.pem -days 2 -subj /CN=127.0.0.1 -addext subjectAltName=IP:127.0.0.1");
         Run("openssl", $"pkcs12 -export -in {cert}/cert.pem -inkey {cert}/key.pem -out {cert}/cert.pfx -passout pass:");
         Environment.SetEnvironmentVariable("SSL_CERT_FILE", $"{cert}/cert.pem");
+        using (var store = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
+        {
+            store.Open(OpenFlags.ReadWrite);
+            store.Add(X509Certificate2.CreateFromPem(File.ReadAllText($"{cert}/cert.pem")));
+        }
 
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
