@@ -1,6 +1,4 @@
 using System.Windows.Input;
-using CommunityToolkit.Maui.Core;
-using CommunityToolkit.Maui.Views;
 using ZalreTia.Forms.Controls;
 using ZalreTia.ViewModel.Common;
 
@@ -9,7 +7,8 @@ namespace ZalreTia.Forms.Pages.Custom;
 /// <summary>
 /// Base page for drawing (signatures): shows the image at Source under a drawing pad and hands
 /// the drawing over as image bytes through DrawingBitmapData (one way to source), as
-/// PieceWorkSignaturePage does. Undo/redo with a done button, and the paint tools, can be hidden.
+/// PieceWorkSignaturePage does. The pad draws in one pen; ShowUndoRedo and ShowPaintTools are kept
+/// for the pages that set them, and there are no such tools to show.
 /// </summary>
 public class DrawContentPage : TelvavikPathContentPage
 {
@@ -35,7 +34,6 @@ public class DrawContentPage : TelvavikPathContentPage
         BindableProperty.Create(nameof(ShowPaintTools), typeof(bool), typeof(DrawContentPage), true);
 
     private readonly DrawableImageView _drawingView;
-    private readonly Stack<IDrawingLine> _redoStack = new Stack<IDrawingLine>();
 
     public DrawContentPage(PageViewModel pageViewModel) : base(pageViewModel)
     {
@@ -50,7 +48,6 @@ public class DrawContentPage : TelvavikPathContentPage
         _drawingView = new DrawableImageView { AutomationId = "SignatureView" };
         // The drawing view reports its bytes after each stroke; they are passed on to the binding.
         _drawingView.OnBitmapPropertyChanged = data => DrawingBitmapData = data;
-        _drawingView.DrawingLineCompleted += (s, e) => _redoStack.Clear();
 
         var activityIndicator = new ActivityIndicator
         {
@@ -70,23 +67,7 @@ public class DrawContentPage : TelvavikPathContentPage
         drawingArea.Children.Add(_drawingView);
         drawingArea.Children.Add(activityIndicator);
 
-        var undoRedoMenu = BuildUndoRedoMenu();
-        var paintTools = BuildPaintTools();
-
-        var grid = new Grid
-        {
-            RowDefinitions =
-            {
-                new RowDefinition { Height = GridLength.Auto },
-                new RowDefinition { Height = GridLength.Star },
-                new RowDefinition { Height = GridLength.Auto }
-            }
-        };
-        grid.Add(undoRedoMenu, 0, 0);
-        grid.Add(drawingArea, 0, 1);
-        grid.Add(paintTools, 0, 2);
-
-        Content = grid;
+        Content = drawingArea;
     }
 
     public string Source
@@ -129,102 +110,5 @@ public class DrawContentPage : TelvavikPathContentPage
     {
         get => (bool)GetValue(ShowPaintToolsProperty);
         set => SetValue(ShowPaintToolsProperty, value);
-    }
-
-    /// <summary>
-    /// Undo, redo and done, laid out as in ImageWithDrawingCanvas.
-    /// </summary>
-    private StackLayout BuildUndoRedoMenu()
-    {
-        var stackLayout = new StackLayout
-        {
-            Orientation = StackOrientation.Horizontal,
-            HorizontalOptions = LayoutOptions.End
-        };
-        stackLayout.SetBinding(IsVisibleProperty, new Binding(nameof(ShowUndoRedo), source: this));
-
-        stackLayout.Add(CreateToolButton(Icon.FA_undo, new Command(Undo)));
-        stackLayout.Add(CreateToolButton(Icon.FA_redo, new Command(Redo)));
-
-        var doneButton = CreateToolButton(Icon.FA_check, null);
-        doneButton.SetBinding(Button.CommandProperty, new Binding(nameof(DoneCommand), source: this));
-        stackLayout.Add(doneButton);
-
-        return stackLayout;
-    }
-
-    /// <summary>
-    /// The pad draws in one pen, so the only paint tool is the eraser that clears the drawing.
-    /// </summary>
-    private StackLayout BuildPaintTools()
-    {
-        var stackLayout = new StackLayout
-        {
-            Orientation = StackOrientation.Horizontal,
-            VerticalOptions = LayoutOptions.End
-        };
-        stackLayout.SetBinding(IsVisibleProperty, new Binding(nameof(ShowPaintTools), source: this));
-
-        stackLayout.Add(CreateToolButton(Icon.FA_trash_alt, new Command(Clear)));
-
-        return stackLayout;
-    }
-
-    private static FontAwesomeButton CreateToolButton(string icon, ICommand command)
-    {
-        return new FontAwesomeButton
-        {
-            FontSize = 20,
-            Padding = new Thickness(10, 0),
-            Text = icon,
-            TextColor = MauiConsts.Colors.Coral.Color,
-            Background = MauiConsts.Colors.Transparent,
-            Command = command
-        };
-    }
-
-    private async void Undo()
-    {
-        if (_drawingView.Lines.Count > 0)
-        {
-            var lastLine = _drawingView.Lines[^1];
-            _drawingView.Lines.RemoveAt(_drawingView.Lines.Count - 1);
-            _redoStack.Push(lastLine);
-            await RenderDrawing();
-        }
-    }
-
-    private async void Redo()
-    {
-        if (_redoStack.Count > 0)
-        {
-            _drawingView.Lines.Add(_redoStack.Pop());
-            await RenderDrawing();
-        }
-    }
-
-    private void Clear()
-    {
-        _drawingView.Lines.Clear();
-        _redoStack.Clear();
-        // Nothing drawn is handed over as null, as before the first stroke.
-        _drawingView.BitmapData = null;
-    }
-
-    /// <summary>
-    /// Renders the remaining lines as the drawing view does after a stroke; no lines means nothing
-    /// drawn.
-    /// </summary>
-    private async Task RenderDrawing()
-    {
-        if (_drawingView.Lines.Count == 0)
-        {
-            _drawingView.BitmapData = null;
-            return;
-        }
-
-        using var stream = await DrawingView.GetImageStream(_drawingView.Lines, new Size(_drawingView.Width, _drawingView.Height), MauiConsts.Colors.White);
-        using var reader = new BinaryReader(stream);
-        _drawingView.BitmapData = reader.ReadBytes((int)stream.Length);
     }
 }
