@@ -59,6 +59,7 @@ public class PermissionService : IPermissionService
 
     #region -----Private-----
 
+#if ANDROID
     private async Task<PermissionStatus> CheckAndRequestCameraPermission()
     {
         var status = await Permissions.CheckStatusAsync<Permissions.Camera>();
@@ -175,7 +176,6 @@ public class PermissionService : IPermissionService
         return await RequestPermissionAsync();
     }
 
-#if ANDROID
     private async Task<PermissionStatus> RequestPermissionAsync()
     {
         // The Android permission calls need an activity; without one this throws instead of
@@ -230,8 +230,10 @@ public class PermissionService : IPermissionService
         return _permissionHelper.PermissionRequestTcs.Task;
     }
 #else
-    // No Android permission model here: storage is reachable without asking, as on Android above 11.
-    private Task<PermissionStatus> RequestPermissionAsync() => Task.FromResult(PermissionStatus.Granted);
+    // No runtime permission model off the device: camera, photos and storage are there without asking.
+    private Task<PermissionStatus> CheckAndRequestCameraPermission() => Task.FromResult(PermissionStatus.Granted);
+    private Task<PermissionStatus> CheckAndRequestPhotosPermission() => Task.FromResult(PermissionStatus.Granted);
+    private Task<PermissionStatus> CheckAndRequestStoragePermissions() => Task.FromResult(PermissionStatus.Granted);
 #endif
 
     #endregion

@@ -40,7 +40,12 @@ namespace ZalreTia.Platforms.Android.Helpers
                     // save the file into local storage
                     string localFilePath = Path.Combine(FileSystem.CacheDirectory, photo.FileName);
 
+#if ANDROID
                     Stream sourceStream = await photo.OpenReadAsync();
+#else
+                    // FileResult has no reader off the device; the file it names is read directly.
+                    Stream sourceStream = File.OpenRead(photo.FullPath);
+#endif
 
                     using (FileStream localFileStream = File.OpenWrite(localFilePath))
                     {
@@ -88,7 +93,11 @@ namespace ZalreTia.Platforms.Android.Helpers
                 return null;
             }
 
+#if ANDROID
             Stream returnStream = await result.OpenReadAsync();
+#else
+            Stream returnStream = File.OpenRead(result.FullPath);
+#endif
 
             _loggerManager.End("7200510");
             return returnStream;
