@@ -100,7 +100,8 @@ sealed partial class Phone(UiLoop loop, TimeSpan timeout)
 
     /// <summary>
     /// Runs the UI thread's work until the app is idle: nothing queued or due, no async work begun on the
-    /// UI thread still running, no thread-pool work (unless a dialog waits for the person), for a short while.
+    /// UI thread still running, no thread-pool work, no open request and no spinner turning (unless a dialog
+    /// waits for the person), for a short while.
     /// </summary>
     bool WaitIdle(TimeSpan max)
     {
@@ -115,7 +116,7 @@ sealed partial class Phone(UiLoop loop, TimeSpan timeout)
             }
             ThreadPool.GetMaxThreads(out var maxThreads, out _);
             ThreadPool.GetAvailableThreads(out var freeThreads, out _);
-            var idle = loop.Pending == 0 && maxThreads == freeThreads && ThreadPool.PendingWorkItemCount == 0 && Network.Open == 0;
+            var idle = loop.Pending == 0 && maxThreads == freeThreads && ThreadPool.PendingWorkItemCount == 0 && Network.Open == 0 && !Spinning();
             var now = DateTime.UtcNow;
             if (!idle && _prompts.Count == 0 && _fileRequest == null)
                 quietSince = now;

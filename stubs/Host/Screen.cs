@@ -186,6 +186,16 @@ partial class Phone
             Walk(nodes, child, depth);
     }
 
+    /// <summary>A spinner turns on the page on top: the app says it is still working.</summary>
+    bool Spinning()
+    {
+        var top = TopPage();
+        return top != null && Spins(Leaf(top));
+    }
+
+    static bool Spins(Element e) =>
+        e is ActivityIndicator { IsRunning: true, IsVisible: true } || (e is not VisualElement { IsVisible: false } && Children(e).Any(Spins));
+
     static IEnumerable<Element> Children(Element e) =>
         e is IVisualTreeElement v ? v.GetVisualChildren().OfType<Element>() : Enumerable.Empty<Element>();
 

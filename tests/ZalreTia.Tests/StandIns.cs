@@ -23,7 +23,6 @@ public sealed class StandIns : IDisposable
         Directory.CreateDirectory(cert);
         Run("openssl", $"req -x509 -newkey rsa:2048 -nodes -keyout {cert}/key.pem -out {cert}/cert.pem -days 2 -subj /CN=127.0.0.1 -addext subjectAltName=IP:127.0.0.1");
         Run("openssl", $"pkcs12 -export -in {cert}/cert.pem -inkey {cert}/key.pem -out {cert}/cert.pfx -passout pass:");
-        Environment.SetEnvironmentVariable("SSL_CERT_FILE", $"{cert}/cert.pem");
         using (var store = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
         {
             store.Open(OpenFlags.ReadWrite);
@@ -37,7 +36,6 @@ public sealed class StandIns : IDisposable
         var server = Path.Combine(RepositoryRoot, "stubs", "Server", "bin", Configuration, "net10.0", "ZalreTia.Server.dll");
         _server = Process.Start(new ProcessStartInfo("dotnet", $"{server} --urls https://127.0.0.1:{Port} --data {Folder}/server --cert {cert}/cert.pfx") { RedirectStandardOutput = true });
         SpinWait.SpinUntil(() => { try { using var c = new TcpClient("127.0.0.1", Port); return true; } catch (SocketException) { return false; } }, 30000);
-        Environment.SetEnvironmentVariable("ZALRETIA_SERVER_URL_TEMPLATE", ServerUrlTemplate);
     }
 
     public string Folder { get; }
@@ -72,7 +70,8 @@ public sealed class StandIns : IDisposable
         var host = new ProcessStartInfo("dotnet", $"{Path.Combine(AppContext.BaseDirectory, "ZalreTia.Host.dll")} --data {Path.Combine(Folder, data)}")
         {
             RedirectStandardInput = true,
-            RedirectStandardOutput = true
+            RedirectStandardOutput = true,
+            Environment = { ["SSL_CERT_FILE"] = Path.Combine(Folder, "cert", "cert.pem"), ["ZALRETIA_SERVER_URL_TEMPLATE"] = ServerUrlTemplate }
         };
         using var process = Process.Start(host);
         var output = process.StandardOutput.ReadToEndAsync();
