@@ -43,7 +43,7 @@ namespace ZalreTia.Platforms.Android.Helpers
 #if ANDROID
                     Stream sourceStream = await photo.OpenReadAsync();
 #else
-                    // Plain net10.0 cannot open a FileResult; the picture is a file on this machine.
+                    // FileResult has no reader off the device; the file it names is read directly.
                     Stream sourceStream = File.OpenRead(photo.FullPath);
 #endif
 
