@@ -72,6 +72,10 @@ partial class Phone
     {
         if (e is VisualElement { IsVisible: false })
             return;
+        // Nothing is measured here: what has no size yet takes the screen's, as a page and the views filling it do.
+        if (e is VisualElement { Width: <= 0 } unsized)
+            unsized.Layout(new Rect(0, 0, DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density,
+                DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density));
         var disabled = e is VisualElement { IsEnabled: false } ? "(disabled)" : null;
         switch (e)
         {
@@ -88,6 +92,10 @@ partial class Phone
                 return;
             case Button b:
                 Add(nodes, "button", b, depth, "[" + (b.Text ?? ImageText(b.ImageSource)) + "]", b.Text, disabled);
+                return;
+            case Image img:
+                if (img.Source != null)
+                    Add(nodes, "image", img, depth, "[" + ImageText(img.Source) + "]" + (Tappable(img) ? " (tap)" : ""), null, disabled);
                 return;
             case ImageButton ib:
                 Add(nodes, "button", ib, depth, "[" + ImageText(ib.Source) + "]", null, disabled);

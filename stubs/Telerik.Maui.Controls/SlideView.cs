@@ -1,5 +1,6 @@
 // Stand-in for Telerik UI for MAUI, written for this build (not the published library).
-// RadSlideView: shows CurrentItem (one of ItemsSource) through ItemTemplate as its Content.
+// RadSlideView: shows CurrentItem (one of ItemsSource) through ItemTemplate as its Content; a new
+// ItemsSource starts on its first item, as the slides open on the first one.
 using System.Collections;
 using Telerik.Maui.Controls.SlideView;
 
@@ -8,7 +9,8 @@ namespace Telerik.Maui.Controls
     public class RadSlideView : ContentView
     {
         public static readonly BindableProperty ItemsSourceProperty =
-            BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(RadSlideView));
+            BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(RadSlideView),
+                propertyChanged: (b, o, n) => ((RadSlideView)b).OnItemsSourceChanged());
 
         public static readonly BindableProperty CurrentItemProperty =
             BindableProperty.Create(nameof(CurrentItem), typeof(object), typeof(RadSlideView), null, BindingMode.TwoWay,
@@ -44,6 +46,13 @@ namespace Telerik.Maui.Controls
         {
             get => (Style)GetValue(IndicatorStyleProperty);
             set => SetValue(IndicatorStyleProperty, value);
+        }
+
+        private void OnItemsSourceChanged()
+        {
+            var items = ItemsSource?.Cast<object>().ToList() ?? new List<object>();
+            if (!items.Contains(CurrentItem))
+                CurrentItem = items.FirstOrDefault();
         }
 
         private void UpdateContent()

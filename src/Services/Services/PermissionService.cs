@@ -61,7 +61,12 @@ public class PermissionService : IPermissionService
 
     private async Task<PermissionStatus> CheckAndRequestCameraPermission()
     {
+#if ANDROID
         var status = await Permissions.CheckStatusAsync<Permissions.Camera>();
+#else
+        // No Android permission model here (Essentials has no Permissions on this build): the camera is reachable without asking.
+        var status = PermissionStatus.Granted;
+#endif
 
         if (status == PermissionStatus.Granted)
         {
@@ -103,7 +108,11 @@ public class PermissionService : IPermissionService
 
     private async Task<PermissionStatus> CheckAndRequestPhotosPermission()
     {
+#if ANDROID
         var status = await Permissions.CheckStatusAsync<Permissions.Photos>();
+#else
+        var status = PermissionStatus.Granted;
+#endif
 
         if (status == PermissionStatus.Granted)
         {
@@ -150,8 +159,13 @@ public class PermissionService : IPermissionService
 
     private async Task<PermissionStatus> CheckAndRequestStoragePermissions()
     {
+#if ANDROID
         var storageReadPermission = await Permissions.CheckStatusAsync<Permissions.StorageRead>();
         var storageWritePermission = await Permissions.CheckStatusAsync<Permissions.StorageWrite>();
+#else
+        var storageReadPermission = PermissionStatus.Granted;
+        var storageWritePermission = PermissionStatus.Granted;
+#endif
         if (storageReadPermission == PermissionStatus.Granted && storageWritePermission == PermissionStatus.Granted)
         {
             return PermissionStatus.Granted;

@@ -40,7 +40,12 @@ namespace ZalreTia.Platforms.Android.Helpers
                     // save the file into local storage
                     string localFilePath = Path.Combine(FileSystem.CacheDirectory, photo.FileName);
 
+#if ANDROID
                     Stream sourceStream = await photo.OpenReadAsync();
+#else
+                    // Essentials opens picked files only on the device builds; here the file is read from its path.
+                    Stream sourceStream = File.OpenRead(photo.FullPath);
+#endif
 
                     using (FileStream localFileStream = File.OpenWrite(localFilePath))
                     {
@@ -76,7 +81,15 @@ namespace ZalreTia.Platforms.Android.Helpers
 
             var pickOptions = new PickOptions
             {
+#if ANDROID
                 FileTypes = FilePickerFileType.Images
+#else
+                // Essentials has no platform file types on this build: Android's image types.
+                FileTypes = new FilePickerFileType(new System.Collections.Generic.Dictionary<Microsoft.Maui.Devices.DevicePlatform, System.Collections.Generic.IEnumerable<string>>
+                {
+                    [Microsoft.Maui.Devices.DevicePlatform.Android] = new[] { "image/png", "image/jpeg" }
+                })
+#endif
             };
 
             FileResult result = await Microsoft.Maui.Storage.FilePicker.PickAsync(pickOptions);
@@ -88,7 +101,11 @@ namespace ZalreTia.Platforms.Android.Helpers
                 return null;
             }
 
+#if ANDROID
             Stream returnStream = await result.OpenReadAsync();
+#else
+            Stream returnStream = File.OpenRead(result.FullPath);
+#endif
 
             _loggerManager.End("7200510");
             return returnStream;
