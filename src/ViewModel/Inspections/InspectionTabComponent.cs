@@ -43,6 +43,8 @@ namespace ZalreTia.ViewModel.Inspections
             : base(navigationService, commandFactory, popupHelper, messagingHelper, loggerManager, translationService, operation)
         {
             _inspectionDataService = inspectionDataService;
+            // The tab bar shows on the pages of a saved inspection; a new task's page hides it until saved.
+            _tabsAreVisible = inspectionDataService.CurrentId != null;
         }
         #endregion Constructor
 

@@ -14,6 +14,7 @@ namespace ZalreTia.Forms.Pages.Inspections
     using ZalreTia.ViewModel;
     using Microsoft.Maui.Controls.Xaml;
     using ZalreTia.ViewModel.Common;
+    using ZalreTia.ViewModel.Inspections.InspectionTaskPage;
 
     public partial class InspectionTaskPage : TelvavikPathContentPage
     {
@@ -31,6 +32,11 @@ namespace ZalreTia.Forms.Pages.Inspections
         public InspectionTaskPage(PageViewModel pageViewModel) : base(pageViewModel)
         {
             InitializeComponent();
+
+            // The save button's visibility follows the view model's SaveButtonIsVisible.
+            var viewModel = (InspectionTaskPageViewModel)pageViewModel;
+            new UiHelpers.ToolbarItem(this, viewModel, nameof(InspectionTaskPageViewModel.SaveButtonIsVisible),
+                new CustomToolBarItem { Command = viewModel.DoneCommand, AutomationId = "DoneTick", Priority = 1, Glyph = Icon.FA_check });
         }
 
         /// <summary>
