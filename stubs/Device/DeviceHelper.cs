@@ -30,6 +30,7 @@ namespace ZalreTia.Platforms.Android.Helpers
         /// </summary>
         public void CloseApplication()
         {
+            Console.WriteLine("*** the app closed itself");
             Environment.Exit(0);
         }
 

@@ -44,7 +44,16 @@ app.Use(async (ctx, next) =>
 });
 
 var api = app.MapGroup("/jobsite-{code}/api");
-api.AddEndpointFilter(async (ctx, next) => store.SiteExists((string)ctx.HttpContext.GetRouteValue("code")) ? await next(ctx) : Results.NotFound());
+// An unknown site code has no host (jobsite-<code>.example does not resolve): the connection drops.
+api.AddEndpointFilter(async (ctx, next) =>
+{
+    if (store.SiteExists((string)ctx.HttpContext.GetRouteValue("code")))
+    {
+        return await next(ctx);
+    }
+    ctx.HttpContext.Abort();
+    return Results.Empty;
+});
 
 #region Registration and user
 api.MapGet("diagnostic/IsServerConnectionAvailable", () => Envelope(true));
