@@ -139,6 +139,24 @@ namespace ZalreTia.Communication.SyncServices
             return false;
         }
 
+        public async Task<int> PicturesToUploadCount()
+        {
+            int count = 0;
+
+            foreach (var directory in _imageStorageService.GetAllDirectoriesContainingImages())
+            {
+                foreach (var imageInfo in _imageStorageService.GetImageInfos(directory))
+                {
+                    if (await CanPictureBeUploaded(imageInfo))
+                    {
+                        count++;
+                    }
+                }
+            }
+
+            return count;
+        }
+
         private async Task<List<UploadPictureDto>> PreparePicturesToUpload()
         {
             var directoriesContainingPictures = _imageStorageService.GetAllDirectoriesContainingImages();

@@ -33,7 +33,7 @@ public class SynchronizationService : ISynchronizationService
     }
 
     /// <summary>
-    /// Keyed by UnsyncItemType.
+    /// Keyed by UnsyncItemType, all six (the settings keep a summary of six only).
     /// </summary>
     public async Task<Dictionary<int, int>> GetUnsynchronizedItemsSummary()
     {
@@ -43,7 +43,9 @@ public class SynchronizationService : ISynchronizationService
             [(int)UnsyncItemType.Lems] = await _lemManager.Count(localOnly: true),
             [(int)UnsyncItemType.Movements] = await _movementDataService.Count(localOnly: true),
             [(int)UnsyncItemType.Inspections] = await _inspectionDataService.LocalOnlyCount(),
-            [(int)UnsyncItemType.Requests] = await _requestDataService.Count()
+            [(int)UnsyncItemType.Requests] = await _requestDataService.Count(),
+            [(int)UnsyncItemType.LogSync] = await _scaffoldWorkLogDataService.Count(),
+            [(int)UnsyncItemType.Pictures] = await _picturesUploadSyncService.PicturesToUploadCount()
         };
         _loggerManager.End();
         return summary;

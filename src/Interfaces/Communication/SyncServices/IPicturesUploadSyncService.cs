@@ -10,4 +10,6 @@ public interface IPicturesUploadSyncService : ICancelableProcessBaseSyncService
     /// Callers can check this before calling UploadPicturesAsync.
     /// </summary>
     Task<bool> AnyPictureToUpload();
+
+    Task<int> PicturesToUploadCount();
 }
