@@ -81,7 +81,10 @@ namespace ZalreTia.Platforms.Android.Helpers
 
             var pickOptions = new PickOptions
             {
+#if ANDROID
+                // Plain net10.0 has no file types: FilePickerFileType throws there.
                 FileTypes = FilePickerFileType.Images
+#endif
             };
 
             FileResult result = await Microsoft.Maui.Storage.FilePicker.PickAsync(pickOptions);
