@@ -74,6 +74,9 @@ public sealed class StandIns : IDisposable
             RedirectStandardInput = true,
             RedirectStandardOutput = true
         };
+        // This server's address and certificate: other test classes' stand-ins set the process-wide ones too.
+        host.Environment["SSL_CERT_FILE"] = Path.Combine(Folder, "cert", "cert.pem");
+        host.Environment["ZALRETIA_SERVER_URL_TEMPLATE"] = ServerUrlTemplate;
         using var process = Process.Start(host);
         var output = process.StandardOutput.ReadToEndAsync();
         foreach (var command in commands)
