@@ -1,17 +1,8 @@
 namespace ZalreTia.Tests;
 
 /// <summary>
-/// Alone: StandIns points the hosts at its server through process-wide environment variables.
-/// </summary>
-[CollectionDefinition(nameof(SetupJobsCollection), DisableParallelization = true)]
-public class SetupJobsCollection
-{
-}
-
-/// <summary>
 /// The setup and housekeeping jobs (J0–J10) run through the host as a person runs them.
 /// </summary>
-[Collection(nameof(SetupJobsCollection))]
 public class SetupJobsTests : IClassFixture<StandIns>
 {
     private readonly StandIns _standIns;

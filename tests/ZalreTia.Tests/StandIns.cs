@@ -73,9 +73,6 @@ public sealed class StandIns : IDisposable
             RedirectStandardOutput = true,
             Environment = { ["SSL_CERT_FILE"] = Path.Combine(Folder, "cert", "cert.pem"), ["ZALRETIA_SERVER_URL_TEMPLATE"] = ServerUrlTemplate }
         };
-        // This server's address and certificate: other test classes' stand-ins set the process-wide ones too.
-        host.Environment["SSL_CERT_FILE"] = Path.Combine(Folder, "cert", "cert.pem");
-        host.Environment["ZALRETIA_SERVER_URL_TEMPLATE"] = ServerUrlTemplate;
         using var process = Process.Start(host);
         var output = process.StandardOutput.ReadToEndAsync();
         foreach (var command in commands)
