@@ -198,6 +198,11 @@ namespace ZalreTia.Forms.Controls
                     });
                 }
             }
+            else if (!IsCollapsible)
+            {
+                // Not collapsible: the header template is shown as it is.
+                base.GroupHeaderTemplate = GroupHeaderTemplate;
+            }
         }
         /// <summary>
         /// Builds new groups that hold children only when expanded, keeping each group's name and

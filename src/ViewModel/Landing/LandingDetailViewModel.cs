@@ -165,11 +165,12 @@ namespace ZalreTia.ViewModel.Landing
             MessagingHelper.SendMessage(this, MessagesTypes.StartSynchronization);
         }));
 
-        // The list pages below take no view model in their constructor, so they are pushed by key.
         public ICommand LemListCommand => _lemListCommand ??= CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
-            await NavigationService.PushViewAsync(typeof(LemListPageViewModel).ToString());
+            await NavigationService.PushViewAsync(typeof(LemListPageViewModel));
         }));
+
+        // The list pages below take no view model in their constructor, so they are pushed by key.
 
         public ICommand MovementListCommand => _movementListCommand ??= CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
