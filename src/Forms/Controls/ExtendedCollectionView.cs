@@ -198,7 +198,7 @@ namespace ZalreTia.Forms.Controls
                     });
                 }
             }
-            else if (!IsCollapsible)
+            else if (GroupHeaderTemplate != null && !IsCollapsible)
             {
                 // Not collapsible: the header template is shown as it is.
                 base.GroupHeaderTemplate = GroupHeaderTemplate;

@@ -33,6 +33,8 @@ namespace ZalreTia.Services.Helpers
             _workersTimeFromToUpdate = new Dictionary<string, TimeSpan?>();
             _workersTimeToToUpdate = new Dictionary<string, TimeSpan?>();
             _canBeSaved = new TaskCompletionSource<bool>();
+            // Open until an edit closes it: a time confirmed unchanged saves at once.
+            _canBeSaved.TrySetResult(true);
         }
 
         /// <summary>
