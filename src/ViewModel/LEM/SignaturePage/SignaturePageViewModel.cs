@@ -66,7 +66,7 @@ namespace ZalreTia.ViewModel.LEM.SignaturePage
                 {
                     _loggerManager.Start(".ctor", className: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
 
-                    Operation.UserAction(() => { LoadPage(signatureInfo); });
+                    Operation.Exec(() => { LoadPage(signatureInfo); });
 
                     _loggerManager.End("3270720", ".ctor", className: "ViewModel/LEM/SignaturePage/SignaturePageViewModel.cs");
                 });

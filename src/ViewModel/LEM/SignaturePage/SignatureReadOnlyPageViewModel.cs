@@ -38,7 +38,7 @@ namespace ZalreTia.ViewModel.LEM.SignaturePage
                 {
                     _loggerManager.Start(".ctor", className: "ViewModel/LEM/SignaturePage/SignatureReadOnlyPageViewModel.cs");
 
-                    Operation.UserAction(() =>
+                    Operation.Exec(() =>
                     {
                         // Resolving the stored path and checking that the file exists lets a
                         // missing or empty path leave ImageSource unset instead of failing on
