@@ -340,6 +340,7 @@ partial class Phone
             return;
         }
         var leaf = Leaf(top);
+        LayOut(leaf);
         var modal = _window.Navigation.ModalStack.Contains(top) ? " (modal)" : "";
         var nav = leaf.Parent as NavigationPage;
         var back = nav != null && nav.Navigation.NavigationStack.Count > 1 && NavigationPage.GetHasBackButton(leaf) && NavigationPage.GetHasNavigationBar(leaf) ? " <- back" : "";
@@ -358,6 +359,28 @@ partial class Phone
             sb.AppendLine($"  {_fileRequest.Value.What}: waiting for a picture (photo <file>, or back)");
         Console.Write(sb.ToString());
         Console.Out.Flush();
+    }
+
+    /// <summary>The platform lays the page out on the whole screen, so its views learn their width and height.</summary>
+    static void LayOut(Page page)
+    {
+        var display = DeviceDisplay.MainDisplayInfo;
+        var size = new Size(display.Width / display.Density, display.Height / display.Density);
+        ((IView)page).Measure(size.Width, size.Height);
+        ((IView)page).Arrange(new Rect(Point.Zero, size));
+        ArrangeInside(page);
+    }
+
+    /// <summary>What each platform view does on layout: places the view's children inside its frame, and so on down.</summary>
+    static void ArrangeInside(Element e)
+    {
+        if (e is ICrossPlatformLayout layout && e is IView view)
+        {
+            layout.CrossPlatformMeasure(view.Frame.Width, view.Frame.Height);
+            layout.CrossPlatformArrange(new Rect(Point.Zero, view.Frame.Size));
+        }
+        foreach (var child in Children(e))
+            ArrangeInside(child);
     }
 
     static string Id(Node n) => n.Id != null ? " #" + n.Id : "";

@@ -232,6 +232,19 @@ public class PermissionService : IPermissionService
 #else
     // No Android permission model here: storage is reachable without asking, as on Android above 11.
     private Task<PermissionStatus> RequestPermissionAsync() => Task.FromResult(PermissionStatus.Granted);
+
+    // MAUI's permission checks exist only on the platforms; without one, the app holds the
+    // permissions it asks for, as once granted on the phone.
+    private static class Permissions
+    {
+        public static Task<PermissionStatus> CheckStatusAsync<T>() => Task.FromResult(PermissionStatus.Granted);
+        public static Task<PermissionStatus> RequestAsync<T>() => Task.FromResult(PermissionStatus.Granted);
+        public static bool ShouldShowRationale<T>() => false;
+        public sealed class Camera { }
+        public sealed class Photos { }
+        public sealed class StorageRead { }
+        public sealed class StorageWrite { }
+    }
 #endif
 
     #endregion

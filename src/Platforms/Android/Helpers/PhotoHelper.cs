@@ -40,7 +40,12 @@ namespace ZalreTia.Platforms.Android.Helpers
                     // save the file into local storage
                     string localFilePath = Path.Combine(FileSystem.CacheDirectory, photo.FileName);
 
+#if ANDROID
                     Stream sourceStream = await photo.OpenReadAsync();
+#else
+                    // The portable MAUI build opens no picked file; it is read from its path.
+                    Stream sourceStream = File.OpenRead(photo.FullPath);
+#endif
 
                     using (FileStream localFileStream = File.OpenWrite(localFilePath))
                     {
@@ -76,7 +81,10 @@ namespace ZalreTia.Platforms.Android.Helpers
 
             var pickOptions = new PickOptions
             {
+#if ANDROID
+                // The portable MAUI build has no file types; the picker is then not filtered.
                 FileTypes = FilePickerFileType.Images
+#endif
             };
 
             FileResult result = await Microsoft.Maui.Storage.FilePicker.PickAsync(pickOptions);
@@ -88,7 +96,11 @@ namespace ZalreTia.Platforms.Android.Helpers
                 return null;
             }
 
+#if ANDROID
             Stream returnStream = await result.OpenReadAsync();
+#else
+            Stream returnStream = File.OpenRead(result.FullPath);
+#endif
 
             _loggerManager.End("7200510");
             return returnStream;

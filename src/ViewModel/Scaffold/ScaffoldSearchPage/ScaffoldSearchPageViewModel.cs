@@ -47,7 +47,12 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldSearchPage
         public ObservableCollection<ScaffoldViewModel> Scaffolds
         {
             get => _scaffolds;
-            set => SetProperty(ref _scaffolds, value);
+            // ScaffoldsAreEmpty depends on this collection, so its change is raised with it.
+            set
+            {
+                SetProperty(ref _scaffolds, value);
+                OnPropertyChanged(nameof(ScaffoldsAreEmpty));
+            }
         }
 
         public bool IsLoadingMoreItems
