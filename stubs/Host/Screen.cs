@@ -62,7 +62,7 @@ partial class Phone
             for (Element e = leaf; e != null && e != _window; e = e.Parent)
                 if (e is Page p)
                     foreach (var t in p.ToolbarItems)
-                        Add(nodes, "toolbar", t, 0, "[" + (t.Text ?? ImageText(t.IconImageSource)) + "]", t.Text, t.Order == ToolbarItemOrder.Secondary ? "(menu)" : null, t.IsEnabled ? null : "(disabled)");
+                        Add(nodes, "toolbar", t, 0, "[" + (t.Text ?? ImageText(t.IconImageSource)) + "]", t.Text ?? ImageText(t.IconImageSource), t.Order == ToolbarItemOrder.Secondary ? "(menu)" : null, t.IsEnabled ? null : "(disabled)");
 
         Walk(nodes, leaf, 0);
         return nodes;
@@ -293,7 +293,7 @@ partial class Phone
     {
         var node = new Node { Kind = kind, Element = e, Id = e.AutomationId, Depth = depth, Shown = shown };
         if (!string.IsNullOrEmpty(text))
-            node.Texts.Add(text);
+            node.Texts.AddRange(new[] { text, Visible(text) }.Distinct());
         foreach (var flag in flags.Where(f => f != null))
             node.Shown += " " + flag;
         nodes.Add(node);
@@ -351,7 +351,7 @@ partial class Phone
         if (toolbar.Count > 0)
             sb.AppendLine("  toolbar: " + string.Join("  ", toolbar.Select(n => Visible(n.Shown) + Id(n))));
         foreach (var n in nodes.Where(n => n.Kind != "toolbar" && !n.Hidden))
-            sb.AppendLine(new string(' ', 2 + 2 * n.Depth) + n.Kind + (n.Shown.Length > 0 ? " " + n.Shown : "") + Id(n));
+            sb.AppendLine(new string(' ', 2 + 2 * n.Depth) + n.Kind + (n.Shown.Length > 0 ? " " + Visible(n.Shown) : "") + Id(n));
 
         foreach (var prompt in _prompts)
             sb.AppendLine($"  {prompt.Kind}: {Q(prompt.Title)}{(prompt.Message != null ? " " + Q(prompt.Message) : "")} answers: {string.Join(" ", prompt.Answers.Select(a => "[" + a + "]"))}");

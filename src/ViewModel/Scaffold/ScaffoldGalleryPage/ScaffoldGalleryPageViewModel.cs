@@ -62,6 +62,7 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldGalleryPage
         private bool _addMenuIsExpanded;
         private IEnumerable<ProjectModel> _projectsCache;
         private IEnumerable<AreaModel> _areasCache;
+        private Task _barcodeLookup = Task.CompletedTask;
 
         public ScaffoldGalleryPageViewModel(INavigationService navigationService,
             ICommandFactory commandFactory,
@@ -240,6 +241,9 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldGalleryPage
             _loggerManager.Start();
             _projectsCache = await _jobsiteManager.GetProjectList(false);
             _areasCache = await _jobsiteManager.GetAreaList(false);
+            // The scan page goes back while the scanned label is still being looked up, so the
+            // lookup has to end before the added scaffold is taken up here.
+            await _barcodeLookup;
 
             // _newScaffolds is set only by AddScaffold when the user returns from search or scan.
             // That list already holds the added group, so it is rebuilt from that list instead of
@@ -280,7 +284,7 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldGalleryPage
             // Unsubscribes first, so a second barcode result for the same visit is ignored.
             MessagingHelper.Unsubscribe<BarcodeScanPageViewModel, string>(this, MessagesTypes.BarcodeResult);
 
-            Operation.ExecAsync(async () =>
+            _barcodeLookup = Operation.ExecAsync(async () =>
             {
                 // Matches on the exact label. If several scaffolds share a label, only the first
                 // one is used.
@@ -293,10 +297,8 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldGalleryPage
                         String.Format(TranslationService.GetText("group:Mobile_Picture;key:BarcodeScanPage_Message_Scaffold{0}NotFound"),
                             scaffoldLabel), TranslationService.GetText("group:Mobile_Picture;key:BarcodeScanPage_Message_OK"));
 
-                    // When the label is unknown, the scan page is left on the main thread and
-                    // nothing is added.
-                    await _threadManager.BeginInvokeOnMainThreadAsync(async () => { await OnBackButton(); });
-
+                    // When the label is unknown, nothing is added; the scan page has already
+                    // gone back to the gallery by itself.
                     _loggerManager.End();
                     return;
                 }
