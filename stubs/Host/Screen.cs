@@ -122,6 +122,9 @@ partial class Phone
             case Slider sl:
                 Add(nodes, "slider", sl, depth, $"{sl.Value.ToString(CultureInfo.InvariantCulture)} ({sl.Minimum.ToString(CultureInfo.InvariantCulture)}..{sl.Maximum.ToString(CultureInfo.InvariantCulture)})", null, disabled);
                 return;
+            case Image img when img.AutomationId == null && Tappable(img):
+                Add(nodes, "image", img, depth, "[" + ImageText(img.Source) + "] (tap)", ImageText(img.Source), disabled);
+                return;
             case ActivityIndicator ai:
                 if (ai.IsRunning)
                     Add(nodes, "busy", ai, depth, "(working)");

@@ -198,6 +198,11 @@ namespace ZalreTia.Forms.Controls
                     });
                 }
             }
+            else if (!IsCollapsible)
+            {
+                // A list that does not collapse shows the headers as the template gives them.
+                base.GroupHeaderTemplate = GroupHeaderTemplate;
+            }
         }
         /// <summary>
         /// Builds new groups that hold children only when expanded, keeping each group's name and
