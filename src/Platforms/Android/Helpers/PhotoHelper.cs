@@ -43,7 +43,7 @@ namespace ZalreTia.Platforms.Android.Helpers
 #if ANDROID
                     Stream sourceStream = await photo.OpenReadAsync();
 #else
-                    // The portable MAUI build opens no picked file; it is read from its path.
+                    // FileResult has no reader off the device; the file it names is read directly.
                     Stream sourceStream = File.OpenRead(photo.FullPath);
 #endif
 
@@ -82,7 +82,7 @@ namespace ZalreTia.Platforms.Android.Helpers
             var pickOptions = new PickOptions
             {
 #if ANDROID
-                // The portable MAUI build has no file types; the picker is then not filtered.
+                // FilePickerFileType has no types off the device; the picker is not filtered there.
                 FileTypes = FilePickerFileType.Images
 #endif
             };
