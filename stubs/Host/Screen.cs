@@ -72,6 +72,10 @@ partial class Phone
     {
         if (e is VisualElement { IsVisible: false })
             return;
+        // Nothing is measured here: what has no size yet takes the screen's, as a page and the views filling it do.
+        if (e is VisualElement { Width: <= 0 } unsized)
+            unsized.Layout(new Rect(0, 0, DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density,
+                DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density));
         var disabled = e is VisualElement { IsEnabled: false } ? "(disabled)" : null;
         switch (e)
         {
@@ -88,6 +92,10 @@ partial class Phone
                 return;
             case Button b:
                 Add(nodes, "button", b, depth, "[" + (b.Text ?? ImageText(b.ImageSource)) + "]", b.Text, disabled);
+                return;
+            case Image img:
+                if (img.Source != null)
+                    Add(nodes, "image", img, depth, "[" + ImageText(img.Source) + "]" + (Tappable(img) ? " (tap)" : ""), ImageText(img.Source), disabled);
                 return;
             case ImageButton ib:
                 Add(nodes, "button", ib, depth, "[" + ImageText(ib.Source) + "]", null, disabled);
@@ -121,9 +129,6 @@ partial class Phone
                 return;
             case Slider sl:
                 Add(nodes, "slider", sl, depth, $"{sl.Value.ToString(CultureInfo.InvariantCulture)} ({sl.Minimum.ToString(CultureInfo.InvariantCulture)}..{sl.Maximum.ToString(CultureInfo.InvariantCulture)})", null, disabled);
-                return;
-            case Image img when img.AutomationId == null && Tappable(img):
-                Add(nodes, "image", img, depth, "[" + ImageText(img.Source) + "] (tap)", ImageText(img.Source), disabled);
                 return;
             case ActivityIndicator ai:
                 if (ai.IsRunning)
@@ -353,7 +358,6 @@ partial class Phone
             return;
         }
         var leaf = Leaf(top);
-        LayOut(leaf);
         var modal = _window.Navigation.ModalStack.Contains(top) ? " (modal)" : "";
         var nav = leaf.Parent as NavigationPage;
         var back = nav != null && nav.Navigation.NavigationStack.Count > 1 && NavigationPage.GetHasBackButton(leaf) && NavigationPage.GetHasNavigationBar(leaf) ? " <- back" : "";
@@ -372,28 +376,6 @@ partial class Phone
             sb.AppendLine($"  {_fileRequest.Value.What}: waiting for a picture (photo <file>, or back)");
         Console.Write(sb.ToString());
         Console.Out.Flush();
-    }
-
-    /// <summary>The platform lays the page out on the whole screen, so its views learn their width and height.</summary>
-    static void LayOut(Page page)
-    {
-        var display = DeviceDisplay.MainDisplayInfo;
-        var size = new Size(display.Width / display.Density, display.Height / display.Density);
-        ((IView)page).Measure(size.Width, size.Height);
-        ((IView)page).Arrange(new Rect(Point.Zero, size));
-        ArrangeInside(page);
-    }
-
-    /// <summary>What each platform view does on layout: places the view's children inside its frame, and so on down.</summary>
-    static void ArrangeInside(Element e)
-    {
-        if (e is ICrossPlatformLayout layout && e is IView view)
-        {
-            layout.CrossPlatformMeasure(view.Frame.Width, view.Frame.Height);
-            layout.CrossPlatformArrange(new Rect(Point.Zero, view.Frame.Size));
-        }
-        foreach (var child in Children(e))
-            ArrangeInside(child);
     }
 
     static string Id(Node n) => n.Id != null ? " #" + n.Id : "";

@@ -200,7 +200,7 @@ namespace ZalreTia.Forms.Controls
             }
             else if (!IsCollapsible)
             {
-                // A list that does not collapse shows the headers as the template gives them.
+                // Not collapsible: the header template is shown as it is.
                 base.GroupHeaderTemplate = GroupHeaderTemplate;
             }
         }

@@ -82,7 +82,7 @@ namespace ZalreTia.Platforms.Android.Helpers
             var pickOptions = new PickOptions
             {
 #if ANDROID
-                // FilePickerFileType has no types off the device; the picker is not filtered there.
+                // Plain net10.0 has no file types: FilePickerFileType throws there.
                 FileTypes = FilePickerFileType.Images
 #endif
             };
