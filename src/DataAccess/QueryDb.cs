@@ -64,6 +64,7 @@ namespace ZalreTia.DataAccess
                          artOfMov.ArticleId as ArticleId,
                          artOfMov.JobsiteUtilizedArticleId as JobsiteUtilizedArticleId,
                          artOfMov.Quantity as Quantity,
+                         artOfMov.Weight as Weight,
                          artOfMov.IsDeleted as IsDeleted
                   FROM tbDMovements mov
                   INNER JOIN tbDMovementDetails det ON mov.Id = det.MovementId

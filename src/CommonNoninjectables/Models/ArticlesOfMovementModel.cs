@@ -22,5 +22,7 @@ public class ArticlesOfMovementModel : BaseModel
 	/// </summary>
 	public int Quantity { get; set; }
 
+	public double? Weight { get; set; }
+
 	#endregion
 }
