@@ -291,7 +291,8 @@ public class Store
         string lemMobileId = lem.Id;
         lem.Id = NewId();
         lem.MobileId ??= lemMobileId;
-        if (string.IsNullOrEmpty(lem.Label))
+        // The app sends "0" for a LEM the server has not numbered yet (LemManager).
+        if (string.IsNullOrEmpty(lem.Label) || lem.Label == "0")
         {
             lem.Label = lem.Id;
         }

@@ -1,3 +1,6 @@
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+
 namespace ZalreTia.Tests;
 
 /// <summary>
@@ -21,6 +24,19 @@ public class LemJobsTests : IClassFixture<StandIns>
         "tap <WorkPackages>", "tap AddWkpgButton", "pick WorkTypePicker Mobilization", "tap DoneTick",
         "tap \"Mobilization > WkpgWorkersManagementButton\"", "tap \"Worker Ben\"", "tap WorkerAdd",
         "type WorkerSearch Do", "tap \"Outside Dora\"", "tap DoneTick"
+    };
+
+    // A return of three anchors (article 100000) from that package, ready to sync.
+    private static readonly string[] ReturnFromPackage =
+    {
+        "tap \"% Add-On - 000005 > EllipsisButton\"", "tap ReturnButton", "pick YardPicker \"Standing scaffolds\"", "tap DoneTick", "tap 1",
+        "tap AddButton", "tap AddArticle", "pick ArticleNumberPicker 100000", "type QuantityInput 3", "tap DoneTick", "tap 0",
+        "toggle ReadyToSynchSwitcher", "back"
+    };
+
+    private static readonly string[] PieceworkFromMaterialBooking =
+    {
+        "tap \"% Add-On - 000005 > EllipsisButton\"", "tap WkpgPieceWorkButton", "tap AddButton", "tap UseMaterialBooking", "tap ApplyButton"
     };
 
     // A day the date picker allows, as the picker and the list show it.
@@ -96,6 +112,15 @@ public class LemJobsTests : IClassFixture<StandIns>
     }
 
     [Fact]
+    public void WorkPackageScaffoldComesFromTheBarcode()
+    {
+        var screen = Run(NewLem, new[] { "tap <WorkPackages>", "tap AddWkpgButton", "tap BarcodeScanButton", "scan 000005", "tap BarcodeScanButton", "scan 999999" });
+
+        Assert.Contains("combo *000005* | 000001 #ScaffoldPicker", After(screen, "scan 000005"));
+        Assert.Contains("\"<Scaffold999999NotFound>\"", After(screen, "scan 999999"));
+    }
+
+    [Fact]
     public void CrewTakesAWorkerFromOutsideTheTeam()
     {
         var screen = Run(NewLem, MobilizationPackage, new[] { "tap \"Mobilization > WkpgWorkersManagementButton\"" });
@@ -151,18 +176,20 @@ public class LemJobsTests : IClassFixture<StandIns>
     }
 
     [Fact]
-    public void PicturesTakeAPhotoFromTheCamera()
+    public void PicturesTakeAPhotoFromTheCameraThatOpensAndIsDeleted()
     {
         var photo = Path.Combine(_standIns.Folder, "photo.png");
         File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAACgAAAAeCAIAAADRv8uKAAAAKUlEQVR4nO3NoQ0AAAwCMP5/ensBh2lS31wysVnFYrFYLBaLxWKxWFx5Pp2rjeB5c/4AAAAASUVORK5CYII="));
 
         var screen = Run(NewLem, AddOnPackage, new[]
         {
-            "tap \"% Add-On - 000005 > EllipsisButton\"", "tap WkpgPicturesButton", "tap AddButton", "tap AddFromCameraByIcon", $"photo {photo}", "wait 2"
+            "tap \"% Add-On - 000005 > EllipsisButton\"", "tap WkpgPicturesButton", "tap AddButton", "tap AddFromCameraByIcon", $"photo {photo}", "tap Image", "tap <U+F2ED>", "answer <OK>"
         });
 
         Assert.Contains("<NoPhotoDocumentationYet>", After(screen, "tap WkpgPicturesButton"));
-        Assert.DoesNotContain("<NoPhotoDocumentationYet>", After(screen, "wait 2"));
+        Assert.Contains("image [StreamImageSource] (tap) #Image", After(screen, "photo"));
+        Assert.Contains("PicturePage", After(screen, "tap Image"));
+        Assert.Contains("<NoPhotoDocumentationYet>", After(screen, "answer <OK>"));
     }
 
     [Fact]
@@ -195,6 +222,16 @@ public class LemJobsTests : IClassFixture<StandIns>
     }
 
     [Fact]
+    public void PieceworkTakesTheMaterialBookedOnTheWorkPackageOnce()
+    {
+        var screen = Run(NewLem, AddOnPackage, ReturnFromPackage, PieceworkFromMaterialBooking, new[] { "tap AddButton" });
+
+        Assert.Contains("\"Anchor\" #ArticleDescriptionLabel | \"3\" #QuantityLabel", After(screen, "tap UseMaterialBooking"));
+        Assert.Contains("number \"3\" #QuantityValue", After(screen, "tap ApplyButton"));
+        Assert.Contains("button [<UseMaterialBooking>] (disabled)", After(screen, "tap ApplyButton"));
+    }
+
+    [Fact]
     public void PieceworkIsSigned()
     {
         var screen = Run(NewLem, AddOnPackage, new[]
@@ -208,16 +245,25 @@ public class LemJobsTests : IClassFixture<StandIns>
     }
 
     [Fact]
-    public void ReadyLemIsUploadedAndComesBackLocked()
+    public void ReadyLemIsUploadedWithItsPartsAndComesBackLockedUnderItsServerId()
     {
-        var screen = Run(NewLem, MobilizationPackage, new[]
+        var screen = Run(NewLem, AddOnPackage, ReturnFromPackage, PieceworkFromMaterialBooking, new[]
         {
-            "back", "back", "tap LemListButton", "back", "tap SynchronizationButton", "wait 3", "back", "tap LemListButton", "tap ShowUploadedLemsButton"
+            "tap 1", "tap SignatureButton", "draw SignatureView 10,10 40,40 80,10", "tap DoneTick", "back",
+            "tap <Signatures>", "tap ForemanSignatureButton", "draw SignatureView 10,10 50,40 90,20", "tap DoneTick",
+            "back", "back", "tap LemListButton", "back", "tap SynchronizationButton", "wait 3", "back", "tap LemListButton", "tap ShowUploadedLemsButton", "tap PadlockIcon"
         });
 
         var list = After(screen, "tap ShowUploadedLemsButton");
-        Assert.Contains("#LemLabel", list);
+        Assert.Contains("<TimeRecordingIsReadOnlyAfterSynchronization>", After(screen, "tap PadlockIcon"));
+        var id = Regex.Match(list, "\"<LEMLabelId> : (\\d+)\" #LemLabel").Groups[1].Value;
         Assert.Contains("#PadlockIcon", list);
         Assert.DoesNotContain("#RemoveLemButton", list);
+        var store = JObject.Parse(File.ReadAllText(Path.Combine(_standIns.Folder, "server", "store.json")))["Jobsites"]["1"];
+        var package = (string)store["WorkPackages"].Single(w => (string)w["LemId"] == id)["Id"];
+        Assert.Equal(3, store["WorkerHours"].Count(h => (string)h["WorkPackageId"] == package));
+        Assert.Single(store["MovementList"], m => (string)m["WorkPackageId"] == package);
+        Assert.Single(store["PieceworkWorkPackageList"], p => (string)p["WorkPackageId"] == package);
+        Assert.True(File.Exists(Path.Combine(_standIns.Folder, "server", "signatures", $"lem-{id}-1.png")));
     }
 }
