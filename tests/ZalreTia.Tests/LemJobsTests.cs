@@ -101,6 +101,21 @@ public class LemJobsTests : IClassFixture<StandIns>
     }
 
     [Fact]
+    public void ErectPackageAddsADeliveryForItsRequisition()
+    {
+        var screen = Run(NewLem, new[]
+        {
+            "tap <WorkPackages>", "tap AddWkpgButton", "pick ScaffoldPicker 000001", "pick WorkTypePicker \"% Erected\"",
+            "pick RequisitionPicker \"0% - 000001-E-01 / Team Anna\"", "type CompletionSlider 5", "tap DoneTick",
+            "tap \"% Erected - 000001 > EllipsisButton\"", "tap DeliveryButton"
+        });
+
+        Assert.DoesNotContain("#ReturnButton", After(screen, "tap \"% Erected - 000001 > EllipsisButton\""));
+        Assert.Contains("DeliveryMovementPage", After(screen, "tap DeliveryButton"));
+        Assert.Contains("combo *000001-E-01* (disabled) #RequisitionPicker", After(screen, "tap DeliveryButton"));
+    }
+
+    [Fact]
     public void WorkPackageShowsItsFieldsAndWantsAWorkType()
     {
         var screen = Run(NewLem, new[] { "tap <WorkPackages>", "tap AddWkpgButton", "pick ScaffoldPicker 000001", "tap DoneTick" });
