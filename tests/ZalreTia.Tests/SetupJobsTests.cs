@@ -22,13 +22,17 @@ public class SetupJobsTests : IClassFixture<StandIns>
     }
 
     [Fact]
-    public void RegisterRefusesAnUnknownSiteCodeThenOffersTheUsersJobsites()
+    public void RegisterRefusesAnUnknownSiteCodeAndAWrongPasswordThenOffersTheUsersJobsites()
     {
         var screen = _standIns.Host("register-" + Guid.NewGuid().ToString("N"),
             "tap RegisterButton", "type RegisterIdEntry nope", "type RegisterPasswordEntry hex-2024", "tap RegisterButton",
-            "answer OK", "type RegisterIdEntry hex", "tap RegisterButton");
+            "answer OK", "type RegisterIdEntry hex", "type RegisterPasswordEntry wrong", "tap RegisterButton",
+            "type RegisterPasswordEntry hex-2024", "tap RegisterButton");
 
         Assert.Contains("\"Validation\" \"Validation has failed or was not possible. Please try again later\"", screen);
+        var refused = screen[screen.IndexOf("> type RegisterPasswordEntry wrong", StringComparison.Ordinal)..screen.LastIndexOf("> type RegisterPasswordEntry", StringComparison.Ordinal)];
+        Assert.Contains("> tap RegisterButton\n=== \"Register\" RegisterPage", refused.Replace("\r", ""));
+        Assert.DoesNotContain("ChangeJobsitePage", refused);
         var chooser = After(screen, "tap RegisterButton");
         Assert.Contains("ChangeJobsitePage", chooser);
         Assert.Contains("\"HEX jobsite\"", chooser);
@@ -85,6 +89,33 @@ public class SetupJobsTests : IClassFixture<StandIns>
         Assert.Contains("\"Summary\" SynchronizationPage", summary);
         Assert.Contains("group \"Inspection ID ", summary);
         Assert.Contains("label \"Fully synchronized\"", After(screen, "answer \"Change Jobsite\""));
+    }
+
+    [Fact]
+    public void SynchronizeTellsWhenTheServerIsNotReachable()
+    {
+        var device = _standIns.Registered();
+        var settings = Path.Combine(_standIns.Folder, device, "files", "currentJobsiteAppSettings.json");
+        File.WriteAllText(settings, File.ReadAllText(settings).Replace($":{_standIns.Port}/", ":1/"));
+
+        var screen = _standIns.Host(device, "tap SynchronizationButton");
+
+        Assert.Contains("alert: \"Server not reachable\" \"Please try again later\"", After(screen, "tap SynchronizationButton"));
+    }
+
+    [Fact]
+    public void SynchronizeIsCancelledWhileTheServerDoesNotAnswer()
+    {
+        using var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        silent.Start();
+        var device = _standIns.Registered();
+        var settings = Path.Combine(_standIns.Folder, device, "files", "currentJobsiteAppSettings.json");
+        File.WriteAllText(settings, File.ReadAllText(settings).Replace($":{_standIns.Port}/", $":{((System.Net.IPEndPoint)silent.LocalEndpoint).Port}/"));
+
+        var screen = _standIns.Host(device, 2, "tap SynchronizationButton", "tap Cancel");
+
+        Assert.Contains("label \"Checking internet connection...\"", After(screen, "tap SynchronizationButton"));
+        Assert.Contains("label \"Cancelling...\"", After(screen, "tap Cancel"));
     }
 
     [Fact]

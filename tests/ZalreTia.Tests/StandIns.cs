@@ -65,9 +65,12 @@ public sealed class StandIns : IDisposable
     }
 
     /// <summary>Runs the host on the data folder with the commands, one a line, and returns what it printed.</summary>
-    public string Host(string data, params string[] commands)
+    public string Host(string data, params string[] commands) => Host(data, 10, commands);
+
+    /// <summary>The same, with the seconds the host waits for the app to settle before it prints.</summary>
+    public string Host(string data, int timeout, params string[] commands)
     {
-        var host = new ProcessStartInfo("dotnet", $"{Path.Combine(AppContext.BaseDirectory, "ZalreTia.Host.dll")} --data {Path.Combine(Folder, data)}")
+        var host = new ProcessStartInfo("dotnet", $"{Path.Combine(AppContext.BaseDirectory, "ZalreTia.Host.dll")} --data {Path.Combine(Folder, data)} --timeout {timeout}")
         {
             RedirectStandardInput = true,
             RedirectStandardOutput = true,
