@@ -247,6 +247,18 @@ public class LemJobsTests : IClassFixture<StandIns>
     }
 
     [Fact]
+    public void UnsignedPieceworkIsToldAsWhatKeepsThePackageFromSync()
+    {
+        var screen = Run(NewLem, AddOnPackage, new[]
+        {
+            "tap \"% Add-On - 000005 > EllipsisButton\"", "tap WkpgPieceWorkButton", "tap AddButton", "tap AddAccessory",
+            "pick DescriptionPicker Anchor", "type QuantityValue 3", "tap DoneTick", "back", "tap \"% Add-On - 000005 > SyncBreakingsButton\""
+        });
+
+        Assert.Contains("alert: \"<WorkPackageIssues>\" \"<PieceworkIsNotSigned>\"", After(screen, "tap \"% Add-On - 000005 > SyncBreakingsButton\""));
+    }
+
+    [Fact]
     public void PieceworkIsSigned()
     {
         var screen = Run(NewLem, AddOnPackage, new[]
