@@ -9,6 +9,15 @@ public class SetupJobsTests : IClassFixture<StandIns>
 
     public SetupJobsTests(StandIns standIns) => _standIns = standIns;
 
+    // A registered device whose stored server address names another port of this machine.
+    private string RegisteredPointingAt(int port)
+    {
+        var device = _standIns.Registered();
+        var settings = Path.Combine(_standIns.Folder, device, "files", "currentJobsiteAppSettings.json");
+        File.WriteAllText(settings, File.ReadAllText(settings).Replace($":{_standIns.Port}/", $":{port}/"));
+        return device;
+    }
+
     private static string After(string screen, string command) => screen[screen.LastIndexOf("> " + command, StringComparison.Ordinal)..];
 
     [Fact]
@@ -94,9 +103,7 @@ public class SetupJobsTests : IClassFixture<StandIns>
     [Fact]
     public void SynchronizeTellsWhenTheServerIsNotReachable()
     {
-        var device = _standIns.Registered();
-        var settings = Path.Combine(_standIns.Folder, device, "files", "currentJobsiteAppSettings.json");
-        File.WriteAllText(settings, File.ReadAllText(settings).Replace($":{_standIns.Port}/", ":1/"));
+        var device = RegisteredPointingAt(1);
 
         var screen = _standIns.Host(device, "tap SynchronizationButton");
 
@@ -108,9 +115,7 @@ public class SetupJobsTests : IClassFixture<StandIns>
     {
         using var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
         silent.Start();
-        var device = _standIns.Registered();
-        var settings = Path.Combine(_standIns.Folder, device, "files", "currentJobsiteAppSettings.json");
-        File.WriteAllText(settings, File.ReadAllText(settings).Replace($":{_standIns.Port}/", $":{((System.Net.IPEndPoint)silent.LocalEndpoint).Port}/"));
+        var device = RegisteredPointingAt(((System.Net.IPEndPoint)silent.LocalEndpoint).Port);
 
         var screen = _standIns.Host(device, 2, "tap SynchronizationButton", "tap Cancel");
 
