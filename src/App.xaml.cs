@@ -185,6 +185,7 @@ namespace ZalreTia
 
                 var persistedMemoryService = ServiceLocator.Current.GetInstance<IPersistedMemoryService>();
                 persistedMemoryService.CurrentJobsiteModel = null;
+                ServiceLocator.Current.GetInstance<IJobsitesInfoHelper>().ClearCurrentJobsiteId();
 
                 var userManager = ServiceLocator.Current.GetInstance<IUserManager>();
                 userManager.ClearCurrentUser();

@@ -138,6 +138,20 @@ public class SetupJobsTests : IClassFixture<StandIns>
     }
 
     [Fact]
+    public void RegisteringAgainAfterAResetOffersTheJobsites()
+    {
+        var device = _standIns.Registered();
+        _standIns.Host(device, "tap Menu", "answer Settings", "tap ResetAppButton");
+
+        var screen = _standIns.Host(device,
+            "tap RegisterButton", "type RegisterIdEntry hex", "type RegisterPasswordEntry hex-2024", "tap RegisterButton");
+
+        var chooser = After(screen, "tap RegisterButton");
+        Assert.Contains("| \"HEX jobsite\" |", chooser);
+        Assert.Contains("| \"Second jobsite\" |", chooser);
+    }
+
+    [Fact]
     public void SendLogsUploadsTheLogsAndSaysSo()
     {
         var screen = _standIns.Host(_standIns.Registered(), "tap Menu", "answer \"View Log\"", "tap SendLogs");
