@@ -81,7 +81,7 @@ public class InspectionJobsTests : IClassFixture<StandIns>
     public void SummaryIsTaggedAndSignedByBothInspectorsAndSyncUploadsIt()
     {
         var screen = _standIns.Host(_standIns.Registered(),
-            "tap InspectionListButton", "tap \"000005\"", "tap 1", "tap AnswerYes",
+            "tap InspectionListButton", "tap \"000001\"", "tap 1", "tap AnswerYes",
             "pick CriteriaDataPicker \"2. Guard rails complete\"", "tap AnswerNo",
             "pick CriteriaDataPicker \"3. Scaffold tag attached\"", "tap AnswerNotAssigned", "tap 3",
             "tap FirstSignatureButton", "tap ScaffoldTagGreenButton", "tap FirstSignatureButton", "draw SignatureView 10,10 50,40 90,10", "tap DoneTick",
@@ -97,19 +97,19 @@ public class InspectionJobsTests : IClassFixture<StandIns>
         var signed = After(screen, "tap DoneTick");
         Assert.Contains("button [<Signed>] #FirstSignatureButton", signed);
         Assert.Contains("button [<Signed>] #SecondSignatureButton", signed);
-        Assert.DoesNotContain("\"000005\" #ScaffoldId", After(screen, "tap InspectionListButton"));
-        Assert.Contains("\"000005\" #ScaffoldId", After(screen, "tap ShowTaggedAndUploadedInspectionsButton"));
+        Assert.DoesNotContain("\"000001\" #ScaffoldId", After(screen, "tap InspectionListButton"));
+        Assert.Contains("\"000001\" #ScaffoldId", After(screen, "tap ShowTaggedAndUploadedInspectionsButton"));
 
         using var store = JsonDocument.Parse(File.ReadAllText(Path.Combine(_standIns.Folder, "server", "store.json")));
         var jobsite = store.RootElement.GetProperty("Jobsites").GetProperty("1");
-        var task = jobsite.GetProperty("InspectionTaskList").EnumerateArray().Single(t => t.GetProperty("Id").GetString() == "2");
+        var task = jobsite.GetProperty("InspectionTaskList").EnumerateArray().Single(t => t.GetProperty("Id").GetString() == "3");
         Assert.Equal(2, task.GetProperty("ScaffoldTag").GetInt32());
         Assert.Equal("103", task.GetProperty("AdditionalInspectedBy").GetString());
         var states = jobsite.GetProperty("InspectionTaskCriteriaList").EnumerateArray()
-            .Where(c => c.GetProperty("InspectionTaskId").GetString() == "2")
+            .Where(c => c.GetProperty("InspectionTaskId").GetString() == "3")
             .Select(c => c.GetProperty("CriteriaState").GetInt32()).OrderBy(s => s);
         Assert.Equal(new[] { 0, 1, 2 }, states);
-        Assert.Equal(2, Directory.GetFiles(Path.Combine(_standIns.Folder, "server", "signatures"), "inspection-2-*").Length);
+        Assert.Equal(2, Directory.GetFiles(Path.Combine(_standIns.Folder, "server", "signatures"), "inspection-3-*").Length);
     }
 
     /// <summary>The screen printed after the last (or the given, counted from 0) run of the command.</summary>
