@@ -54,7 +54,7 @@ public class ScaffoldJobsTests : IClassFixture<StandIns>
         var screen = _standIns.Host(_standIns.Registered(),
             "tap ScaffoldDetailSearchButton", "type ScaffoldSearchBar 42", "type ScaffoldSearchBar 0000");
 
-        Assert.Contains("search \"42\" #ScaffoldSearchBar\n  label \"No scaffolds found\"", screen);
+        Assert.Contains("search \"42\" #ScaffoldSearchBar\n  label \"<NoScaffoldsFound>\"", screen);
         var last = Last(screen);
         Assert.Contains("list (2 items) #ScaffoldList", last);
         Assert.Contains("- \"000001\" | \"Scaffold 000001\" | \"HEX / HEX010\"", last);
