@@ -40,8 +40,8 @@ namespace ZalreTia.CommonNoninjectables.Extensions
         }
 
         /// <summary>
-        /// The returned task completes as soon as the loop starts, because StartNew with an async
-        /// lambda returns the outer task. The token is checked only before each delay, so the
+        /// The returned task completes when the loop ends, and faults if the action throws.
+        /// The token is checked only before each delay, so the
         /// action can still run once after cancellation.
         /// </summary>
         public static Task StartTimer(this TaskFactory taskFactory, Action action, CancellationToken cancellationToken, TimeSpan timeSpan)
@@ -53,7 +53,7 @@ namespace ZalreTia.CommonNoninjectables.Extensions
                                                 await Task.Delay(timeSpan);
                                                 action();
                                             }
-                                        });
+                                        }).Unwrap();
         }
 
         /// <summary>
