@@ -3,11 +3,11 @@ using ZalreTia.CommonNoninjectables.Interfaces;
 namespace ZalreTia.CommonNoninjectables.SyncResult
 {
     /// <summary>
-    /// Get-only with no constructor, so every instance keeps null and false.
+    /// Reports a checked piecework package and its validity.
     /// </summary>
     public class PieceworkSyncValidationResult : ISyncValidationResult
     {
-        public string PieceworkWorkPackageId { get; }
-        public bool IsValid { get; }
+        public string PieceworkWorkPackageId { get; set; }
+        public bool IsValid { get; set; }
     }
 }
