@@ -31,7 +31,8 @@ public class ServerSyncTests : IClassFixture<StandIns>
         await Get<IUserSyncService>().DownloadUserAsync();
         await Get<IPrivacyPolicyService>().Accept();
         await Get<IAppDataContainerService>().FillAsync();
-        await Get<IDataRetentionHelper>().SaveSyncDates(await Get<IDataDownloadService>().DownloadAsync());
+        var download = Get<IDataDownloadService>();
+        await Get<IDataRetentionHelper>().SaveSyncDates(await download.DownloadAsync());
 
         var repositories = Get<IRepositorySet>();
         var scaffold = (await repositories.ScaffoldRepository.GetAllAsync()).First();
@@ -44,5 +45,7 @@ public class ServerSyncTests : IClassFixture<StandIns>
         var tasks = await repositories.InspectionTaskRepository.GetAllAsync();
         Assert.DoesNotContain(tasks, t => t.Id == task.Id);
         Assert.Contains(tasks, t => !t.IsLocalOnly && t.Description == "Test");
+        // A later download through the same service raises its timeout again after requests went out.
+        Assert.True(await download.DownloadAsync() > DateTime.MinValue);
     }
 }

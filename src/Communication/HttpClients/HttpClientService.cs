@@ -86,9 +86,12 @@ namespace ZalreTia.Communication.HttpClients
 
             if (timeout != null)
             {
-                // HttpClient allows Timeout to be set only before its first request; setting it
-                // after that throws InvalidOperationException.
-                _httpClient.Timeout = TimeSpan.FromSeconds(timeout.Value);
+                // HttpClient allows Timeout to be set only before its first request, so a new client
+                // over the same handler takes the new timeout; requests in flight keep the old one.
+                _httpClient = new HttpClient(_httpClientHandler, false)
+                {
+                    Timeout = TimeSpan.FromSeconds(timeout.Value)
+                };
             }
 
             _loggerManager.End();
@@ -98,6 +101,7 @@ namespace ZalreTia.Communication.HttpClients
         {
             _loggerManager.Start();
             _httpClient?.Dispose();
+            _httpClientHandler?.Dispose();
             _loggerManager.End();
         }
     }
