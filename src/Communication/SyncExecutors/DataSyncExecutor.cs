@@ -188,7 +188,7 @@ public class DataSyncExecutor : IDataSyncExecutor
             InsertOrUpdateAll(innerConnection, data.ScaffoldTimelineList);
 
             // Current Jobsite
-            var jobsite = data.Jobsite.SingleOrDefault();
+            var jobsite = data.Jobsite?.SingleOrDefault();
             // SingleOrDefault throws if more than one jobsite arrives, which rolls back the whole
             // transaction; with none, the current jobsite is left unchanged.
             if (jobsite != null)
