@@ -1298,9 +1298,8 @@ namespace ZalreTia.Communication.SyncServices
         {
             _loggerManager.Start();
             ScaffoldModel scaffoldModel = await _scaffoldDataService.Get(inspection.ScaffoldId);
-            // Throws if the scaffold is not stored locally, because scaffoldModel is dereferenced
-            // without a null check.
-            string label = $"{_translationService.GetText("group:Mobile_Main;key:InspectionTaskPage_PlannedDate")}: {_uiCultureFormatHelper.GetShortDateWithCultureFormat(inspection.PlannedInspectionDate)} - {_translationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Scaffold")}: {scaffoldModel.Label}";
+            // If the scaffold is not stored locally, the scaffold part of the label stays empty.
+            string label = $"{_translationService.GetText("group:Mobile_Main;key:InspectionTaskPage_PlannedDate")}: {_uiCultureFormatHelper.GetShortDateWithCultureFormat(inspection.PlannedInspectionDate)} - {_translationService.GetText("group:Mobile_Main;key:InspectionTaskPage_Scaffold")}: {scaffoldModel?.Label}";
             _loggerManager.End("5418974");
             return label;
         }
@@ -1437,8 +1436,17 @@ namespace ZalreTia.Communication.SyncServices
                     });
                     continue;
                 }
-                // The server's bool payload is not checked; any successful call counts as
-                // uploaded, and the entry is added before the local delete.
+                // A false payload means the server rejected the entry; it stays local. Otherwise
+                // it counts as uploaded, and the entry is added before the local delete.
+                if (!webOperationResult.Value.Data)
+                {
+                    _syncOperationInfoService.AddItem(new OperationStepInfo
+                    {
+                        Label = result.Day + " - " + result.ScaffoldLabel,
+                        Success = false
+                    });
+                    continue;
+                }
                 _successfullyUploadedScaffoldWorkLog.Add(result);
                 // The delete result is ignored here, unlike the other categories.
                 await _scaffoldWorkLogDataService.Delete(scaffoldWorkLogToUpload.Id);
