@@ -100,8 +100,8 @@ public partial class SyncWebClient : ISyncWebClient
         catch (Exception e)
         {
             _loggerManager.Error(_sessionService.GetToken(), e.Message, e);
-            var responseException = new CommunicationDto<T>(e);
-            // The "as" cast gives the DTO only when T is exactly CommunicationDto<T>; for any
+            var responseException = CreateErrorResponse<T>(e);
+            // The DTO is built for the exact type T when T is a CommunicationDto; for any
             // other T the caller receives null.
             return responseException as T;
         }
@@ -125,7 +125,7 @@ public partial class SyncWebClient : ISyncWebClient
         catch (Exception e)
         {
             _loggerManager.Error(_sessionService.GetToken(), e.Message, e);
-            var responseException = new CommunicationDto<T>(e);
+            var responseException = CreateErrorResponse<T>(e);
             return responseException as T;
         }
     }
@@ -143,7 +143,7 @@ public partial class SyncWebClient : ISyncWebClient
         catch (Exception e)
         {
             _loggerManager.Error(_sessionService.GetToken(), e.Message, e);
-            var responseException = new CommunicationDto<T>(e);
+            var responseException = CreateErrorResponse<T>(e);
             return responseException as T;
         }
     }
@@ -301,6 +301,16 @@ public partial class SyncWebClient : ISyncWebClient
 
         _loggerManager.End();
         return response;
+    }
+
+    private static T CreateErrorResponse<T>(Exception e) where T : class
+    {
+        var type = typeof(T);
+        if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(CommunicationDto<>))
+        {
+            return Activator.CreateInstance(type, e) as T;
+        }
+        return new CommunicationDto<T>(e) as T;
     }
 
     private void ThrowForbiddenException(string responseContent)
