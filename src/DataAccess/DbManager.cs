@@ -5,6 +5,7 @@ using ZalreTia.Interfaces.Managers;
 using System.IO;
 using ZalreTia.Interfaces;
 using Microsoft.Maui.Storage;
+using System.Threading.Tasks;
 
 namespace ZalreTia.DataAccess
 {
@@ -24,15 +25,15 @@ namespace ZalreTia.DataAccess
 		}
 
 		/// <summary>
-		/// Being async void, an exception here, including the one for a null stream, reaches no
-		/// caller, and callers cannot await the file being written.
+		/// This returns only once the file is written, and an exception here, including the one
+		/// for a null stream, reaches the caller.
 		/// </summary>
-		public async void CreateInitialDatabase(string jobsiteId)
+		public void CreateInitialDatabase(string jobsiteId)
 		{
 			_loggerManager.Start();
 			// The package file is copied whole, so every new jobsite database starts from the same
 			// empty schema.
-			var stream = await FileSystem.OpenAppPackageFileAsync("EmptyAlsaRiaDatabase.db3");
+			var stream = Task.Run(() => FileSystem.OpenAppPackageFileAsync("EmptyAlsaRiaDatabase.db3")).GetAwaiter().GetResult();
 			if (stream == null)
 			{
 				//Assume the database must not be set up.
