@@ -29,27 +29,32 @@ namespace ZalreTia.Forms.Controls
             set => SetValue(AnimationEffectProperty, value);
         }
 
-        private static  void OnCollapsedChanged(BindableObject bindable, object oldvalue, object newvalue)
+        private static async void OnCollapsedChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
             if (!(bindable is AnimatedStackLayout animatedLayout)) {
                 return;
             }
 
-            // The animation is started but not awaited, and IsVisible changes at once. On collapse
-            // the layout therefore hides before the shrink or fade is seen.
+            // On collapse the animation is awaited before the layout hides, so the shrink or fade
+            // is seen; a layout not laid out yet (first binding) hides at once. On expand the
+            // layout shows at once while the animation runs.
             if ((bool)newvalue)
             {
                 // Any AnimationEffects value other than Scale or Fade only toggles visibility.
-                switch (animatedLayout.AnimationEffect)
+                if (animatedLayout.Width > 0)
                 {
-                    case AnimationEffects.Scale:
-                        _ = animatedLayout.ScaleTo(0);
-                        break;
-                    case AnimationEffects.Fade:
-                        _ = animatedLayout.FadeTo(0);
-                        break;
+                    switch (animatedLayout.AnimationEffect)
+                    {
+                        case AnimationEffects.Scale:
+                            await animatedLayout.ScaleTo(0);
+                            break;
+                        case AnimationEffects.Fade:
+                            await animatedLayout.FadeTo(0);
+                            break;
+                    }
                 }
-                animatedLayout.IsVisible = false;
+                if (animatedLayout.IsCollapsed)
+                    animatedLayout.IsVisible = false;
             }
             else
             {
