@@ -112,7 +112,8 @@ namespace ZalreTia.Forms.Controls
             if (propertyName == DateProperty.PropertyName || propertyName == IsEnabledProperty.PropertyName)
             {
                 SetBackgroundAndPlaceholder();
-                // Any date or enabled change resets the border to the valid colour.
+                // Any date or enabled change resets IsValid and the border to the valid colour.
+                IsValid = true;
                 IsValidPropertyChanged(true);
             }
 
