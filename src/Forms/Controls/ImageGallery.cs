@@ -276,7 +276,11 @@ namespace ZalreTia.Forms.Controls
                 return;
 
             // Unsubscribing before subscribing keeps each item at one handler across repeated
-            // rebuilds. A second handler would toggle visibility twice, cancelling itself out.
+            // rebuilds. A second handler would run the same visibility update twice.
+            // Items of a replaced list stop updating this gallery.
+            if (oldObject is IList oldItems && oldObject != itemsSource)
+                foreach (var oldItem in oldItems.OfType<INotifyPropertyChanged>())
+                    oldItem.PropertyChanged -= OnVisibleChanged;
             ReattachHeaderVisibleChangeEvent(itemsSource);
 
             // Every element is cast to PairViewModel. An element of another type throws here
@@ -552,12 +556,12 @@ namespace ZalreTia.Forms.Controls
 
         /// <summary>
         /// This runs for every property change raised by a group item, not only for visibility
-        /// changes. Each notification flips the matching block's visibility instead of reading the
-        /// item's state.
+        /// changes. Each notification sets the matching block's visibility from the item's
+        /// IsContentVisible state.
         /// </summary>
         private void OnVisibleChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (sender is PairViewModel header)
+            if (sender is PairViewModel header && header is IGalleryGrouping group)
             {
                 var foundContentLayout = (ContentLayout)_mainLayout.Children
                     .FirstOrDefault(layout =>
@@ -569,7 +573,7 @@ namespace ZalreTia.Forms.Controls
                 {
                     // Marshalled to the main thread because PropertyChanged may be raised from a
                     // background thread.
-                    MainThread.BeginInvokeOnMainThread(() => foundContentLayout.IsVisible = !foundContentLayout.IsVisible);
+                    MainThread.BeginInvokeOnMainThread(() => foundContentLayout.IsVisible = group.IsContentVisible);
                 }
             }
         }
