@@ -133,8 +133,11 @@ namespace ZalreTia.Forms.Controls
             // about 392.7 units.
             var density = DeviceDisplay.MainDisplayInfo.Density;
 
-            _canvasView.WidthRequest = (image.Width) / density;
-            _canvasView.HeightRequest = (image.Height) / density;
+            if (image != null)
+            {
+                _canvasView.WidthRequest = (image.Width) / density;
+                _canvasView.HeightRequest = (image.Height) / density;
+            }
 
             _canvasView.InvalidateSurface();
         }
