@@ -55,11 +55,16 @@ public partial class LabeledSwitch : ContentView
 
     private void ModelPropertyChanged(LabeledSwichViewModel oldValue, LabeledSwichViewModel newValue)
     {
+        if (oldValue != null)
+        {
+            oldValue.PropertyChanged -= ModelPropertyChanged;
+        }
+
         // A null model leaves the controls showing the previous model's values.
         if (newValue != null)
         {
             // Removing before adding keeps one subscription even if the same instance is assigned
-            // again. The old model is never unsubscribed, so it keeps updating this control after
+            // again. The old model is unsubscribed above, so it stops updating this control after
             // being replaced.
             Model.PropertyChanged -= ModelPropertyChanged;
             Model.PropertyChanged += ModelPropertyChanged;
@@ -76,7 +81,10 @@ public partial class LabeledSwitch : ContentView
     /// </summary>
     void Switch_OnToggled(object sender, ToggledEventArgs e)
     {
-        Model.Value = e.Value;
+        if (Model != null)
+        {
+            Model.Value = e.Value;
+        }
 
     }
 
