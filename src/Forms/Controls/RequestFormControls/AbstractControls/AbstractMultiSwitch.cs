@@ -125,6 +125,7 @@ namespace ZalreTia.Forms.Controls.RequestFormControls.AbstractControls
                     {
                         Id = item.Id,
                         Label = item.Label,
+                        IsDeleted = item.IsDeleted,
                         Value = dto.SelectedItems.Any(x => x.Id == item.Id),
                         IsEnabled = dto.IsEnabled,
                     },
