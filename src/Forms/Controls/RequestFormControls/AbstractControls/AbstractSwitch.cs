@@ -122,6 +122,7 @@ namespace ZalreTia.Forms.Controls.RequestFormControls.AbstractControls
                 // A disabled switch ignores caption taps just as it ignores direct taps.
                 if (!IsEnabled) return;
                 IsToggled = !IsToggled;
+                OnUserInteracting(this, EventArgs.Empty);
             };
 
             var label = Children.OfType<Label>().FirstOrDefault();
