@@ -17,13 +17,35 @@ namespace ZalreTia.Forms.Controls
                                                                                        declaringType: typeof(TabSwitcher),
                                                                                        defaultValue: new List<TabViewModel>(),
                                                                                        defaultBindingMode: BindingMode.OneWay,
-                                                                                       propertyChanged: (bindableObject, oldValue, newValue) => ((TabSwitcher)bindableObject).TabsPropertyChanged((List<TabViewModel>)newValue));
+                                                                                       propertyChanged: (bindableObject, oldValue, newValue) => ((TabSwitcher)bindableObject).TabsReplaced((List<TabViewModel>)oldValue, (List<TabViewModel>)newValue));
 
         /// <summary>
         /// Only a getter is exposed; the value changes through its two-way binding, not through tab
         /// taps.
         /// </summary>
-        public static readonly BindableProperty SelectedTabProperty = BindableProperty.Create(propertyName: nameof(SelectedTab), returnType: typeof(int), declaringType: typeof(TabSwitcher), defaultValue: 0, defaultBindingMode: BindingMode.TwoWay);
+        public static readonly BindableProperty SelectedTabProperty = BindableProperty.Create(propertyName: nameof(SelectedTab), returnType: typeof(int), declaringType: typeof(TabSwitcher), defaultValue: 0, defaultBindingMode: BindingMode.TwoWay,
+                                                                                              propertyChanged: (bindableObject, oldValue, newValue) => ((TabSwitcher)bindableObject).SelectedTabChanged((int)newValue));
+
+        private void SelectedTabChanged(int newValue)
+        {
+            if (_tabs != null)
+            {
+                SetTabsColor(newValue);
+            }
+        }
+
+        private void TabsReplaced(List<TabViewModel> oldValue, List<TabViewModel> newValue)
+        {
+            if (oldValue != null && oldValue != newValue)
+            {
+                foreach (var tab in oldValue)
+                {
+                    tab.PropertyChanged -= TabViewModelPropertyChanged;
+                }
+            }
+
+            TabsPropertyChanged(newValue);
+        }
 
         private List<Grid> _tabs;
 
@@ -57,7 +79,7 @@ namespace ZalreTia.Forms.Controls
         {
 
             // Remove-then-add keeps one handler per tab across rebuilds. Tabs from a replaced list
-            // stay subscribed.
+            // are unsubscribed when the list is replaced.
             foreach (var tab in Tabs)
             {
                 tab.PropertyChanged -= TabViewModelPropertyChanged;
