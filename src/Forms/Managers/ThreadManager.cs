@@ -60,8 +60,15 @@ public class ThreadManager : IThreadManager
 
     private async Task InvokeAction<T>(Func<Task<T>> task, TaskCompletionSource<T> tcs)
     {
-        // When task throws, TrySetResult never runs, so the awaiting caller is left waiting unless
-        // ExecAsync completes tcs in some other way.
-        tcs.TrySetResult(await task());
+        // When task throws, the exception is passed to tcs so the awaiting caller receives it.
+        try
+        {
+            tcs.TrySetResult(await task());
+        }
+        catch (Exception ex)
+        {
+            tcs.TrySetException(ex);
+            throw;
+        }
     }
 }
