@@ -297,27 +297,18 @@ public partial class MovementListPage : TelvavikPathContentPage
 
         #region butttons
         // Toolbar items are found by AutomationId. A missing item just leaves that button without
-        // a handler. Handlers are attached on every appearance.
+        // a handler. Handlers are attached on every appearance; search and VAT replace earlier ones.
         if (ToolbarItems.FirstOrDefault(i => i.AutomationId == "Search") is ToolbarItem searchTbi)
-            searchTbi.Clicked += (s, e) =>
-            {
-                // Toggles the filter area. On showing it, the margin is reset and the picker's
-                // selection is cleared, so an old filter choice does not stay applied.
-                bool isSearchVisible = !((LinearLayout)pageVM.ColumnsFactory.DataGrid.CellDecorator).IsVisible;
-
-                if (isSearchVisible)
-                {
-                    AppMgr.SetMargin(filterLayoutContainer, top: 0);
-
-                    Picker aPicker = (Picker)pageVM.ColumnsFactory.DataGrid.CellDecorator;
-                    aPicker.SelectedItem = null;
-                }
-
-                ((LinearLayout)pageVM.ColumnsFactory.DataGrid.CellDecorator).IsVisible = isSearchVisible;
-            };
+        {
+            searchTbi.Clicked -= SearchTbi_Clicked;
+            searchTbi.Clicked += SearchTbi_Clicked;
+        }
 
         if (ToolbarItems.FirstOrDefault(i => i.AutomationId == "VATButton") is ToolbarItem vatTbi)
-            vatTbi.Clicked += (s, e) => VAT();
+        {
+            vatTbi.Clicked -= VatTbi_Clicked;
+            vatTbi.Clicked += VatTbi_Clicked;
+        }
 
         if (ToolbarItems.FirstOrDefault(i => i.AutomationId == "AddMovements") is ToolbarItem addTbi)
         {
@@ -359,6 +350,27 @@ public partial class MovementListPage : TelvavikPathContentPage
         pageVM.PageParam = PageParam;
     }
 
+    /// <summary> Handler of the search toolbar item </summary>
+    private void SearchTbi_Clicked(object s, EventArgs e)
+    {
+        // Toggles the filter area. On showing it, the margin is reset and the picker's
+        // selection, if any, is cleared, so an old filter choice does not stay applied.
+        bool isSearchVisible = !((LinearLayout)pageVM.ColumnsFactory.DataGrid.CellDecorator).IsVisible;
+
+        if (isSearchVisible)
+        {
+            AppMgr.SetMargin(filterLayoutContainer, top: 0);
+
+            if (pageVM.ColumnsFactory.DataGrid.CellDecorator is Picker aPicker)
+                aPicker.SelectedItem = null;
+        }
+
+        ((LinearLayout)pageVM.ColumnsFactory.DataGrid.CellDecorator).IsVisible = isSearchVisible;
+    }
+
+    /// <summary> Handler of the VAT toolbar item </summary>
+    private void VatTbi_Clicked(object s, EventArgs e) => VAT();
+
     /// <summary> Navigated event </summary>
     /// <param name="args">Event args</param>
     protected async override void OnNavigatedTo(NavigatedToEventArgs args)
@@ -377,9 +389,9 @@ public partial class MovementListPage : TelvavikPathContentPage
         await pageVM.RefreshPage(PageParam); pageVM.OnPropertyChanged(nameof(LabelHighlited));
 
         // An entry without a fleet work package matches a highlighted item without a fleet work
-        // package id; otherwise the ids must be equal. This reads WorkPackHighlighted before the
-        // null check below.
-        SelectableWorkPackDo selWorkPackDo = SelectableWorkPackDos.SelectableWorkPackDosAll.FirstOrDefault(d => (d.FleetWorkPackageDo == null && pageVM.WorkPackHighlighted.FleetWorkPackageId == null) || (d.FleetWorkPackageDo?.Id == pageVM.WorkPackHighlighted.FleetWorkPackageId));
+        // package id; otherwise the ids must be equal. Without a highlighted work package nothing
+        // is selected.
+        SelectableWorkPackDo selWorkPackDo = pageVM.WorkPackHighlighted == null ? null : SelectableWorkPackDos.SelectableWorkPackDosAll.FirstOrDefault(d => (d.FleetWorkPackageDo == null && pageVM.WorkPackHighlighted.FleetWorkPackageId == null) || (d.FleetWorkPackageDo?.Id == pageVM.WorkPackHighlighted.FleetWorkPackageId));
 
         // The selection is assigned between two toggles, so the picker ends in the active state it
         // had before.
@@ -691,10 +703,10 @@ public partial class MovementListPage : TelvavikPathContentPage
         // A refresh from a caller with other value lists is ignored.
         if (PageParam.IsRefreshCaller && PageParam.ValueLists.Id != pageVM.ValueLists.Id) return;
         // Anything that is not a movement, or a movement controlled internally, leads to the sync
-        // question. Choosing no drops the parameter on both page and view model.
+        // question. Choosing no drops the parameter on the view model.
         if ((!(PageParam.DataObject is MovementDo mDo)) || mDo.IsControlledInternally)
             AppMgr.QuestionYesNo(MessageText.MovementSync21Question, yesAction: () => SyncMovementsAndBackup(pageVM, movementSyncIds),
-                noAction: () => { pageVM.PageParam = PageParam = null; }, yesActionWithUserActivityCheck: true);
+                noAction: () => { pageVM.PageParam = null; }, yesActionWithUserActivityCheck: true);
         else if (PageParam.SendByMailCommand is null) AppMgr.SyncNForce();
     }
     #endregion
