@@ -605,23 +605,23 @@ namespace ZalreTia.Forms.Services
                     }
 
                     await lastPageViewModel.OnUnLoading();
+                }
 
-                    Reset(lastPage, lastPageViewModel);
+                Reset(lastPage, lastPageViewModel);
 
-                    // The pop runs through the thread manager, and PopAsync's result, the page
-                    // that was removed, is what gets stored in CurrentPage. The other back paths
-                    // store the new top page instead.
-                    CurrentPage = await _threadManager.BeginInvokeOnMainThreadAsync(() => Navigation.PopAsync(animated));
-                    var nextPageViewModel = GetPageViewModelFromTopPageStack();
-                    if (nextPageViewModel != null)
+                // The pop runs through the thread manager, and CurrentPage then takes the page
+                // now on top, as the other back paths do.
+                await _threadManager.BeginInvokeOnMainThreadAsync(() => Navigation.PopAsync(animated));
+                CurrentPage = GetTopPageFromStack();
+                var nextPageViewModel = GetPageViewModelFromTopPageStack();
+                if (nextPageViewModel != null)
+                {
+                    if (fireCreatingEvent)
                     {
-                        if (fireCreatingEvent)
-                        {
-                            await nextPageViewModel.OnCreating();
-                        }
-
-                        await nextPageViewModel.OnLoading();
+                        await nextPageViewModel.OnCreating();
                     }
+
+                    await nextPageViewModel.OnLoading();
                 }
             }
 
@@ -638,9 +638,12 @@ namespace ZalreTia.Forms.Services
             // Entries whose receiver is the leaving page or its view model are dropped. Data meant
             // for a page that is being popped therefore can't outlive it.
             RemoveAllForType(lastPage.GetType());
-            // This dereferences the view model. Every caller passes a PageViewModel that may be
-            // null (NavigateBackAsync does for plain pages), and that throws here.
-            RemoveAllForType(lastPageViewModel.GetType());
+            // The view model may be null (NavigateBackAsync passes null for plain pages), and then
+            // only the page's entries are dropped.
+            if (lastPageViewModel != null)
+            {
+                RemoveAllForType(lastPageViewModel.GetType());
+            }
 
             var pageToReset = lastPage as IPageReset;
             if (pageToReset != null)
