@@ -64,7 +64,7 @@ namespace ZalreTia.Platforms.Android.CustomRenderers
             // A new drawable is created on each redraw, replacing the previous background.
             _gradientBackground = new GradientDrawable();
             _gradientBackground.SetShape(ShapeType.Rectangle);
-            _gradientBackground.SetColor(0x007BDE17);
+            _gradientBackground.SetColor(label.CurvedBackgroundColor.ToAndroid());
 
             // The corner radius is given in dp and converted to device pixels.
             _gradientBackground.SetCornerRadius(DpToPixels(Context, Convert.ToSingle(label.CurvedCornerRadius)));
