@@ -15,7 +15,7 @@ namespace ZalreTia.Platforms.Android.CustomRenderers
         }
 
         /// <summary>
-        /// The Touch handler is attached on each element change and never detached.
+        /// The Touch handler is attached on each element change, replacing any earlier attachment.
         /// </summary>
         protected override void OnElementChanged(ElementChangedEventArgs<Microsoft.Maui.Controls.Switch> e)
         {
@@ -26,6 +26,7 @@ namespace ZalreTia.Platforms.Android.CustomRenderers
                 return;
             }
 
+            Control.Touch -= Control_Touch;
             Control.Touch += Control_Touch;
         }
 
