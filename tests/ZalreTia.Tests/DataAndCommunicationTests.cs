@@ -55,6 +55,20 @@ public class DataAndCommunicationTests
     }
 
     [Fact]
+    public void RemovingAJobsitesFilesLeavesThoseOfAJobsiteWhoseIdContainsIt()
+    {
+        var files = Get<IFileHelper>();
+        files.WriteAllBytes(files.GetLocalDbPath("7.db3"), [1]);
+        files.WriteAllBytes(files.GetLocalDbPath("77.db3"), [1]);
+
+        files.RemoveAllFilesForJobsite("7");
+
+        Assert.False(files.CheckLocalDbExists("7.db3"));
+        Assert.True(files.CheckLocalDbExists("77.db3"));
+        files.RemoveAllFilesForJobsite("77");
+    }
+
+    [Fact]
     public void LocalIdsAndTicksGoOutAsNumbers()
     {
         var mapper = Get<ICommunicationAutoMapperService>();

@@ -66,9 +66,9 @@ namespace ZalreTia.Platforms.Android.Helpers
         }
 
         /// <summary>
-        /// Match is a plain substring test on the name, so with id "4" both "Images_4" and
-        /// "Images_42" match. A matching folder is deleted whole, and any other folder is searched
-        /// recursively.
+        /// A name matches when it holds the id as a whole token, so with id "4" "Images_4" matches
+        /// and "Images_42" does not. A matching folder is deleted whole, and any other folder is
+        /// searched recursively.
         /// </summary>
         private static void DeleteFilesAndFoldersContainingString(string directoryPath, string searchString)
         {
@@ -78,7 +78,7 @@ namespace ZalreTia.Platforms.Android.Helpers
 
                 foreach (var file in dirInfo.GetFiles())
                 {
-                    if (file.Name.Contains(searchString))
+                    if (NameContainsId(file.Name, searchString))
                     {
                         file.Delete();
                     }
@@ -86,7 +86,7 @@ namespace ZalreTia.Platforms.Android.Helpers
 
                 foreach (var subDir in dirInfo.GetDirectories())
                 {
-                    if (subDir.Name.Contains(searchString))
+                    if (NameContainsId(subDir.Name, searchString))
                     {
                         subDir.Delete(true);
                     }
@@ -96,6 +96,22 @@ namespace ZalreTia.Platforms.Android.Helpers
                     }
                 }
             }
+        }
+
+        private static bool NameContainsId(string name, string id)
+        {
+            var index = name.IndexOf(id, StringComparison.Ordinal);
+            while (index >= 0)
+            {
+                var end = index + id.Length;
+                if ((index == 0 || !char.IsLetterOrDigit(name[index - 1])) &&
+                    (end == name.Length || !char.IsLetterOrDigit(name[end])))
+                {
+                    return true;
+                }
+                index = name.IndexOf(id, index + 1, StringComparison.Ordinal);
+            }
+            return false;
         }
 
         /// <summary>
@@ -116,8 +132,8 @@ namespace ZalreTia.Platforms.Android.Helpers
 
         public void RemoveAllFilesForJobsite(string jobsiteId)
         {
-            // Deletes every file and folder under the personal folder whose name contains the id,
-            // including databases named after it.
+            // Deletes every file and folder under the personal folder whose name holds the id as a
+            // whole token, including databases named after it.
             DeleteFilesAndFoldersContainingString(PersonalFolder, jobsiteId);
         }
 
