@@ -36,7 +36,7 @@ namespace ZalreTia.Services.DataServices
                 throw new ArgumentException($"{nameof(workpackageId)} is null");
             }
 
-            var result = await _repositorySet.PieceworkWorkPackageRepository.GetFirstOrDefault(p => p.WorkPackageId == workpackageId);
+            var result = await _repositorySet.PieceworkWorkPackageRepository.GetFirstOrDefault(p => p.WorkPackageId == workpackageId && !p.IsDeleted);
             
             _loggerManager.End();
             
@@ -376,7 +376,7 @@ namespace ZalreTia.Services.DataServices
                 foreach (var workPackageModel in workPackageModels)
                 {
                     // The delete goes by WorkPackageId, so it finds the package through
-                    // GetPieceworkWorkPackage again, and that lookup does not filter on IsDeleted.
+                    // GetPieceworkWorkPackage again, and that lookup skips deleted packages.
                     await DeletePieceworkWorkPackageByWorkPackageId(workPackageModel.WorkPackageId);
                 }
             }
