@@ -135,9 +135,12 @@ public class AppSettingsHelper : IAppSettingsHelper
 
     public T GetAppSettingOrDefault<T>(string settingName, T defaultValue = default(T))
     {
-        // A missing key yields "", and deserializing "" gives null/default, so the default wins. A
+        // A missing key yields "", so the default is returned. A
         // value saved as raw text that is not valid JSON makes DeserializeObject throw.
         var fileSettingValue = GetAppSettingOrDefault(settingName);
+
+        if (string.IsNullOrEmpty(fileSettingValue))
+            return defaultValue;
 
         var obj = JsonConvert.DeserializeObject<T>(fileSettingValue);
 
