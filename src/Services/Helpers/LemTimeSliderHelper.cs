@@ -58,9 +58,9 @@ namespace ZalreTia.Services.Helpers
         {
             const int minutesInHour = 60;
 
-            // A null interval becomes 0, so the division below throws DivideByZeroException.
+            // A null interval falls back to one step per hour.
             // Intervals that do not divide 60 are truncated; for example, 25 min gives factor 2.
-            var timeStepInterval = _data.Jobsite.TimeStepInterval ?? 0;
+            var timeStepInterval = _data.Jobsite.TimeStepInterval ?? minutesInHour;
 
             return minutesInHour / timeStepInterval;
         }
