@@ -144,7 +144,7 @@ namespace ZalreTia.Services.Helpers
                     await _personManager.UpdateStandardTime(elem.Key, (decimal)elem.Value.TotalHours);
                     // Removed only after its update succeeds, so a failing update leaves that
                     // entry and all later ones queued.
-                    _workersStandardTimeToUpdate.Remove(elem.Key);
+                    ((ICollection<KeyValuePair<string, TimeSpan>>)_workersStandardTimeToUpdate).Remove(elem);
                 }
             }
             _loggerManager.End("6834088");
@@ -159,7 +159,7 @@ namespace ZalreTia.Services.Helpers
                 foreach (var elem in copy)
                 {
                     await _personManager.UpdateOverTime(elem.Key, (decimal)elem.Value.TotalHours);
-                    _workersOverTimeToUpdate.Remove(elem.Key);
+                    ((ICollection<KeyValuePair<string, TimeSpan>>)_workersOverTimeToUpdate).Remove(elem);
                 }
             }
             _loggerManager.End("6834080");
@@ -174,7 +174,7 @@ namespace ZalreTia.Services.Helpers
                 foreach (var elem in copy)
                 {
                     await _personManager.UpdateDoubleTime(elem.Key, (decimal)elem.Value.TotalHours);
-                    _workersDoubleTimeToUpdate.Remove(elem.Key);
+                    ((ICollection<KeyValuePair<string, TimeSpan>>)_workersDoubleTimeToUpdate).Remove(elem);
                 }
             }
             _loggerManager.End("6834081");
@@ -192,7 +192,7 @@ namespace ZalreTia.Services.Helpers
                     // 08:15 becomes 29700. A null value clears the stored time.
                     int? seconds = elem.Value.HasValue ? (int?)elem.Value.Value.TotalSeconds : null;
                     await _personManager.UpdateTimeFrom(elem.Key, seconds);
-                    _workersTimeFromToUpdate.Remove(elem.Key);
+                    ((ICollection<KeyValuePair<string, TimeSpan?>>)_workersTimeFromToUpdate).Remove(elem);
                 }
             }
             _loggerManager.End("6834081");
@@ -208,7 +208,7 @@ namespace ZalreTia.Services.Helpers
                 {
                     int? seconds = elem.Value.HasValue ? (int?)elem.Value.Value.TotalSeconds : null;
                     await _personManager.UpdateTimeTo(elem.Key, seconds);
-                    _workersTimeToToUpdate.Remove(elem.Key);
+                    ((ICollection<KeyValuePair<string, TimeSpan?>>)_workersTimeToToUpdate).Remove(elem);
                 }
             }
             _loggerManager.End("6834081");
