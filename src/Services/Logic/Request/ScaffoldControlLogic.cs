@@ -131,11 +131,11 @@ namespace ZalreTia.Services.Logic.Request
         }
 
         /// <summary>
-        /// Single throws unless exactly one jobsite row exists for the type.
+        /// True when any jobsite row for the type marks it as unique; false when there are no rows.
         /// </summary>
         private bool RequisitionTypeIsUnique(DataPickerItemDto requisitionTypeDto)
         {
-            return _data.RequisitionByJobsiteModels.Single(r => r.RequisitionTypeId == requisitionTypeDto.Id).IsUnique;
+            return _data.RequisitionByJobsiteModels.Any(r => r.RequisitionTypeId == requisitionTypeDto.Id && r.IsUnique);
         }
     }
 }
