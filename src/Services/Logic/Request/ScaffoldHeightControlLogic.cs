@@ -53,10 +53,14 @@ namespace ZalreTia.Services.Logic.Request
                         if (_scaffoldService.AnyDimensionExistOnScaffold(fullScaffold))
                         {
                             // If dimensions exist but the height is null, the field is locked and
-                            // the previous value is kept rather than reset to 0.
+                            // the value is reset to 0.
                             if (fullScaffold.ScaffoldStateModel.Height.HasValue)
                             {
                                 targetDto.Value = (double)fullScaffold.ScaffoldStateModel.Height.Value;
+                            }
+                            else
+                            {
+                                targetDto.Value = 0;
                             }
                             targetDto.IsEnabled = false;
                         }
