@@ -57,10 +57,12 @@ public class ScaffoldLenghtControlLogic : IScaffoldLenghtControlLogic
                     // with only a stored width still locks this field.
                     if (_scaffoldService.AnyDimensionExistOnScaffold(scaffoldDto))
                     {
-                        // When the length is null but another dimension exists, Value is left as
-                        // it was and only the field is locked.
+                        // When the length is null but another dimension exists, Value is reset to
+                        // 0 and the field is locked.
                         if (scaffoldDto.ScaffoldStateModel.Length != null)
                             targetDto.Value = decimal.ToDouble((decimal)scaffoldDto.ScaffoldStateModel.Length);
+                        else
+                            targetDto.Value = 0;
                         targetDto.IsEnabled = false;
                     }
                     else
