@@ -54,9 +54,8 @@ public class PersonManager : IPersonManager
 
         var workerHours = await _repositorySet.WorkerHoursRepository.GetAsync(workerHoursId);
 
-        // The worker-hours record is dereferenced without a null check, so this step depends on
-        // the repository result for an unknown id.
-        var response = await _repositorySet.PersonRepository.GetAsync(workerHours.PersonId);
+        // An unknown id gives no worker-hours record, and then no person is returned.
+        var response = workerHours == null ? null : await _repositorySet.PersonRepository.GetAsync(workerHours.PersonId);
 
         _loggerManager.End("1121182");
 
