@@ -118,6 +118,20 @@ public class DiagnosticService : IDiagnosticService
 			this._fileHelper.CreateDirectory(this._logFolder);
 		}
 
+		// Log files of earlier sessions beyond the newest 30 are removed, so with the new file at
+		// most 31 session files remain.
+		var existingLogFiles = GetSortedFilePathList();
+		for (int i = 30; i < existingLogFiles.Count; i++)
+		{
+			try
+			{
+				this._fileHelper.DeleteFile(_fileHelper.PathCombine(this._logFolder, existingLogFiles[i]));
+			}
+			catch (Exception)
+			{
+			}
+		}
+
 		// Events from an earlier initialization are dropped so the in-memory log holds only this
 		// logger's events.
 		this._inMemorySink.ClearEvents();
