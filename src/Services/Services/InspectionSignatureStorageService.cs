@@ -104,7 +104,7 @@ namespace ZalreTia.Services.Services
 
         /// <summary>
         /// Rewrites the entries of a mobile-created task so they point at the server-assigned id
-        /// after upload. The image file names on disk keep the old id.
+        /// after upload. Each image file is copied to a name with the new id; the old file stays on disk.
         /// </summary>
         public void UpdateInspectionIdInSignatureInfos(InspectionSyncValidationResult uploadedInspection)
         {
@@ -114,6 +114,12 @@ namespace ZalreTia.Services.Services
             var signatureInfosOfSyncedInspections = signatureInfoList.Where(x => x.Id == uploadedInspection.MobileInspectionTaskId).ToList();
             foreach (InspectionSignatureInfo signatureInfo in signatureInfosOfSyncedInspections)
             {
+                var oldFilePath = _fileHelper.PathCombine(_fileHelper.LocalInspectionSignaturesFolder, $"{uploadedInspection.MobileInspectionTaskId}-{signatureInfo.InspectionSignatureType}.{_fileExtention}");
+                if (_fileHelper.FileExists(oldFilePath))
+                {
+                    var newFilePath = _fileHelper.PathCombine(_fileHelper.LocalInspectionSignaturesFolder, $"{uploadedInspection.InspectionTaskId}-{signatureInfo.InspectionSignatureType}.{_fileExtention}");
+                    _fileHelper.WriteAllBytes(newFilePath, _fileHelper.ReadAllBytes(oldFilePath));
+                }
                 signatureInfo.UpdateId(uploadedInspection.InspectionTaskId);
             }
             var json = JsonConvert.SerializeObject(signatureInfoList);
