@@ -117,8 +117,15 @@ public class LemSignatureStorageService : ILemSignatureStorageService
         List<LemSignatureInfo> infoList = GetSignatureInfoList();
         foreach (var signatureInfo in infoList.Where(x => x.Id == oldLemId))
         {
-            // Only the index entries change; image files keep the old id in their names, so
-            // GetSignatureList would then look for files under the new id.
+            // The image is copied under the new id, since GetSignatureList rebuilds file names from
+            // the id; the file under the old id stays on disk.
+            string oldPath = _fileHelper.PathCombine(_fileHelper.LocalLemSignaturesFolder, $"{oldLemId}-{signatureInfo.LemSignatureType}.{_fileExtention}");
+            if (_fileHelper.FileExists(oldPath))
+            {
+                string newPath = _fileHelper.PathCombine(_fileHelper.LocalLemSignaturesFolder, $"{newLemId}-{signatureInfo.LemSignatureType}.{_fileExtention}");
+                _fileHelper.WriteAllBytes(newPath, _fileHelper.ReadAllBytes(oldPath));
+            }
+
             signatureInfo.UpdateId(newLemId);
         }
 
