@@ -145,15 +145,14 @@ public class PermissionService : IPermissionService
         await _popupHelper.ShowMessageAsync(_translationService.GetText("group:Mobile_Main;key:Message_PermissionRequired"),
             _translationService.GetText("group:Mobile_Main;key:Message_PermissionRequired_Photos"),
             _translationService.GetText("group:Mobile_Main;key:Message_PermissionRequired_OK"));
-        // This check runs before any request, so it is also false on a first ask, and settings may
-        // open before the system prompt appears.
-        if (!Permissions.ShouldShowRationale<Permissions.Photos>())
+        // The popup before the request is informational with no cancel.
+        status = await Permissions.RequestAsync<Permissions.Photos>();
+        // No rationale after a refusal means the system will not show the prompt again, so
+        // settings is the only way left.
+        if (status != PermissionStatus.Granted && !Permissions.ShouldShowRationale<Permissions.Photos>())
         {
             await _deviceHelper.OpenAppSettings();
         }
-        // The request runs even after settings was opened; the popup before it is informational
-        // with no cancel.
-        status = await Permissions.RequestAsync<Permissions.Photos>();
 
         return status;
     }
