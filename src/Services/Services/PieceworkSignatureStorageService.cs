@@ -55,7 +55,7 @@ public class PieceworkSignatureStorageService : IPieceworkSignatureStorageServic
         {
             // The path is rebuilt from the id rather than taken from the stored path. After
             // UpdateIdInSignatureInfos renames an id, this points at a file named by the new id,
-            // which the rename does not create.
+            // which the rename writes as a copy of the image.
             var currentFilePath = _fileHelper.PathCombine(_fileHelper.LocalPieceworkSignaturesFolder, $"{signatureInfo.Id}.{_fileExtention}");
 
             result = _fileHelper.ReadAllBytes(currentFilePath);
@@ -117,11 +117,15 @@ public class PieceworkSignatureStorageService : IPieceworkSignatureStorageServic
         if (pieceworkWorkPackageIdsDictionary.Count > 0) {
             var signatureInfoList = GetAllSignatureInfoList();
 
-            // Each temporary id key is replaced by its server id value. Only the index changes;
-            // image files keep their old names.
+            // Each temporary id key is replaced by its server id value. The image is copied to a
+            // file named by the server id; the old file stays on disk.
             foreach (var key in pieceworkWorkPackageIdsDictionary.Keys) {
                 foreach (var signatureInfo in signatureInfoList.Where(x => x.Id == key)) {
                     signatureInfo.UpdateId(pieceworkWorkPackageIdsDictionary[key]);
+                    var oldFilePath = _fileHelper.PathCombine(_fileHelper.LocalPieceworkSignaturesFolder, $"{key}.{_fileExtention}");
+                    if (_fileHelper.FileExists(oldFilePath)) {
+                        _fileHelper.WriteAllBytes(_fileHelper.PathCombine(_fileHelper.LocalPieceworkSignaturesFolder, $"{pieceworkWorkPackageIdsDictionary[key]}.{_fileExtention}"), _fileHelper.ReadAllBytes(oldFilePath));
+                    }
                 }
             }
             var json = JsonConvert.SerializeObject(signatureInfoList);
