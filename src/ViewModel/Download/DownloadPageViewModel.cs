@@ -362,6 +362,7 @@ namespace ZalreTia.ViewModel.Download
 			// state.
 			if (!await _networkValidationHelper.CheckServerConnection())
 			{
+				IndicatorRunning = false;
 				await base.OnBackButton();
 				_loggerManager.End();
 				return;
@@ -378,10 +379,18 @@ namespace ZalreTia.ViewModel.Download
 				// false continues with the weak link.
 				if (result)
 				{
+					IndicatorRunning = false;
 					await base.OnBackButton();
 					_loggerManager.End();
 					return;
 				}
+			}
+
+			if (DownloadState == SyncState.CancelPending)
+			{
+				DownloadState = SyncState.Cancelled;
+				_loggerManager.End();
+				return;
 			}
 
 			DownloadState = SyncState.CheckPrivacyPolicy;
