@@ -266,10 +266,9 @@ namespace ZalreTia.ViewModel.Inspections.InspectionSummaryPage
                     return;
                 }
 
-                // This calls SetProperty directly rather than the property setter, so clearing
-                // does not start a signature-state refresh and the button keeps its previous
-                // enabled state.
-                SetProperty(ref _selectedSecondInspector, null, nameof(SelectedSecondInspector));
+                // This goes through the property setter, so clearing starts a signature-state
+                // refresh and the button is disabled again.
+                SelectedSecondInspector = null;
             });
         });
 
