@@ -44,8 +44,10 @@ public class ScaffoldControlViewLogic : IScaffoldControlViewLogic
                 return _helper.GetScaffoldsByProject(pageState.Project.Id)
                     .Select(x => _helper.CreateScaffoldViewModel(x)).ToList();
             case InspectionTaskChangeSource.SelectedArea:
-                // Clearing the area falls back to the project's scaffolds. This reads Project.Id,
-                // so a null Project throws here.
+                // Clearing the area falls back to the project's scaffolds, or to every scaffold
+                // when no project is picked.
+                if (pageState.Area == null && pageState.Project == null)
+                    return _data.ScaffoldModels.Select(x => _helper.CreateScaffoldViewModel(x)).ToList();
                 if (pageState.Area == null)
                     return _helper.GetScaffoldsByProject(pageState.Project.Id)
                         .Select(x => _helper.CreateScaffoldViewModel(x)).ToList();
