@@ -330,6 +330,7 @@ namespace ZalreTia.ViewModel.LEM.PieceWork.PieceWorkListPage
                 if (unsaved != null)
                 {
                     item.Quantity = unsaved.Quantity;
+                    UnsavedAccessoryList[UnsavedAccessoryList.IndexOf(unsaved)] = item;
                 }
 
                 item.PropertyChanged += OnAccessoryPropertyChanged;
