@@ -74,10 +74,16 @@ public class LemJobsTests : IClassFixture<StandIns>
     [Fact]
     public void WeatherTakesSkyAndTemperature()
     {
-        var screen = Run(NewLem, new[] { "tap <Weather>", "tap SunnyIcon", "tap TemperatureButton", "type TemperatureSlider 21" });
+        var screen = Run(NewLem, new[]
+        {
+            "tap <Weather>", "tap SunnyIcon", "tap TemperatureButton", "type TemperatureSlider 21",
+            "back", "tap \"Team Anna\"", "tap <Weather>", "tap TemperatureButton", "back", "tap \"Team Anna\"", "tap <Weather>"
+        });
 
         Assert.Contains("label \"21 °\"", After(screen, "type TemperatureSlider"));
         Assert.Contains("editor \"<Sunny>\" #CommentEditor", After(screen, "type TemperatureSlider"));
+        // Turning the temperature off alone is kept.
+        Assert.Contains("(disabled) #TemperatureSlider", After(screen, "tap <Weather>"));
     }
 
     [Fact]

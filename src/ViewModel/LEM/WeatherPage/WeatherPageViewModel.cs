@@ -84,8 +84,7 @@ namespace ZalreTia.ViewModel.LEM.WeatherPage
         {
             get { return _switchTemperatureCommand ?? (_switchTemperatureCommand = _commandFactory.CreateCommand(() => _operation.UserAction(() =>
             {
-                // Toggling alone does not save. The enabled state reaches the record on the next
-                // temperature or weather change.
+                // Toggling triggers a save through OnPropertyChanged, the same as any other edit.
                 TemperatureEnabled = !TemperatureEnabled;
             }))); }
         }
@@ -174,6 +173,7 @@ namespace ZalreTia.ViewModel.LEM.WeatherPage
             switch (e.PropertyName)
             {
                 case nameof(Temperature):
+                case nameof(TemperatureEnabled):
                 case nameof(WeatherString):
                     // The save is started without being awaited. The dirty flag is therefore set
                     // at once, possibly before the save has finished.
