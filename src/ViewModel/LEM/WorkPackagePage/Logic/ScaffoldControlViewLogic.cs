@@ -42,7 +42,7 @@ public class ScaffoldControlViewLogic : IScaffoldControlViewLogic, IDropDownCont
             WorkPackageChangeSource.NotSet or WorkPackageChangeSource.SelectedScaffold
                 or WorkPackageChangeSource.LoadPage =>
                     _data.ScaffoldModels.Select(x => _helper.CreateScaffoldViewModel(x)).ToList(),
-            WorkPackageChangeSource.SelectedRequisition => pageState.Requisition == null
+            WorkPackageChangeSource.SelectedRequisition => pageState.Requisition == null && pageState.Area != null
                 ? _data.ScaffoldModels.Where(x => x.AreaId == pageState.Area.Id).ToList()
                     .Select(x => _helper.CreateScaffoldViewModel(x)).ToList()
                 : _data.ScaffoldModels.Select(x => _helper.CreateScaffoldViewModel(x)).ToList(),
@@ -51,8 +51,10 @@ public class ScaffoldControlViewLogic : IScaffoldControlViewLogic, IDropDownCont
                 : _helper.GetScaffoldsByProject(pageState.Project.Id).Select(x => _helper.CreateScaffoldViewModel(x))
                     .ToList(),
             WorkPackageChangeSource.SelectedArea => pageState.Area == null
-                ? _helper.GetScaffoldsByProject(pageState.Project.Id).Select(x => _helper.CreateScaffoldViewModel(x))
-                    .ToList()
+                ? pageState.Project == null
+                    ? _data.ScaffoldModels.Select(x => _helper.CreateScaffoldViewModel(x)).ToList()
+                    : _helper.GetScaffoldsByProject(pageState.Project.Id).Select(x => _helper.CreateScaffoldViewModel(x))
+                        .ToList()
                 : _data.ScaffoldModels.Where(x => x.AreaId == pageState.Area.Id).ToList()
                     .Select(x => _helper.CreateScaffoldViewModel(x)).ToList(),
             WorkPackageChangeSource.SelectedWorkType
