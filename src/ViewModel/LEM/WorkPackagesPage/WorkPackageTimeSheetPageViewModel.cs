@@ -862,11 +862,12 @@ namespace ZalreTia.ViewModel.LEM.WorkPackagesPage
                 ? $"{WorkPackageTimeSheetViewModel.WorkTypeLabel} - {WorkPackageTimeSheetViewModel.ScaffoldLabel}"
                 : WorkPackageTimeSheetViewModel.WorkTypeLabel ?? "";
             // Packages that are not local-only count as prepared; a local-only package takes its
-            // flag from the LEM validation result and expects exactly one entry for its id.
+            // flag from the LEM validation result, if there is one, and expects exactly one entry
+            // for its id.
             WorkPackageTimeSheetViewModel.IsPreparedToSync =
                 !WorkPackageTimeSheetViewModel.IsLocalOnly ||
-                _lemReadyToSyncValidationResult.WorkPackageReadyToSyncValidationResults.Single(x =>
-                    x.WorkPackageId == WorkPackageTimeSheetViewModel.WorkPackageId).IsReadyToSync;
+                _lemReadyToSyncValidationResult?.WorkPackageReadyToSyncValidationResults.Single(x =>
+                    x.WorkPackageId == WorkPackageTimeSheetViewModel.WorkPackageId).IsReadyToSync == true;
         }
 
         string GetScaffoldLabel(IGrouping<string, WorkPackageListItemDto> workPackageDtoGroup)
