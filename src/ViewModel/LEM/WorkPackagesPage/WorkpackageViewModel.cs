@@ -27,7 +27,7 @@ namespace ZalreTia.ViewModel.LEM.WorkPackagesPage
         }
 
         /// <summary>
-        /// Null when there is no DTO, so IsLocalOnly below throws in that case.
+        /// Null when there is no DTO, so IsLocalOnly below is false in that case.
         /// </summary>
         public string Id => _workPackageDto?.WorkPackageId;
 
@@ -68,6 +68,6 @@ namespace ZalreTia.ViewModel.LEM.WorkPackagesPage
 
         public bool IsPreparedToSync { get; set; }
 
-        public bool IsLocalOnly => Id.StartsWith("_");
+        public bool IsLocalOnly => Id?.StartsWith("_") == true;
     }
 }
