@@ -92,9 +92,9 @@ namespace ZalreTia.ViewModel.Movement.ArticleOfMovementPage
                     }
 
                     _isUpdatingFromDependantDropDown = true;
-                    // This keeps both dropdowns on the same article by Id. If the article is
-                    // missing from the other list, that side becomes null.
-                    SelectedArticleByDescription = ArticleListByDescription.FirstOrDefault(x => x.Id == _selectedArticleByNumber?.Id);
+                    // This keeps both dropdowns on the same article by Id and utilized-article Id. If
+                    // the article is missing from the other list, that side becomes null.
+                    SelectedArticleByDescription = ArticleListByDescription.FirstOrDefault(x => x.Id == _selectedArticleByNumber?.Id && x.JobsiteUtilizedArticleId == _selectedArticleByNumber?.JobsiteUtilizedArticleId);
                     // Clearing the selection makes the article required again. Picking one lifts
                     // that requirement.
                     ArticleIsMandatory = value == null;
@@ -119,9 +119,9 @@ namespace ZalreTia.ViewModel.Movement.ArticleOfMovementPage
                     }
 
                     _isUpdatingFromDependantDropDown = true;
-                    // This mirrors the number dropdown by Id. The guard flag stops it from calling
-                    // back into this setter.
-                    SelectedArticleByNumber = ArticleListByNumber.FirstOrDefault(x => x.Id == _selectedArticleByDescription?.Id); 
+                    // This mirrors the number dropdown by Id and utilized-article Id. The guard flag
+                    // stops it from calling back into this setter.
+                    SelectedArticleByNumber = ArticleListByNumber.FirstOrDefault(x => x.Id == _selectedArticleByDescription?.Id && x.JobsiteUtilizedArticleId == _selectedArticleByDescription?.JobsiteUtilizedArticleId); 
                     ArticleIsMandatory = value == null;
                     _isUpdatingFromDependantDropDown = false;
                 });
