@@ -28,7 +28,7 @@ namespace ZalreTia.ViewModel.Movement.CountSheetPage
         private readonly IStandingMaterialDataService _standingMaterialDataService;
         private bool _itemsAreLoaded;
         /// <summary>
-        /// One entry per article id, holding the latest edited quantity; cleared on load and after
+        /// One entry per article id and jobsite utilized article id, holding the latest edited quantity; cleared on load and after
         /// each save.
         /// </summary>
         private List<CountSheetItemDto> _changes = new List<CountSheetItemDto>();
@@ -201,9 +201,9 @@ namespace ZalreTia.ViewModel.Movement.CountSheetPage
                             }
                         }
 
-                        // Matched by article id, so two rows with the same article id share one
-                        // change entry.
-                        var changeItem = _changes.FirstOrDefault(x => x.ArticleId == item.Id);
+                        // Matched by article id and jobsite utilized article id, so each row keeps
+                        // its own change entry.
+                        var changeItem = _changes.FirstOrDefault(x => x.ArticleId == item.Id && x.JobsiteUtilizedArticleId == item.JobsiteUtilizedArticleId);
                         if (changeItem != null)
                         {
                             changeItem.Quantity = item.Quantity;
