@@ -104,8 +104,12 @@ namespace ZalreTia.ViewModel.Movement.DeliveryAndReturnMovementCommon.Logic
                         Id = reqViewModel.Id,
                         ActualDate = reqViewModel.ActualDate,
                         Date = reqViewModel.RequisitionDate,
-                        ScaffoldId = reqViewModel.Scaffold.Id,
                     };
+
+                    if (reqViewModel.Scaffold != null)
+                    {
+                        reqModel.ScaffoldId = reqViewModel.Scaffold.Id;
+                    }
 
                     reqMinDate = _helper.GetRequisitionMinDate(reqModel);
                     reqMaxDate = _helper.GetRequisitionMaxDate(reqModel);
