@@ -204,6 +204,7 @@ public class MovementViewLogicHelper : IMovementViewLogicHelper
                 .Where(r =>
                     r.ScaffoldId == scaffoldId &&
                     defaultMovementTypeModels.Any(z => z.RequisitionTypeId == r.RequisitionTypeId))
+                .Where(r => !string.IsNullOrEmpty(r.ActualDate))
                 .OrderBy(r => r.ActualDate)
                 .Select(r => r.ActualDate)
                 .FirstOrDefault();
