@@ -521,7 +521,7 @@ namespace ZalreTia.ViewModel.Movement.InflowMovementPage
         public ICommand UnfocusedDateCommand => _unfocusedDateCommand ?? (_unfocusedDateCommand = CommandFactory.CreateCommand(() => Operation.UserActionAsync(async () =>
         {
             bool res = true;
-            if (Date > DateTime.Today)
+            if (Date.Date > DateTime.Today)
             {
                 res = await PopupHelper.ShowConfirmAsync(TranslationService.GetText("group:Mobile_Main;key:Validation_Message_Confirmation"), TranslationService.GetText("group:Mobile_Main;key:Validation_Message_DateTooLate_Message"), TranslationService.GetText("group:Mobile_Main;key:Validation_Message_OK"), TranslationService.GetText("group:Mobile_Main;key:Validation_Message_Cancel"));
             }
