@@ -322,10 +322,9 @@ public class MovementListPageViewModel : PageViewModel
         MovementModel movementModel = await _movementDataService.Get(movementId);
 
         // The date is parsed with the current culture, and a date that does not parse throws. The
-        // group lookup compares the full DateTime, while full rebuilds group by the parsed value
-        // and key the groups by its Date part. A date string carrying a time of day therefore
-        // matches no existing group here, and a new group is added.
-        var date = DateTime.Parse(movementModel.Date);
+        // group lookup compares the Date part, which is how full rebuilds key the groups, so a date
+        // string carrying a time of day still finds its day.
+        var date = DateTime.Parse(movementModel.Date).Date;
         // SingleOrDefault throws if two groups share a date. The grouping keeps one group per
         // date.
         MovementGroupViewModel updateGroup = GroupedMovements.SingleOrDefault(x => x.Date == date);
@@ -414,7 +413,7 @@ public class MovementListPageViewModel : PageViewModel
         // day. Days are sorted newest first, which matches the order FindInsertIndex assumes.
         IOrderedEnumerable<IGrouping<DateTime, MovementViewModel>> movementByGroup = movementList
             .OrderBy(x => x.IsReadOnly)
-            .GroupBy(x => DateTime.Parse(x.Date))
+            .GroupBy(x => DateTime.Parse(x.Date).Date)
             .OrderByDescending(x => x.Key.Date);
 
         IEnumerable<MovementGroupViewModel> movementGroupedViewModelList = movementByGroup
