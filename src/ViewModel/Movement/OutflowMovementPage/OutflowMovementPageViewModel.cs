@@ -241,8 +241,8 @@ public class OutflowMovementPageViewModel : BaseMovementPageViewModel
         SupplierToIsEnabled = _supplierToControlViewLogic.GetControlIsEnabled(pageState);
         DateIsEnabled = _outflowDateControlViewLogic.GetControlIsEnabled(pageState);
         CommentIsEnabled = _outflowCommentControlViewLogic.GetControlIsEnabled(pageState);
-        DeliveryNumberIsEnabled = _outflowCommentControlViewLogic.GetControlIsEnabled(pageState);
-        PONumberIsEnabled = _outflowCommentControlViewLogic.GetControlIsEnabled(pageState);
+        DeliveryNumberIsEnabled = _outflowDeliveryNumberControlViewLogic.GetControlIsEnabled(pageState);
+        PONumberIsEnabled = _outflowPONumberControlViewLogic.GetControlIsEnabled(pageState);
         IsReadyToSyncIsEnabled = GetIsReadyToSyncIsEnabled(pageState);
     }
 
