@@ -476,7 +476,7 @@ namespace ZalreTia.ViewModel.Movement.TransferMovementPage
                     bool result = true;
                     // A date later than today, or earlier than seven days before today, is kept
                     // only if the user confirms it. On cancel, the last accepted date is restored.
-                    if (Date > DateTime.Today)
+                    if (Date.Date > DateTime.Today)
                     {
                         result = await PopupHelper.ShowConfirmAsync(TranslationService.GetText("group:Mobile_Main;key:Validation_Message_Confirmation"),
                             TranslationService.GetText("group:Mobile_Main;key:Validation_Message_DateTooLate_Message"),
