@@ -87,7 +87,9 @@ namespace ZalreTia.ViewModel.Scaffold.ScaffoldSearchPage
                 item =>
                 {
                     // Only the first selected item is passed back; a selection event with no items
-                    // would fail at this index.
+                    // is ignored.
+                    if (item.CurrentSelection.Count == 0)
+                        return;
                     var entry = item.CurrentSelection[0] as ScaffoldViewModel;
                     Operation.UserActionAsync(async () => await DoneAsync(entry));
                 }));
