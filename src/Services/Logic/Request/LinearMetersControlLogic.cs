@@ -55,13 +55,17 @@ namespace ZalreTia.Services.Logic.Request
                         var dimensionExistOnScaffold = _scaffoldService.AnyDimensionExistOnScaffold(scaffoldFullModel);
                         var linearMetersOnScaffold = scaffoldFullModel.ScaffoldStateModel.LinearMeter;
 
-                        // With stored dimensions the field is locked; a null stored value leaves
-                        // the previous value in place.
+                        // With stored dimensions the field is locked; a null stored value resets
+                        // the value to 0.
                         if (dimensionExistOnScaffold)
                         {
                             if (linearMetersOnScaffold != null)
                             {
                                 targetDto.Value = (double)linearMetersOnScaffold.Value;
+                            }
+                            else
+                            {
+                                targetDto.Value = 0;
                             }
 
                             targetDto.IsEnabled = false;

@@ -58,12 +58,16 @@ namespace ZalreTia.Services.Logic.Request
                             bool dimensionExist = _scaffoldService.AnyDimensionExistOnScaffold(scaffoldDto);
                             if (dimensionExist)
                             {
-                                // Cast to decimal? so a null count stays null and leaves the
-                                // current value untouched.
+                                // Cast to decimal? so a null count stays null, and then the
+                                // value is reset to 0.
                                 decimal? numberOfLegs = (decimal?)scaffoldDto.ScaffoldStateModel.NoLegs;
                                 if (numberOfLegs != null)
                                 {
                                     targetDto.Value = decimal.ToDouble(numberOfLegs.Value);
+                                }
+                                else
+                                {
+                                    targetDto.Value = 0D;
                                 }
 
                                 targetDto.IsEnabled = false;

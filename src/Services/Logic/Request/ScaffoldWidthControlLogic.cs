@@ -52,10 +52,12 @@ public class ScaffoldWidthControlLogic : IScaffoldWidthControlLogic
                     // length still locks width.
                     if (_scaffoldService.AnyDimensionExistOnScaffold(scaffoldDto))
                     {
-                        // When width is null but another dimension exists, the previous Value is
-                        // kept and the field is locked.
+                        // When width is null but another dimension exists, Value is reset to 0 and
+                        // the field is locked.
                         if (scaffoldDto.ScaffoldStateModel.Width != null)
                             targetDto.Value = decimal.ToDouble((decimal)scaffoldDto.ScaffoldStateModel.Width);
+                        else
+                            targetDto.Value = 0;
                         targetDto.IsEnabled = false;
                     }
                     else

@@ -57,10 +57,11 @@ public class VolumeControlLogic : IVolumeControlLogic
                     ScaffoldDto scaffoldDto = _scaffoldService.GetFullScaffoldData(scaffoldItemDto.Id);
                     if(_scaffoldService.AnyDimensionExistOnScaffold(scaffoldDto))
                     {
-                        // A null stored volume keeps the previous Value even though the field is
-                        // locked.
+                        // A null stored volume resets the locked field to 0.
                         if (scaffoldDto.ScaffoldStateModel.Volume != null)
                             targetDto.Value = decimal.ToDouble((decimal)scaffoldDto.ScaffoldStateModel.Volume);
+                        else
+                            targetDto.Value = 0;
                         targetDto.IsEnabled = false;
                     }
                     else
