@@ -188,7 +188,7 @@ namespace ZalreTia.ViewModel.LEM.MetadataPage
 			bool isAllowed = true;
 			// Dates after today or more than seven days back ask for confirmation; Cancel restores
 			// the last accepted date.
-			if (Date > DateTime.Today)
+			if (Date.Date > DateTime.Today)
 			{
 				isAllowed = await _popupHelper.ShowConfirmAsync(
 					_translationService.GetText("group:Mobile_Main;key:Validation_Message_Confirmation"),

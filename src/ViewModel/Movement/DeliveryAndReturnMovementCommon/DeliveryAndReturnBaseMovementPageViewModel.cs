@@ -515,7 +515,7 @@ namespace ZalreTia.ViewModel.Movement.DeliveryAndReturnMovementCommon
                         // Dates after today or more than seven days before today need
                         // confirmation, e.g. on the 10th anything before the 3rd warns as too
                         // early. A cancel restores the last accepted date.
-                        var movedOutBFS = Date > DateTime.Today;
+                        var movedOutBFS = Date.Date > DateTime.Today;
                         var movedOutOFS = Date < DateTime.Today.AddDays(-7);
 
                         bool success = true;

@@ -506,7 +506,7 @@ public class OutflowMovementPageViewModel : BaseMovementPageViewModel
 
             // A date after today asks for confirmation, and so does one more than seven days back.
             // For example, if today is the 15th, the 7th prompts and the 8th does not.
-            if (Date > DateTime.Today)
+            if (Date.Date > DateTime.Today)
             {
                 proceed = await PopupHelper.ShowConfirmAsync(
                     TranslationService.GetText("group:Mobile_Main;key:Validation_Message_Confirmation"),
