@@ -390,7 +390,7 @@ namespace ZalreTia.ViewModel.LEM.LemListPage
                 var lemGroupViewModel = GroupedLems.SingleOrDefault(x => x.Any(y => y.Id == currentLem.Id));
                 var lemViewModel = lemGroupViewModel?.SingleOrDefault(x => x.Id == currentLem.Id);
 
-                DateTime lemDate = DateTime.Parse(currentLem.Date);
+                DateTime lemDate = DateTime.Parse(currentLem.Date).Date;
 
                 // The record was edited to a different date: it is taken out of its old group and
                 // the group is dropped when empty, then it is re-added under the group for the new
