@@ -431,6 +431,7 @@ namespace ZalreTia.ViewModel.Synchronization
             // error state.
             if (!await _networkValidationHelper.CheckServerConnection())
             {
+                IndicatorRunning = false;
                 await base.OnBackButton();
                 _syncStateService.SynchronizationFinished();
                 _loggerManager.End();
@@ -449,11 +450,20 @@ namespace ZalreTia.ViewModel.Synchronization
 
                 if (tryAgainLater)
                 {
+                    IndicatorRunning = false;
                     await base.OnBackButton();
                     _syncStateService.SynchronizationFinished();
                     _loggerManager.End();
                     return;
                 }
+            }
+
+            if (SyncState == SyncState.CancelPending)
+            {
+                SyncState = SyncState.Cancelled;
+                _syncStateService.SynchronizationFinished();
+                _loggerManager.End();
+                return;
             }
 
             // The summary is reset for each run, so an earlier run's items never mix into this
