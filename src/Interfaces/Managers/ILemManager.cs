@@ -31,7 +31,7 @@ public interface ILemManager
 
     Task<LemModel> Get(string id);
 
-    Task<List<LemListItemDto>> GetListItemDtoList(bool localOnly = false);
+    Task<List<LemListItemDto>> GetListItemDtoList(bool showUploaded = false);
 
     /// <summary>
     /// Filtering by the data retention date is on unless turned off.

@@ -185,7 +185,7 @@ public class LemManager : ILemManager
         return lem;
     }
 
-    public async Task<List<LemListItemDto>> GetListItemDtoList(bool localOnly)
+    public async Task<List<LemListItemDto>> GetListItemDtoList(bool showUploaded)
     {
         _loggerManager.Start();
         var dataRetentionDate = await _dataRetention.GetDataRetentionDate();
@@ -194,7 +194,7 @@ public class LemManager : ILemManager
         var lemList = await _queryDb.Query<LemListItemDto>(_userManager.CurrentUser.PersonId, dataRetentionDate.ToSqLiteDateFormat());
 
         // Filter
-        if (!localOnly)
+        if (!showUploaded)
         {
             lemList = lemList.Where(x => x.IsLocalOnly).ToList();
         }
