@@ -129,7 +129,7 @@ public class RequestSignatureStorageService : IRequestSignatureStorageService
         _loggerManager.Start();
 
         var signatureInfoList = GetAllSignatureInfoList();
-        // Runs after sync to swap the mobile request id for the server id. It must run before
+        // Runs after sync to swap the mobile request id for the server id. It must run after
         // MarkSignaturesAsUploaded, which matches on the mobile id only if that id is still
         // present.
         foreach (var signatureInfo in signatureInfoList.Where(x => x.Id == uploadedRequest.MobileRequestId))

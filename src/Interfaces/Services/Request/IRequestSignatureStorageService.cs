@@ -15,8 +15,8 @@ public interface IRequestSignatureStorageService
     /// </summary>
     void SaveSignature(string requestId, int workflowOperation, byte[] signatureBitmapData);
     /// <summary>
-    /// Call this before MarkSignaturesAsUploaded, so the stored signatures carry the request id
-    /// returned by the sync.
+    /// Call this after MarkSignaturesAsUploaded, so the stored signatures carry the request id
+    /// returned by the sync and are already marked by their mobile id.
     /// </summary>
     void UpdateRequestIdInSignatureInfos(RequestSyncValidationResult uploadedRequest);
     void MarkSignaturesAsUploaded(RequestSyncValidationResult uploadedRequest);
