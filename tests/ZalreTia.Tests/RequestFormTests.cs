@@ -20,7 +20,7 @@ using static ZalreTia.Tests.AppFixture;
 namespace ZalreTia.Tests;
 
 /// <summary>
-/// The request form's rules (issue #6) through the request services as the Locator joins them: a
+/// The request form's rules through the request services as the Locator joins them: a
 /// template with a General group (Unit, Area mandatory, Requisition type) and a Scaffold group
 /// (length, width, height, volume, legs, linear meters), built as the request page builds it.
 /// </summary>
