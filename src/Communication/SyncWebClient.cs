@@ -100,10 +100,9 @@ public partial class SyncWebClient : ISyncWebClient
         catch (Exception e)
         {
             _loggerManager.Error(_sessionService.GetToken(), e.Message, e);
-            var responseException = CreateErrorResponse<T>(e);
             // The DTO is built for the exact type T when T is a CommunicationDto; for any
             // other T the caller receives null.
-            return responseException as T;
+            return CreateErrorResponse<T>(e);
         }
     }
 
@@ -125,8 +124,7 @@ public partial class SyncWebClient : ISyncWebClient
         catch (Exception e)
         {
             _loggerManager.Error(_sessionService.GetToken(), e.Message, e);
-            var responseException = CreateErrorResponse<T>(e);
-            return responseException as T;
+            return CreateErrorResponse<T>(e);
         }
     }
 
@@ -143,8 +141,7 @@ public partial class SyncWebClient : ISyncWebClient
         catch (Exception e)
         {
             _loggerManager.Error(_sessionService.GetToken(), e.Message, e);
-            var responseException = CreateErrorResponse<T>(e);
-            return responseException as T;
+            return CreateErrorResponse<T>(e);
         }
     }
 
