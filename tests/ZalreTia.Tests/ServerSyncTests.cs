@@ -47,5 +47,8 @@ public class ServerSyncTests : IClassFixture<StandIns>
         Assert.Contains(tasks, t => !t.IsLocalOnly && t.Description == "Test");
         // A later download through the same service raises its timeout again after requests went out.
         Assert.True(await download.DownloadAsync() > DateTime.MinValue);
+        // A sync data request that fails gives its own error, not a missing reply.
+        settings.SaveAppSetting(consts.AppSettings.SERVER_URL, _standIns.ServerUrlTemplate.Replace("{}", "nosite"));
+        await Assert.ThrowsAsync<HttpRequestException>(download.DownloadAsync);
     }
 }

@@ -102,6 +102,12 @@ namespace ZalreTia.Communication.SyncServices
             // runs to the end even if cancel is requested.
             _cancellationTokenSource.Token.ThrowIfCancellationRequested();
 
+            // A failed request comes back as a reply that carries its exception and no data.
+            if (serverResponse.Exception != null)
+            {
+                throw serverResponse.Exception;
+            }
+
             _appSettings.SaveAppSetting(_consts.AppSettings.WEB_CONFIG_SETTINGS, serverResponse.Data.WebConfigSettings);
 
             await UpdateDBWithDownloadedData(serverResponse.Data);
