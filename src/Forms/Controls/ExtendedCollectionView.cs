@@ -226,10 +226,11 @@ namespace ZalreTia.Forms.Controls
                 list.Add(group);
             }
 
-            // Marks the next ItemsSource change as internal so the header update skips re-reading
-            // the rebuilt, partly empty groups into the cache.
+            // Marks this ItemsSource change as internal so the header update skips re-reading
+            // the rebuilt, partly empty groups into the cache; a later source from the caller is read.
             _internalUpdate = true;
             ItemsSource = list;
+            _internalUpdate = false;
         }
     }
 }
