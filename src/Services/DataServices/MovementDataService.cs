@@ -161,9 +161,9 @@ namespace ZalreTia.Services.DataServices
                 var movementModel = connection.Table<MovementModel>().First(x => x.Id == id);
                 transactionSuccess &= connection.Delete(movementModel) == 1;
 
-                // Images are removed from storage inside the callback, before the success check.
-                // They are removed even when the row deletes are later rolled back.
-                if (withPictures)
+                // Images are removed from storage only when every row delete succeeded, so a
+                // rolled-back movement keeps its pictures.
+                if (withPictures && transactionSuccess)
                 {
                     _imageStorageService.DeleteImages(ImageType.MovementImage, id);
                 }
