@@ -75,6 +75,8 @@ public class MovementJobsTests : IClassFixture<StandIns>
     {
         var screen = Run(out _, [.. NewReturn, "tap AddButton", "tap UseCountSheet", "type \"100000 > QuantityInput\" 20", "answer OK", "back"]);
 
+        // Only a scaffold with a requisition that a return books against is offered.
+        Assert.Contains("autocomplete \"0000\" (placeholder \"<IsRequired>\") suggestions: 000005 #ScaffoldPicker", screen);
         Assert.Contains("\"<QuantityCannotExceedStandingMaterial>: 12\"", screen);
         var articles = Last(screen, "> back");
         Assert.Contains("#ReturnTruckIcon", articles);

@@ -30,9 +30,7 @@ namespace ZalreTia.ViewModel.Movement.DeliveryAndReturnMovementCommon.Logic
             {
                 return pageState.SelectedScaffold != null ? new List<DropDownViewModel> { pageState.SelectedScaffold } : new List<DropDownViewModel>();
             }
-            // The full scaffold list is used here; FilterScaffoldModels is not applied on this
-            // path.
-            return CreateScaffoldViewModelList(_data.ScaffoldModels);
+            return CreateScaffoldViewModelList(FilterScaffoldModels(pageState.MovementType, null, pageState.MinRetentionDate, pageState.MaxRetentionDate));
         }
 
         private List<ScaffoldModel> FilterScaffoldModels(string movementType, DateTime? date, DateTime minRetentionDate, DateTime maxRetentionDate)
