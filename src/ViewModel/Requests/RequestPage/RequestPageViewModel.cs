@@ -317,7 +317,7 @@ public class RequestPageViewModel : FormPageViewModel
             (_, saveRequestDto) =>
             {
                 MessagingHelper.Unsubscribe<NotifyBase, SaveRequestDto>(subscriber, MessagesTypes.SaveRequestDtoUpdated);
-                Operation.Exec(() => { func(saveRequestDto); });
+                Operation.ExecAsync(() => func(saveRequestDto));
             });
         // The reply is expected to come back after this send; if no control answers, func is never
         // called.
