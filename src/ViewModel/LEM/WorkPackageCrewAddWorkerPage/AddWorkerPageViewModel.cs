@@ -104,8 +104,8 @@ public class AddWorkerPageViewModel : PageViewModel
             if (string.IsNullOrEmpty(value))
                 Workers.Clear();
 
-            // Every keystroke starts a new search; two searches in flight can both add to Workers,
-            // because each clears only before its own await.
+            // Every keystroke starts a new search; the shared busy guard refuses one typed while
+            // another runs, so two searches never add to Workers at once.
             SearchCommand.Execute(null);
         }
     }
