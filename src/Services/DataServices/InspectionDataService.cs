@@ -115,9 +115,9 @@ public class InspectionDataService : IInspectionDataService
                 transactionSuccess &= connection.Delete(criteria) == 1;
             }
 
-            // File and signature removal is not part of the database transaction. If the commit
-            // fails after this point, these are already gone.
-            if (withPicturesAndSignatures)
+            // File and signature removal is not part of the database transaction, so it runs only
+            // when every row change succeeded; a rolled-back inspection keeps them.
+            if (withPicturesAndSignatures && transactionSuccess)
             {
                 var inspectionSignatureInfos = _inspectionSignatureStorageService.GetSignatureInfoList(inspection.Id);
                 foreach (var inspectionSignatureInfo in inspectionSignatureInfos)
